@@ -1,0 +1,56 @@
+using System.Windows.Controls;
+using Calvotro.ModuleConfigurator.Common.Styles;
+
+namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
+{
+    /// <summary>
+    /// Interaction logic for BM61CalibrationOutsView.xaml
+    /// </summary>
+    public partial class BM61CalibrationOutsView : UserControl
+    {
+        public BM61CalibrationOutsView(Bm61CalibrationOutsViewModel view_model)
+        {
+            this.ViewModel = view_model;
+            InitializeComponent();
+        }
+
+        public Bm61CalibrationOutsViewModel ViewModel { get; }
+
+        /// <summary>
+        /// Runs on leaving a page. Checks key on the title of the page being left, so the resource
+        /// titles must stay distinct.
+        /// </summary>
+        private void Wizard_OnSelectedPageChanged(object sender, SelectedPageChangedEventArgs e)
+        {
+            var wizardViewModel = (Wizard) sender;
+            var dataContext = (Bm61CalibrationOutsViewModel) wizardViewModel.DataContext;
+            var title = wizardViewModel.WizardPages[e.OldIndex].Title;
+            if (e.MovePageIndexType == EMovePageIndexType.Next)
+            {
+                if (title == Properties.Resources.TitleStepTwo)
+                {
+                    // Blocks moving past step two while the entered current range fails the check;
+                    // the page does not change and nothing is written to the DAC.
+                    if (!dataContext.CurrMinMaxCalibrIsValid)
+                    {
+                        e.Canceled = true;
+                        return;
+                    }
+                    // Drives the converter to the stored minimum code once the range is accepted,
+                    // so the next page shows the minimum output.
+                    dataContext.WriteDacDirectData(dataContext.MinCapValue);
+                
+                }
+                if (title == Properties.Resources.TitleStepThree)
+                {
+                    dataContext.WriteDacDirectData(dataContext.MaxCapValue);
+                }
+            }
+            // The final move stores the edited values in the parameters and tells the operator.
+            if (e.MovePageIndexType == EMovePageIndexType.Final)
+            {
+                dataContext.DoFinishActions();
+            } 
+        }
+    }
+}

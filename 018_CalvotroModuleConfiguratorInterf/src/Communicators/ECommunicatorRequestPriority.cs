@@ -1,0 +1,9 @@
+namespace Calvotro.ModuleConfigurator.Interfaces.Communicators
+{
+    public enum ECommunicatorRequestPriority
+    {
+        Low,
+        Normal,
+        High
+    }
+}

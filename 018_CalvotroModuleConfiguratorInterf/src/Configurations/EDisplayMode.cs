@@ -1,0 +1,8 @@
+namespace Calvotro.ModuleConfigurator.Interfaces.Configurations
+{
+    public enum EDisplayMode
+    {
+        All,
+        PluginOnly
+    }
+}

@@ -1,0 +1,9 @@
+namespace Calvotro.ModuleConfigurator.Interfaces.Configurations
+{
+    public enum ESplitColumnsView
+    {
+        Auto,
+        AsNodes,
+        AsComboBox
+    }
+}

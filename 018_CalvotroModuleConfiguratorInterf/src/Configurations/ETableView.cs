@@ -1,0 +1,9 @@
+namespace Calvotro.ModuleConfigurator.Interfaces.Configurations
+{
+    public enum ETableView
+    {
+        Auto,
+        ParamatersAsColumns,
+        NodesAsColumns
+    }
+}

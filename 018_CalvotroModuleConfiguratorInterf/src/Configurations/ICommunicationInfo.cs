@@ -1,0 +1,9 @@
+namespace Calvotro.ModuleConfigurator.Interfaces.Configurations
+{
+    public interface ICommunicationInfo
+    {
+        string CommunicatorName { get; }
+
+        string Settings { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Calvotro.ModuleConfigurator.Interfaces
+{
+    public enum EInfoMessageType
+    {
+        Info,
+        Warning,
+        Error
+    }
+}

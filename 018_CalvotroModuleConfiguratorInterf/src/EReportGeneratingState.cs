@@ -1,0 +1,9 @@
+namespace Calvotro.ModuleConfigurator.Interfaces
+{
+    public enum EReportGeneratingState
+    {
+        Success,
+        Error,
+        Cancel
+    }
+}

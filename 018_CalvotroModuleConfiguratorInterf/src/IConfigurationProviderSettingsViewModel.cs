@@ -1,0 +1,9 @@
+namespace Calvotro.ModuleConfigurator.Interfaces
+{
+    using System;
+
+    public interface IConfigurationProviderSettingsViewModel
+    {
+        event Action SettingsChanged;
+    }
+}

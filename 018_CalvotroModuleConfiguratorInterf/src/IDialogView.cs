@@ -1,0 +1,9 @@
+using System;
+
+namespace Calvotro.ModuleConfigurator.Interfaces
+{
+    public interface IDialogView
+    {
+        event Action Closed;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Calvotro.ModuleConfigurator.Interfaces
+{
+    using System.Collections.Generic;
+
+    public interface ISavingGroupInfo
+    {
+        string Name { get; }
+
+        IEnumerable<string> TagPaths { get; }
+    }
+}

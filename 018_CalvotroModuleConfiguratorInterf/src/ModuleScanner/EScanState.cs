@@ -1,0 +1,10 @@
+namespace Calvotro.ModuleConfigurator.Interfaces.ModuleScanner
+{
+    public enum EScanState
+    {
+        InProcess,
+        IsCanceled,
+        IsError,
+        IsSuccess
+    }
+}

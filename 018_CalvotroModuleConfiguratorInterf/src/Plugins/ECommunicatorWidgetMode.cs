@@ -1,0 +1,8 @@
+namespace Calvotro.ModuleConfigurator.Interfaces.Plugins
+{
+    public enum ECommunicatorWidgetMode
+    {
+        Normal, 
+        Debug
+    }
+}

@@ -1,0 +1,7 @@
+namespace Calvotro.ModuleConfigurator.Interfaces.Plugins
+{
+    public interface IPlugin
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Http.Dispatcher;
+using System.Web.Http.Controllers;
+using System.Net.Http;
+using System.Web.Http;
+using System.Net;
+
+namespace ExtWebApi.Selection
+{
+    /// <summary>
+    /// Routes requests carrying "X-Debug: Mock" to the controller named "&lt;name&gt;Mock".
+    /// </summary>
+    public class CustomHttpControllerSelector : DefaultHttpControllerSelector
+    {
+        private HttpConfiguration configuration;
+        private IDictionary<string, HttpControllerDescriptor> cache;
+
+        public CustomHttpControllerSelector(HttpConfiguration configuration) : base(configuration)
+        {
+            this.configuration = configuration;
+            cache = new Dictionary<string, HttpControllerDescriptor>();
+            // The mapping is read once at construction, so controllers added later are not seen.
+            cache = GetControllerMapping();
+        }
+
+        public override HttpControllerDescriptor SelectController(HttpRequestMessage request)
+        {
+            // Only the first value of the X-Debug header is compared, and the comparison is
+            // case-sensitive.
+            if (request.Headers.Contains("X-Debug") && request.Headers.Where(h => h.Key == "X-Debug").First().Value.First() == "Mock")
+            {
+                string controllerName = base.GetControllerName(request) + "Mock";
+                // Lowercasing assumes the mapping's keys are lowercase. A key in other case would
+                // be missed and lead to 400.
+                controllerName = controllerName.ToLower();
+
+                // Im Falle eines nicht vorhandenen*Mock Controllers nicht auf den normalen Controller zurückfallen...
+                if (!cache.ContainsKey(controllerName))
+                    throw new HttpResponseException(HttpStatusCode.BadRequest);
+
+                HttpControllerDescriptor descriptor = cache[controllerName];
+
+                return descriptor;
+            }
+
+            else
+            {
+                // Requests without the mock header use normal selection.
+                return base.SelectController(request);
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Web.Http;
+using System.Web.Http.Filters;
+
+namespace WebAPI_RC1.Controllers {
+  public class HotelStateController : ApiController {
+
+    static ConcurrentQueue<StreamWriter> clients = new ConcurrentQueue<StreamWriter>();
+    static Dictionary<int, int> hotelState = new Dictionary<int, int>();
+
+    static HotelStateController() {
+      hotelState[1] = 100;
+      hotelState[2] = 100;
+      hotelState[3] = 100;
+      hotelState[4] = 100;
+    }
+
+    public HttpResponseMessage Get(HttpRequestMessage request) {
+      HttpResponseMessage response = request.CreateResponse();
+      response.Content = new PushStreamContent(OnStreamAvailable, "text/event-stream");
+      return response;
+    }
+
+    public int Post(int hotelId) {
+      int zimmer;
+      lock (clients) {
+        if (!hotelState.ContainsKey(hotelId)) throw new HttpResponseException(HttpStatusCode.BadRequest);
+        zimmer = hotelState[hotelId];
+        if (zimmer == 0) {
+          throw new HttpResponseException(HttpStatusCode.BadRequest);
+        }
+        zimmer--;
+        hotelState[hotelId] = zimmer;
+      }
+
+      foreach (StreamWriter writer in clients) {
+        writer.WriteLine("data: Hotel:" + hotelId + ", Anzahl: " + zimmer + "\n");
+        writer.Flush();
+      }
+
+      return zimmer;
+    }
+
+    public static void OnStreamAvailable(Stream stream, HttpContent headers, TransportContext context) {
+      var writer = new StreamWriter(stream);
+      clients.Enqueue(writer);
+    }
+
+
+  }
+
+}

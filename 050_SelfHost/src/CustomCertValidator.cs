@@ -1,0 +1,52 @@
+using System.IdentityModel.Selectors;
+using System.Security.Cryptography.X509Certificates;
+using System.Security.Principal;
+using System.Threading;
+using System.Web;
+
+namespace SelfHost
+{
+    /// <summary>
+    /// Accepts exactly one registered certificate, matched by thumbprint, and makes its holder the
+    /// current principal.
+    /// </summary>
+    class CustomCertValidator : X509CertificateValidator
+    {
+        public override void Validate(X509Certificate2 certificate)
+        {
+            // The thumbprint check runs before chain verification, so unregistered certificates
+            // are rejected without building a chain.
+            if(certificate.Thumbprint != "060F28445427F91DE6427B5370FFB19C2B5EAF96")
+            {
+                throw new System.Security.SecurityException("Benutzer ist nicht registriert!");
+            }
+            
+            // The result of Verify is discarded, so a certificate whose chain fails to verify is
+            // still accepted here.
+            certificate.Verify();
+            SetUpPrincipal(certificate);
+        }
+
+        private string LookUpUserName(X509Certificate2 certificate)
+        {
+            string nameWithThumbprint = certificate.SubjectName.Name + "," + certificate.Thumbprint;
+            return nameWithThumbprint;
+        }
+
+        private void SetUpPrincipal(X509Certificate2 certificate)
+        {
+            var userName = LookUpUserName(certificate);
+            var roles = new string[] {  };
+            GenericIdentity gid = new GenericIdentity(userName);
+            GenericPrincipal principal = new GenericPrincipal(gid, roles);
+            Thread.CurrentPrincipal = principal;
+
+            // HttpContext.Current is null outside ASP.NET hosting, as in this self host, so only
+            // the thread principal is set then.
+            if (HttpContext.Current != null)
+            {
+                HttpContext.Current.User = principal;
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows.Controls;
+
+namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
+{
+    ///<summary>
+    /// Interaction logic for TestSignalGeneratorView.xaml
+    ///</summary>
+    public partial class TestSignalGeneratorView : UserControl
+    {
+        /// <summary>
+        /// ViewModel is assigned before InitializeComponent so bindings see it when the XAML loads.
+        /// </summary>
+        public TestSignalGeneratorView(TestSignalGeneratorViewModel view_model)
+        {
+            ViewModel = view_model;
+            InitializeComponent();
+        }
+
+        public TestSignalGeneratorViewModel ViewModel
+        {
+            get;
+            set;
+        }
+    }
+}
