@@ -9,7 +9,6 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
     using System.Threading;
     using Interfaces.Communicators;
     using Interfaces.Configurations;
-    using Interfaces.Models;
     using NLog;
     using Properties;
     using Splitter;
@@ -73,10 +72,10 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                 var isCompleted = false;
                 // The callback fires on every property change of the task state, so only the final
                 // states end the wait; Canceled does not and leaves the wait to the timeout.
-                BeginRead(registers, ECommunicatorRequestPriority.Medium, f =>
+                BeginRead(registers, ECommunicatorRequestPriority.Normal, f =>
                 {
-                    if (f.State == ECommunicatorRequestState.Completed ||
-                        f.State == ECommunicatorRequestState.AnsweredError)
+                    if (f.State == ECommunicatorRequestState.CompletedWithSuccess ||
+                        f.State == ECommunicatorRequestState.CompleteWithError)
                         isCompleted = true;
                 });
 
@@ -102,10 +101,10 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
             // Set from the queue thread and polled here without a lock or volatile access.
             var isCompleted = false;
 
-            // High priority, so it is queued ahead of pending Medium reads.
-            BeginWrite(registers, ECommunicatorRequestPriority.Hight, isCommand, f =>
+            // High priority, so it is queued ahead of pending Normal reads.
+            BeginWrite(registers, ECommunicatorRequestPriority.High, isCommand, f =>
             {
-                if (f.State == ECommunicatorRequestState.Completed || f.State == ECommunicatorRequestState.AnsweredError)
+                if (f.State == ECommunicatorRequestState.CompletedWithSuccess || f.State == ECommunicatorRequestState.CompleteWithError)
                     isCompleted = true;
             });
 
@@ -275,7 +274,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                         else if (isError == true)
                         {
                             task.StateInfo.ErrorMessage = errorMessage.ToString();
-                            task.StateInfo.State = ECommunicatorRequestState.AnsweredError;
+                            task.StateInfo.State = ECommunicatorRequestState.CompleteWithError;
                             logger.Error(task.StateInfo.ErrorMessage);
                             //Проверяем соединение после ошибки
                             try
@@ -292,7 +291,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                         }
                         else
                         {
-                            task.StateInfo.State = ECommunicatorRequestState.Completed;
+                            task.StateInfo.State = ECommunicatorRequestState.CompletedWithSuccess;
                         }
                     }
                 }
@@ -504,7 +503,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
         public CommunicatorRequestCallback BeginRead(IEnumerable<IRegister> registers, ECommunicatorRequestPriority priority,
             Action<CommunicatorRequestCallback> readCallbackAction = null)
         {
-            var feedBack = new CommunicatorRequestCallback(ECommunicatorRequestType.Read);
+            var feedBack = new CommunicatorRequestCallback(ECommunicatorRequestType.OnRead);
             //Двойной лямбда метод. Для того, чтобы получать NotifyPropertyChange та пользователь подписался на событие при создании запроса на запись
             if (readCallbackAction != null)
                 feedBack.PropertyChanged += (s, e) => readCallbackAction(feedBack);
@@ -517,7 +516,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                 lock (connectionLocker)
                     logger.Error(Resources.BeginReadError);
 
-                feedBack.State = ECommunicatorRequestState.AnsweredError;
+                feedBack.State = ECommunicatorRequestState.CompleteWithError;
                 return feedBack;
             }
 
@@ -527,9 +526,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
             var readRegisters =
                 registerList.Where(
                     register =>
-                        register.AccessMode == ERegisterAccessMode.WriteRead ||
+                        register.AccessMode == ERegisterAccessMode.ReadWrite ||
                         register.AccessMode == ERegisterAccessMode.ReadOnly).ToList();
-            var requestOperationDatas = CreateOperations(readRegisters, ECommunicatorRequestType.Read);
+            var requestOperationDatas = CreateOperations(readRegisters, ECommunicatorRequestType.OnRead);
 
             syncPriorityTaskQueue.Enqueue(new CommunicatorQueueTask(requestOperationDatas, feedBack, priority));
             // Wakes the queue thread so it does not wait out the idle period.
@@ -552,10 +551,10 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
 
             switch (requestType)
             {
-                case ECommunicatorRequestType.Write:
-                case ECommunicatorRequestType.WriteCommand:
+                case ECommunicatorRequestType.OnWrite:
+                case ECommunicatorRequestType.OnWriteCommand:
                     break;
-                case ECommunicatorRequestType.Read:
+                case ECommunicatorRequestType.OnRead:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(requestType), requestType, null);
@@ -605,13 +604,13 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                 ICommunicatorRequest request;
                 switch (requestType)
                 {
-                    case ECommunicatorRequestType.Write:
+                    case ECommunicatorRequestType.OnWrite:
                         request = GetWriteRequest(packet.Address, packet.Content, false);
                         break;
-                    case ECommunicatorRequestType.WriteCommand:
+                    case ECommunicatorRequestType.OnWriteCommand:
                         request = GetWriteRequest(packet.Address, packet.Content, true);
                         break;
-                    case ECommunicatorRequestType.Read:
+                    case ECommunicatorRequestType.OnRead:
                         request = GetReadRequest(packet.Address, packet.Size);
                         break;
                     default:
@@ -627,7 +626,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
         public CommunicatorRequestCallback BeginWrite(IEnumerable<IRegister> registers, ECommunicatorRequestPriority priority, bool isCommand = false,
             Action<CommunicatorRequestCallback> writeStateChanged = null)
         {
-            var requestType = isCommand ? ECommunicatorRequestType.WriteCommand : ECommunicatorRequestType.Write;
+            var requestType = isCommand ? ECommunicatorRequestType.OnWriteCommand : ECommunicatorRequestType.OnWrite;
 
             var feedBack = new CommunicatorRequestCallback(requestType);
 
@@ -641,7 +640,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                 lock (connectionLocker)
                     logger.Error(Resources.BeginWriteError);
 
-                feedBack.State = ECommunicatorRequestState.AnsweredError;
+                feedBack.State = ECommunicatorRequestState.CompleteWithError;
                 return feedBack;
             }
 

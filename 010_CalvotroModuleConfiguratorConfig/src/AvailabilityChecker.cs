@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Calvotro.ModuleConfigurator.Interfaces;
 
 namespace Calvotro.ModuleConfigurator.ConfigurationFirmwareVersionsComparer
@@ -12,10 +13,8 @@ namespace Calvotro.ModuleConfigurator.ConfigurationFirmwareVersionsComparer
             if (string.IsNullOrEmpty(stringRules))
                 return;
 
-            // Dots become commas so a value like "1.2" parses as a decimal under a comma-separator
-            // culture. Under a dot-separator culture this turns the value into something else, so
-            // parsing is culture-dependent.
-            var ruleSets = stringRules.Replace('.', ',').Split(';');
+            // Numbers are written with a dot, as "1.2", and parsed the same under every culture.
+            var ruleSets = stringRules.Split(';');
 
             foreach (var ruleSet in ruleSets)
             {
@@ -25,13 +24,13 @@ namespace Calvotro.ModuleConfigurator.ConfigurationFirmwareVersionsComparer
                 {
                     // Replace is case-sensitive while the test uses ToLower, so "LT2" passes the
                     // test but keeps its letters and fails to parse.
-                    var ltValue = System.Convert.ToDouble(ruleSet.Replace("lt", ""));
+                    var ltValue = System.Convert.ToDouble(ruleSet.Replace("lt", ""), CultureInfo.InvariantCulture);
                     Rules.Add(new CompareRule(CompareOperator.Lt, ltValue));
                 }
 
                 if (ruleSet.ToLower().Contains("lte"))
                 {
-                    var lteValue = System.Convert.ToDouble(ruleSet.Replace("lte", ""));
+                    var lteValue = System.Convert.ToDouble(ruleSet.Replace("lte", ""), CultureInfo.InvariantCulture);
                     Rules.Add(new CompareRule(CompareOperator.Lte, lteValue));
                 }
 
@@ -39,14 +38,14 @@ namespace Calvotro.ModuleConfigurator.ConfigurationFirmwareVersionsComparer
                 if (ruleSet.ToLower().Contains("gt") && !ruleSet.ToLower().Contains("gte"))
                 {
 
-                    var gtValue = System.Convert.ToDouble(ruleSet.Replace("gt", ""));
+                    var gtValue = System.Convert.ToDouble(ruleSet.Replace("gt", ""), CultureInfo.InvariantCulture);
                     Rules.Add(new CompareRule(CompareOperator.Gt, gtValue));
                 }
 
                 if (ruleSet.ToLower().Contains("gte"))
                 {
 
-                    var gteValue = System.Convert.ToDouble(ruleSet.Replace("gte", ""));
+                    var gteValue = System.Convert.ToDouble(ruleSet.Replace("gte", ""), CultureInfo.InvariantCulture);
                     Rules.Add(new CompareRule(CompareOperator.Gte, gteValue));
                 }
             }

@@ -33,7 +33,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces
         /// <summary>
         /// Depth-first, with a group's own commands placed before those of its children.
         /// </summary>
-        public static List<IModuleCommand> GetAllCommandsFromParameterGroup(IParameterGroup group)
+        public static List<IModuleCommand> GetAllCommandsFromParameterGroup(this IParameterGroup group)
         {
             var commandList = new List<IModuleCommand>();
             FillCommandListFromParametersGroup(group, commandList);
@@ -84,7 +84,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces
                 group.ChildGroups.Any(HasParametersWithSetValue);
         }
 
-        public static List<IParameter> GetAllParametersFromParameterGroup(IParameterGroup group)
+        public static List<IParameter> GetAllParametersFromParameterGroup(this IParameterGroup group)
         {
             var parametersList = new List<IParameter>();
             FillParametersListFromParametersGroup(group, parametersList);
@@ -106,7 +106,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces
         /// null when this group does not match, and an empty list when it matches but no descendant
         /// completes the path.
         /// </summary>
-        public static List<IParameterGroup> FindParameterGroupsByTagPath(IParameterGroup group, string[] arPath, int index)
+        public static List<IParameterGroup> FindParameterGroupsByTagPath(this IParameterGroup group, string[] arPath, int index = 0)
         {
             if (index < arPath.Length && (string.IsNullOrEmpty(group.Tag) || group.Tag == arPath[index]))
             {
@@ -198,7 +198,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces
             return objectList;
         }
 
-        public static bool ParameterGroupIsContainsObjectWithTag(IParameterGroup group, string tagsPath)
+        public static bool ParameterGroupIsContainsObjectWithTag(this IParameterGroup group, string tagsPath)
         {
             var objectList = new List<object>();
             FindAllObjectsFromParametersGroupByTag(group, objectList, tagsPath);
@@ -225,7 +225,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces
         /// Tags are compared case-insensitively through ToUpper. More than one match throws, and no
         /// match returns null.
         /// </summary>
-        public static IParameter FindParameterByTagAndAddress(IParameterGroup parameterGroup, string parameterTag, int parameterAddress)
+        public static IParameter FindParameterByTagAndAddress(this IParameterGroup parameterGroup, string parameterTag, int parameterAddress)
         {
             List<IParameter> parameters = ModelExtensions.GetAllParametersFromParameterGroup(parameterGroup).FindAll((IParameter x) => x.Tag.ToUpper() == parameterTag.ToUpper() && x.Register.Address == parameterAddress);
             if (parameters.Count > 1)
@@ -245,7 +245,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces
         /// The key is built with GetTagAndAddressStringFromParameter and compared ignoring case. A
         /// duplicate key throws InvalidOperationException.
         /// </summary>
-        public static IParameter FindParameterByTagAndAddress(IParameterGroup parameterGroup, string parameterTagAndAddressHex)
+        public static IParameter FindParameterByTagAndAddress(this IParameterGroup parameterGroup, string parameterTagAndAddressHex)
         {
             List<IParameter> parameters = ModelExtensions.GetAllParametersFromParameterGroup(parameterGroup).FindAll((IParameter x) => string.Equals(GetTagAndAddressStringFromParameter(x), parameterTagAndAddressHex, StringComparison.InvariantCultureIgnoreCase));
             if (parameters.Count > 1)
@@ -260,14 +260,14 @@ namespace Calvotro.ModuleConfigurator.Interfaces
         /// The address is written as uppercase hex padded to 4 digits, so tag "T" at address 26
         /// gives "T001A".
         /// </summary>
-        public static string GetTagAndAddressStringFromParameter(IParameter parameter) => parameter.Tag + parameter.Register.Address.ToString("x2").PadLeft(4, '0').ToUpper();
+        public static string GetTagAndAddressStringFromParameter(this IParameter parameter) => parameter.Tag + parameter.Register.Address.ToString("x2").PadLeft(4, '0').ToUpper();
 
         /// <summary>
         /// A group is shown as a table only when its GUI plugin is "table" (any case), it has no
         /// direct parameters, and it has leaf child groups that all share the first child's
         /// parameter layout.
         /// </summary>
-        public static bool IsEnableTable(IParameterGroup parameterGroup)
+        public static bool IsEnableTable(this IParameterGroup parameterGroup)
         {
             if (parameterGroup.GuiPluginName == null || parameterGroup.GuiPluginName.ToLower() != "table")
                 return false;

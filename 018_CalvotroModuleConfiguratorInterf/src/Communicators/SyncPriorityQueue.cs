@@ -88,7 +88,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces.Communicators
             {
                 // compare the current element with the one which needs to be inserted
                 T x = this.mElement;
-                return x.CompareTo(element) < 0;
+                return x.CompareTo(element) > 0;
             }
         }
     }
