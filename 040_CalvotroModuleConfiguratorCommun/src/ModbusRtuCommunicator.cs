@@ -21,7 +21,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
         /// </summary>
         private readonly Logger logger = LogManager.GetCurrentClassLogger();
 
-        public override sealed int MaxReadWriteByteLength { get; set; } = 256;
+        public override sealed int MaxReadWriteByteLength { get; set; } = 240;
 
         /// <summary>
         /// Address of module to communicate with
@@ -108,13 +108,13 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
             if (response == null || request == null)
             {
                requestResult.ErrorMessage = Resources.RequestOrResponseIsEmpty;
-               requestResult.State = ParseResult.EParseResultState.Unknown;
+               requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
             }
             else
             if (response.Length < 5)
             {
                 requestResult.ErrorMessage = Resources.ResponseLengthError;
-                requestResult.State = ParseResult.EParseResultState.Unknown;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
             }
             else
             if (request[1] == response[1])
@@ -131,7 +131,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
                         requestResult.ReadData = new byte[response.Length - 5]; //MODBUS Reading has Low/High byte inverted
                         // Each register word arrives high byte first, so every pair is swapped on
                         // copy. An odd payload length throws here on i + 1, and the catch below
-                        // turns that into Unknown.
+                        // turns that into a failed, repeated request.
                         for (int i = 0; i < requestResult.ReadData.Length; i += 2)
                         {
                             requestResult.ReadData[i] = response[i + 4];
@@ -142,17 +142,17 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
                 catch(Exception ex)
                 {
                     logger.Error(ex.Message);
-                    requestResult.State = ParseResult.EParseResultState.Unknown;
+                    requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                     return;
                 }
                 // Reached only when the copy above did not throw. The catch returns early so that
                 // Success is never set after a failure.
-                requestResult.State = ParseResult.EParseResultState.Success;
+                requestResult.State = ParseResult.EParseResultState.IsSuccess;
             }
             else
             {
                 requestResult.ErrorMessage = GetErrorMessageByResponse(request, response);
-                requestResult.State = ParseResult.EParseResultState.Unknown;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
             }
         }
 
@@ -204,9 +204,8 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
             var moduleAddress = modbusRtuRequest.Data[0];
             var rawAddressBytes = new byte[2];
             Array.Copy(modbusRtuRequest.Data, 2, rawAddressBytes, 0, 2);
-            // BitConverter reads in machine order (little-endian on Windows) while Modbus puts the
-            // address high byte first, so the register number read here has its two bytes swapped.
-            var address = BitConverter.ToUInt16(rawAddressBytes, 0);
+            // Modbus puts the address high byte first.
+            var address = (ushort)((rawAddressBytes[0] << 8) | rawAddressBytes[1]);
             if (userData.Length % 2 > 0)
             {
                 //calc address

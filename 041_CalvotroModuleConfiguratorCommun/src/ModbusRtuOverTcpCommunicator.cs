@@ -26,7 +26,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRtuOverTcpCommunicator
             // standard Modbus TCP port; the last two arguments are passed as 5000 each.
             PortController = new TcpPortController("127.0.0.1", 502, 5000, 5000);
             // This is the per-transaction limit on data bytes, set once here.
-            MaxReadWriteByteLength = 256;
+            MaxReadWriteByteLength = 240;
         }
 
         /// <summary>
@@ -80,8 +80,11 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRtuOverTcpCommunicator
             PortController.InitOrReconnect();
             if (!PortController.IsConnected)
                 throw new InvalidOperationException(Resources.ErrorWhenConnectingToComPort);
-            // Only the module address is logged, because no traffic has been exchanged at this
-            // point.
+            logger.Debug(Resources.TestModuleConnection);
+            // The socket alone does not prove a module is there; the link test confirms that one
+            // answers at ModuleAddress.
+            if (!ExecuteRequestWithRepeat(ModbusRtuRequests.GetTestConnectionRequest(ModuleAddress)).IsSuccess)
+                throw new InvalidOperationException(Resources.TestModuleConnectionError);
             logger.Info(string.Format("{0} {1}. ", Resources.ConnectedTo, ModuleAddress));
         }
 
@@ -128,14 +131,14 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRtuOverTcpCommunicator
             if (response == null || request == null)
             {
                 requestResult.ErrorMessage = Resources.RequestOrResponseIsEmpty;
-                requestResult.State = ParseResult.EParseResultState.Error;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                 return;
             }
             // Минимальная длина ответа 5 байт.
             if (response.Length < 5)
             {
                 requestResult.ErrorMessage = Resources.ResponseLengthError;
-                requestResult.State = ParseResult.EParseResultState.Error;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                 return;
             }
 
@@ -170,16 +173,16 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRtuOverTcpCommunicator
                 {
                     // The error message is left unset here, so callers see only the Error state.
                     logger.Error(ex.Message);
-                    requestResult.State = ParseResult.EParseResultState.Error;
+                    requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                     return;
                 }
                 // Формирование положительного результата.
-                requestResult.State = ParseResult.EParseResultState.Ok;
+                requestResult.State = ParseResult.EParseResultState.IsSuccess;
             }
             else
             {
                 requestResult.ErrorMessage = GetErrorMessageByResponse(request, response);
-                requestResult.State = ParseResult.EParseResultState.Error;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
             }
         }
 

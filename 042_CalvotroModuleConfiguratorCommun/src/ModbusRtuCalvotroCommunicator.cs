@@ -14,7 +14,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
         /// <summary>
         /// Default byte limit per read or write request.
         /// </summary>
-        private const int ReadWriteMaxLength = 256;
+        private const int ReadWriteMaxLength = 240;
         private readonly Logger logger = LogManager.GetCurrentClassLogger();
         private readonly SerialPortController serialPortController =
             new SerialPortController("COM1", 19200, 500, 500);
@@ -90,7 +90,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
             if (response == null || request == null)
             {
                 requestResult.ErrorMessage = Resources.RequestOrResponseIsEmpty;
-                requestResult.State = ParseResult.EParseResultState.Error;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
 
                 return;
             }
@@ -99,7 +99,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
             if (response.Length < 5)
             {
                 requestResult.ErrorMessage = Resources.ResponseLengthError;
-                requestResult.State = ParseResult.EParseResultState.Error;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
 
                 return;
             }
@@ -107,7 +107,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
             if (!Crc16.Crc16IsValid(response))
             {
                 requestResult.ErrorMessage = Resources.Crc16NotCorrect;
-                requestResult.State = ParseResult.EParseResultState.Error;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
 
                 return;
             }
@@ -129,16 +129,16 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
                 catch (Exception ex)
                 {
                     this.logger.Error(ex.Message);
-                    requestResult.State = ParseResult.EParseResultState.Error;
+                    requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                 }
 
                 // This runs after the catch, so Ok overwrites the Error set there.
-                requestResult.State = ParseResult.EParseResultState.Ok;
+                requestResult.State = ParseResult.EParseResultState.IsSuccess;
             }
             else
             {
                 requestResult.ErrorMessage = GetErrorMessageByResponse(request, response);
-                requestResult.State = ParseResult.EParseResultState.Error;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
             }
         }
 

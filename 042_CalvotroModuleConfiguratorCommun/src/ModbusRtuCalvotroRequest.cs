@@ -26,14 +26,13 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
         /// </summary>
         public override bool IsResponseError(byte[] response)
         {
-            if (response.Length == 0)
+            if (response.Length < 2)
             {
                 return false;
             }
 
-            // Tests the high bit of the first byte passed in, the flag that marks an exception
-            // function code.
-            return ((response[0] >> 7) & 1) == 1;
+            // Tests the high bit of the function code, the flag that marks an exception reply.
+            return ((response[1] >> 7) & 1) == 1;
         }
     }
 }
