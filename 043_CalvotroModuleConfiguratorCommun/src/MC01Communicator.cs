@@ -29,10 +29,19 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
         /// and in each read or write request built afterwards.
         /// </summary>
         public MC01Communicator(EMC01Mode protocol, byte busAddress)
+            : this(protocol, busAddress, new SerialPortDataProvider())
+        {
+        }
+
+        /// <summary>
+        /// Talks to the adapter through the given provider, e.g. the module emulator
+        /// MC01FakeDataProvider instead of the serial port.
+        /// </summary>
+        public MC01Communicator(EMC01Mode protocol, byte busAddress, ICommunicatorDataProvider dataProvider)
         {
             this.Protocol = protocol;
             this.BusAddress = busAddress;
-            dataProvider = new SerialPortDataProvider();
+            this.dataProvider = dataProvider;
             MaxReadWriteByteLength = 64;
             MaxReadWriteByteLength = 64;
         }
@@ -76,9 +85,11 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
 
         #region Overrides
 
+        public const string NameCommunicator = "MC01Communicator";
+
         public override string Name
         {
-            get { return "MC01Communicator"; }
+            get { return NameCommunicator; }
         }
 
         public sealed override int MaxReadWriteByteLength { get; set; }
@@ -160,7 +171,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
 
         /// <summary>
         /// A reply counts as a success when its first byte equals the request's command byte. Any
-        /// other first byte is read as an adapter error report, whose code sits at response[2].
+        /// other first byte is read as an adapter error report, whose code sits at response[1].
         /// </summary>
         [Localizable(true)]
         protected override void ParseResponseData(byte[] response, byte[] request, ParseResult requestResult)
@@ -168,21 +179,21 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
             if (response == null || request == null)
             {
                 requestResult.ErrorMessage = string.Empty;
-                requestResult.State = ParseResult.EParseResultState.BusError;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                 return;
             }
             // Fewer than three bytes cannot hold the command byte, the error code read at
-            // response[2] and a CRC, so such a reply is treated as no answer.
+            // response[1] and a CRC, so such a reply is treated as no answer.
             if (response.Length < 3)
             {
                 requestResult.ErrorMessage = Resources.Mc01IsNotConnected;
-                requestResult.State = ParseResult.EParseResultState.BusError;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                 return;
             }
             if (!Crc8Calculator.CheckCrc8(response))
             {
                 requestResult.ErrorMessage = Resources.Crc8NotCorrect;
-                requestResult.State = ParseResult.EParseResultState.BusError;
+                requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                 return;
             }
             // For read replies the header length depends on the protocol: I2C1 has 4 header bytes
@@ -190,7 +201,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
             // 10-byte I2C1 reply gives 5 data bytes, starting at index 4.
             if (request[0] == response[0])
             {
-                if (response[0] == (byte)EMC01CommandCode.Read)
+                if (response[0] == (byte)EMC01RequestCode.Read)
                 {
                     try
                     {
@@ -208,15 +219,15 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
                     catch (Exception ex)
                     {
                         logger.Error(ex.Message);
-                        requestResult.State = ParseResult.EParseResultState.BusError;
+                        requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
                         return;
                     }
                 }
-                requestResult.State = ParseResult.EParseResultState.Success;
+                requestResult.State = ParseResult.EParseResultState.IsSuccess;
                 return;
             }
             requestResult.ErrorMessage = GetErrorMessageByResponse(request, response);
-            requestResult.State = ParseResult.EParseResultState.BusError;
+            requestResult.State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat;
         }
 
         protected override byte[] ExecuteSimpleRequest(ICommunicatorRequest request)
@@ -245,8 +256,8 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
         /// <summary>
         /// Parses text of the form "Protocol=I2C2;BusAddress=16;RequestTimeout=500". Key case is
         /// ignored, unknown keys are skipped, and keys that are absent leave their out value null.
-        /// BusAddress is decimal here. An entry without '=' throws IndexOutOfRangeException, and a
-        /// bad value throws from the parse call.
+        /// BusAddress is decimal here. Empty entries (a trailing ';') are skipped; an entry without
+        /// '=' throws IndexOutOfRangeException, and a bad value throws from the parse call.
         /// </summary>
         public static void InitializeModuleSettingsFromString(string settings, out EMC01Mode? protocol, out byte? bussAddress, out int? requestTimeout)
         {
@@ -256,6 +267,8 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
             requestTimeout = null;
             foreach (var setting in splittedSettings)
             {
+                if (string.IsNullOrEmpty(setting))
+                    continue;
                 var settingName = setting.Split('=')[0];
                 var settingValue = setting.Split('=')[1];
                 switch (settingName.ToUpper())
@@ -280,16 +293,16 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
             sb.Append(Resources.ErrorMessageWhenRequesting);
             switch (request[0])
             {
-                case (byte) EMC01CommandCode.ServiceComand:
+                case (byte) EMC01RequestCode.Service:
                     sb.Append(Resources.ErrorMessageServiceCommand);
                     break;
-                case (byte) EMC01CommandCode.Echo:
+                case (byte) EMC01RequestCode.TestConnection:
                     sb.Append(Resources.ErrorMessageConnectionTest);
                     break;
-                case (byte)EMC01CommandCode.Write:
+                case (byte)EMC01RequestCode.Write:
                     sb.Append(Resources.ErrorMessageWriting);
                     break;
-                case (byte) EMC01CommandCode.Read:
+                case (byte) EMC01RequestCode.Read:
                     sb.Append(Resources.ErrorMessageReading);
                     break;
                 default:
@@ -297,7 +310,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
                     break;
             }
             sb.Append(Resources.ErrorMessageAccured);
-            sb.Append(GetMessageByErrorCode(response[2]));
+            sb.Append(GetMessageByErrorCode(response[1]));
             sb.Append($"{Resources.ModuleAddress}: {request[1]}.");
             return sb.ToString();
         }
@@ -306,19 +319,19 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
         {
             switch (errorCode)
             {
-                case (byte)EMC01ErrorCode.CrcMismatch:
+                case (byte)EMC01AnswerErrorCode.Crc:
                     return "CRC. ";
-                case (byte)EMC01ErrorCode.WrongCommandCode:
+                case (byte)EMC01AnswerErrorCode.CommandCode:
                     return "COMMAND CODE. ";
-                case (byte)EMC01ErrorCode.TooLongPackage:
+                case (byte)EMC01AnswerErrorCode.Length:
                     return "LENGTH. ";
-                case (byte)EMC01ErrorCode.WrongArgument:
+                case (byte)EMC01AnswerErrorCode.CommandArgument:
                     return "COMMAND ARGUMENT. ";
-                case (byte)EMC01ErrorCode.NotCarryOut:
+                case (byte)EMC01AnswerErrorCode.CommandNotCarryOut:
                     return ". COMMAND NOT CARRY OUT. ";
-                case (byte)EMC01ErrorCode.UnknownMode:
+                case (byte)EMC01AnswerErrorCode.UnknownMode:
                     return ". UNKNOWN MODE. ";
-                case (byte)EMC01ErrorCode.NoModuleAcknowledge:
+                case (byte)EMC01AnswerErrorCode.NoModuleAcknowledge:
                     return "NO MODULE ACKNOWLEDGE. ";
                 default:
                     return "(UNKNOWN). ";

@@ -126,8 +126,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
         public override void UpdateView()
         {
             RaisePropertyChanged("SelectedComPortName");
-            RaisePropertyChanged("SelectedBusAddress");
-            RaisePropertyChanged("SelectedProtocol");
+            // Through the setters, so the view shows what the settings wrote into the communicator.
+            SelectedBusAddress = $"0x{communicator.BusAddress:X2}";
+            SelectedProtocol = communicator.Protocol;
         }
 
         public override string Title

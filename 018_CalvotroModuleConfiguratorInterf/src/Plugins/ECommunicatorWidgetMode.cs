@@ -3,6 +3,8 @@ namespace Calvotro.ModuleConfigurator.Interfaces.Plugins
     public enum ECommunicatorWidgetMode
     {
         Normal, 
-        Debug
+        Debug,
+        Connect,
+        Disconnect
     }
 }

@@ -7,6 +7,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.Enums
     {
         I2C1 = 0x00,
         I2C2 = 0x01,
-        SPI = 0x02
+        SPI = 0x02,
+        Modbus = 0x03
     }
 }

@@ -117,8 +117,8 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
         }
 
         /// <summary>
-        /// Emulates a memory write to the connected module and answers with the echoed header and a
-        /// zero status byte.
+        /// Emulates a memory write to the connected module and answers with the echoed header, the
+        /// Ok status and a zero byte.
         /// </summary>
         private byte[] GetWriteCommandResponse(byte[] request)
         {
@@ -177,9 +177,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
 
             if (writeAddress.Length == 1)
             {
-                return new byte[] { (byte)EMC01RequestCode.Write, moduleAddress, writeAddress[0], writeDataLength, 0 };
+                return new byte[] { (byte)EMC01RequestCode.Write, moduleAddress, writeAddress[0], writeDataLength, (byte)EMC01AnswerErrorCode.Ok, 0 };
             }
-            return new byte[] { (byte)EMC01RequestCode.Write, moduleAddress, writeAddress[0], writeAddress[1], writeDataLength, 0 };
+            return new byte[] { (byte)EMC01RequestCode.Write, moduleAddress, request[2], request[3], writeDataLength, (byte)EMC01AnswerErrorCode.Ok, 0 };
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
             if (ConnectedModule == null) return GenerateErrorResponse(request, EMC01AnswerErrorCode.NoModuleAcknowledge);
             if (request[1] == ConnectedModule.BusAddress)
             {
-                return new[] { (byte)EMC01RequestCode.TestConnection, ConnectedModule.BusAddress, (byte)EMC01AnswerErrorCode.Ok };
+                return new[] { (byte)EMC01RequestCode.TestConnection, ConnectedModule.BusAddress };
             }
             return GenerateErrorResponse(request, EMC01AnswerErrorCode.NoModuleAcknowledge);
         }
@@ -300,7 +300,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
                     {
                         mode = 3;
                     }
-                    return new[] { (byte)EMC01RequestCode.Service, (byte)EMC01OperationCode.ReadVersion, mode };
+                    return new[] { (byte)EMC01RequestCode.Service, (byte)EMC01OperationCode.ReadMode, mode };
             }
             // Unknown operation codes get a CommandArgument error.
             return GenerateErrorResponse(request, EMC01AnswerErrorCode.CommandArgument);
