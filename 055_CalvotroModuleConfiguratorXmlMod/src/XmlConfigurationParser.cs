@@ -1007,7 +1007,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                 // The element right after Code must hold a boolean. It is read as the alarm lock
                 // flag without checking its name.
                 bool needAlarmLock = reader.ReadElementContentAsBoolean();
-                XmlRegister commandRegister = new XmlRegister(commandAddress, (int)commandSize, ERegisterAccessMode.Write);
+                XmlRegister commandRegister = new XmlRegister(commandAddress, (int)commandSize, ERegisterAccessMode.WriteOnly);
                 XmlModuleCommand moduleCommand = new XmlModuleCommand
                 {
                     Name = commandName,

@@ -232,6 +232,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                                         CommunicatorName = "ModbusRtuCalvotroCommunicator",
                                         Settings = modbusCalvotroCommunicatorSettings
                                     });
+                                    // The module info carries them too, as a listed info does.
+                                    configurationResult.InternalModuleInfo.InternalCommunications.AddRange(configurationResult.InternalCommunications.Cast<XmlCommunicationInfo>());
                                     break;
                                 case "Version":
 
@@ -330,7 +332,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
 
                 // Runs after splitting so the generated tags like "Tag_1_8" become part of the
                 // paths.
-                SetPathForAllObjectsParametersGroup(configurationResult.InternalParameterGroup, configurationResult.InternalParameterGroup.Tag);
+                SetPathForAllObjectsParametersGroup(configurationResult.InternalParameterGroup, null);
 
                 CountCharacters(configurationResult.InternalParameterGroup);
 
@@ -339,7 +341,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
             catch (Exception ex)
             {
                 logger.Error(ex, "Error purse xml configuration. " + ex.Message);
-                visualController.ShowMessageBox(ex.Message, MessageBoxButton.OK, MessageBoxIcon.Error, null);
+                // Without a visual controller (no desktop) the error is only logged.
+                if (visualController != null)
+                    ShowErrorMessage(ex.Message);
             }
 
             // Only the unknown-tag case is nulled here; other failures fall through with the
@@ -504,7 +508,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                             isIncluded = true;
                         // The signature is checked for every file during listing, so the cost
                         // grows with the number of files.
-                        xmlModuleConfigurationInfos.Add(new XmlModuleConfigurationInfo(moduleModel, description, icon, path, version, XmlSignChecker.CheckXmlSign(Properties.Resources.PublicKey, path), equipmentName, isIncludedXml: isIncluded)
+                        xmlModuleConfigurationInfos.Add(new XmlModuleConfigurationInfo(moduleModel, description, icon, path, version, XmlSignChecker.CheckXmlSign(Properties.Resources.PublicKey, path), equipmentName, isDevXml: isIncluded)
                         { InternalCommunications = internalCommunications });
                         k++;
                     }
@@ -612,8 +616,17 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
         {
             // Messages that contain "Signature" are ignored, so the embedded signature element
             // does not count as a schema error.
-            if (!e.Message.Contains("Signature"))
-                visualController.ShowMessageBox(e.Message, MessageBoxButton.OK, MessageBoxIcon.Error, _ => { });
+            if (!e.Message.Contains("Signature") && visualController != null)
+                ShowErrorMessage(e.Message);
+        }
+
+        /// <summary>
+        /// Kept apart from its callers: the message box names WPF types, which a runtime without WPF
+        /// cannot load, so only this method fails there and its callers still run.
+        /// </summary>
+        private void ShowErrorMessage(string message)
+        {
+            visualController.ShowMessageBox(message, MessageBoxButton.OK, MessageBoxIcon.Error, _ => { });
         }
 
         /// <summary>
@@ -656,9 +669,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
         {
             // Shown as a combobox when this is set explicitly, or by default when there are more
             // than 32 child groups.
-            return (parameterGroup.SplitColumnsView == ESplitColumnsView.AsCombobox ||
+            return (parameterGroup.SplitColumnsView == ESplitColumnsView.AsComboBox ||
 
-                   (parameterGroup.SplitColumnsView == ESplitColumnsView.Default && parameterGroup.ChildGroups.Count() > BuildTableAsNodesMaxGroupsLength));
+                   (parameterGroup.SplitColumnsView == ESplitColumnsView.Auto && parameterGroup.ChildGroups.Count() > BuildTableAsNodesMaxGroupsLength));
         }
 
         /// <summary>

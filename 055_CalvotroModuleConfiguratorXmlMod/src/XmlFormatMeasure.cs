@@ -45,13 +45,13 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
         {
             if (MinValue != null && dValue < Math.Round(MinValue.Value, 7))
             {
-                return EValueAdmission.OutOfLowerBounds;
+                return EValueAdmission.Less;
             }
             if (MaxValue != null && dValue > Math.Round(MaxValue.Value, 7))
             {
-                return EValueAdmission.OutOfUpperBounds;
+                return EValueAdmission.Greater;
             }
-            return EValueAdmission.Admissible;
+            return EValueAdmission.Normal;
         }
 
         public string GetStringValue(double dValue)

@@ -97,6 +97,19 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
             };
         }
 
+        /// <summary>
+        /// A copy for a layout narrowed to one firmware version: it keeps the register, so values
+        /// read from the module reach both, and takes its own data type.
+        /// </summary>
+        internal XmlParameter CopyWithDataType(IDataType dataType)
+        {
+            var copy = (XmlParameter)MemberwiseClone();
+            copy.ModuleValueOrCurrentValueChanged = null;
+            copy.DataType = dataType;
+            copy.Register = Register;
+            return copy;
+        }
+
         public bool IsPrivateWriteAccess { get; set; }
 
         public event EventHandler<ValueChangedEventArgs> ModuleValueOrCurrentValueChanged;

@@ -51,12 +51,12 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             {
                 case EBaseType.Float:
                     break;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     var arUInt16 = new ushort[Count];
-                    Array.ConstrainedCopy(arTemp, nStartIndex, arUInt16, 0, Count);
+                    Buffer.BlockCopy(arTemp, nStartIndex, arUInt16, 0, Count * sizeof(ushort));
                     oValue = arUInt16;
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     var arByte = new byte[Count];
                     Array.ConstrainedCopy(arTemp, nStartIndex, arByte, 0, Count);
                     oValue = arByte;
@@ -73,10 +73,10 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     nStrLength--;
                     oValue = Encoding.GetEncoding(1251).GetString(arTemp, nStartIndex, nStrLength);
                     break;
-                case EBaseType.UInt32:
-                case EBaseType.Int32:
-                case EBaseType.Int16:
-                case EBaseType.HexUInt8:
+                case EBaseType.Ulong:
+                case EBaseType.Long:
+                case EBaseType.Short:
+                case EBaseType.Byte64:
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -97,12 +97,12 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                 {
                     case EBaseType.Float:
                         break;
-                    case EBaseType.UInt16:
+                    case EBaseType.Ushort:
                         var arUInt16 = new ushort[Count];
-                        Array.ConstrainedCopy(arData, nStartIndex, arUInt16, 0, Count);
+                        Buffer.BlockCopy(arData, nStartIndex, arUInt16, 0, Count * sizeof(ushort));
                         oValue = arUInt16;
                         break;
-                    case EBaseType.UInt8:
+                    case EBaseType.Byte:
                         var arByte = new byte[Count];
                         Array.ConstrainedCopy(arData, nStartIndex, arByte, 0, Count);
                         oValue = arByte;
@@ -122,10 +122,10 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         // nLength characters.
                         oValue = Encoding.GetEncoding(1251).GetString(arData, nStartIndex, nLength);
                         break;
-                    case EBaseType.UInt32:
-                    case EBaseType.Int32:
-                    case EBaseType.Int16:
-                    case EBaseType.HexUInt8:
+                    case EBaseType.Ulong:
+                    case EBaseType.Long:
+                    case EBaseType.Short:
+                    case EBaseType.Byte64:
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
@@ -147,14 +147,14 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             {
                 case EBaseType.Float:
                     break;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     var arUInt16 = oValue as ushort[];
                     if (arUInt16 != null)
-                        Array.ConstrainedCopy(arUInt16, 0, arData, nDestinationIndex, Count);
+                        Buffer.BlockCopy(arUInt16, 0, arData, nDestinationIndex, Count * sizeof(ushort));
                     else
                         throw new ArgumentException();
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     var ar = oValue as byte[];
                     if (ar != null)
                         Array.ConstrainedCopy(ar, 0, arData, nDestinationIndex, Count);
@@ -175,10 +175,10 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     else
                         throw new ArgumentException();
                     break;
-                case EBaseType.UInt32:
-                case EBaseType.Int32:
-                case EBaseType.Int16:
-                case EBaseType.HexUInt8:
+                case EBaseType.Ulong:
+                case EBaseType.Long:
+                case EBaseType.Short:
+                case EBaseType.Byte64:
                 default:
                     break;
             }
@@ -200,7 +200,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             {
                 case EBaseType.Float:
                     throw new ArgumentException();
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     var uis = oValue as ushort[];
                     if (uis != null)
                     {
@@ -215,7 +215,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     else
                         throw new ArgumentException();
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     var arBytes = oValue as byte[];
                     if (arBytes != null)
                     {
@@ -235,10 +235,10 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     // formatMeasure is ignored.
                     strValue = oValue.ToString();
                     break;
-                case EBaseType.UInt32:
-                case EBaseType.Int32:
-                case EBaseType.Int16:
-                case EBaseType.HexUInt8:
+                case EBaseType.Ulong:
+                case EBaseType.Long:
+                case EBaseType.Short:
+                case EBaseType.Byte64:
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -263,9 +263,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             {
                 case EBaseType.Float:
                     break;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     if (string.IsNullOrEmpty(strValue))
                         return false;
                     // Tokens are split on single spaces. Double spaces produce an empty token, and
@@ -288,10 +288,10 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     resultParse = strValue.Length <= Count;
                     oValue = strValue.Substring(0, Math.Min(strValue.Length, Count));
                     break;
-                case EBaseType.UInt32:
-                case EBaseType.Int32:
-                case EBaseType.Int16:
-                case EBaseType.HexUInt8:
+                case EBaseType.Ulong:
+                case EBaseType.Long:
+                case EBaseType.Short:
+                case EBaseType.Byte64:
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -315,9 +315,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             {
                 case EBaseType.Float:
                     break;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     // Unlike TryParse, the input is not trimmed, so a trailing space yields an
                     // empty token that is not parsed when it falls beyond Count.
                     var bytesStrValues = strValue.Split(' ');
@@ -334,14 +334,19 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     // not reported as a failure.
                     oValue = strValue.Substring(0, Math.Min(strValue.Length, Count));
                     break;
-                case EBaseType.UInt32:
-                case EBaseType.Int32:
-                case EBaseType.Int16:
-                case EBaseType.HexUInt8:
+                case EBaseType.Ulong:
+                case EBaseType.Long:
+                case EBaseType.Short:
+                case EBaseType.Byte64:
                 default:
                     throw new ArgumentOutOfRangeException();
             }
             return oValue;
+        }
+
+        public override object Clone()
+        {
+            return new ArrayDataType(BaseType, Count, CellTypeName);
         }
     }
 }

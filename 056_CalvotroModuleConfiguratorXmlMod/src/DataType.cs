@@ -43,19 +43,19 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             switch (BaseType)
             {
                 case EBaseType.Float:
-                case EBaseType.UInt32:
-                case EBaseType.Int32:
+                case EBaseType.Ulong:
+                case EBaseType.Long:
                     byteLength = 4;
                     break;
-                case EBaseType.UInt16:
-                case EBaseType.Int16:
+                case EBaseType.Ushort:
+                case EBaseType.Short:
                     byteLength = 2;
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                 case EBaseType.Char:
                     byteLength = 1;
                     break;
-                case EBaseType.HexUInt8:
+                case EBaseType.Byte64:
                     // A HexUInt8 cell occupies this many bytes, although FetchValue and
                     // CommitValue touch only its first byte.
                     byteLength = 64;
@@ -72,21 +72,21 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             {
                 case EBaseType.Float:
                     return TypeCode.Single;
-                case EBaseType.UInt32:
+                case EBaseType.Ulong:
                     return TypeCode.UInt32;
-                case EBaseType.Int32:
+                case EBaseType.Long:
                     return TypeCode.Int32;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     return TypeCode.UInt16;
-                case EBaseType.Int16:
+                case EBaseType.Short:
                     return TypeCode.Int16;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     return TypeCode.Byte;
                 // Char is stored as a single byte, so it reports Byte rather than Char.
                 // GetBaseType and GetMinValue follow the same mapping.
                 case EBaseType.Char:
                     return TypeCode.Byte;
-                case EBaseType.HexUInt8:
+                case EBaseType.Byte64:
                     return TypeCode.Byte;
                 // Unknown base types yield TypeCode.Empty instead of throwing. GetBaseType and
                 // GetMinValue yield null in that case.
@@ -101,19 +101,19 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             {
                 case EBaseType.Float:
                     return typeof(float);
-                case EBaseType.UInt32:
+                case EBaseType.Ulong:
                     return typeof(uint);
-                case EBaseType.Int32:
+                case EBaseType.Long:
                     return typeof(int);
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     return typeof(ushort);
-                case EBaseType.Int16:
+                case EBaseType.Short:
                     return typeof(short);
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     return typeof(byte);
                 case EBaseType.Char:
                     return typeof(byte);
-                case EBaseType.HexUInt8:
+                case EBaseType.Byte64:
                     return typeof(byte);
                 default:
                     return null;
@@ -126,19 +126,19 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             {
                 case EBaseType.Float:
                     return float.MinValue;
-                case EBaseType.UInt32:
+                case EBaseType.Ulong:
                     return (uint) 0;
-                case EBaseType.Int32:
+                case EBaseType.Long:
                     return int.MinValue;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     return (ushort) 0;
-                case EBaseType.Int16:
+                case EBaseType.Short:
                     return (short) -32768;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     return (byte) 0;
                 case EBaseType.Char:
                     return (byte) 0;
-                case EBaseType.HexUInt8:
+                case EBaseType.Byte64:
                     return (byte) 0;
                 default:
                     return null;
@@ -160,25 +160,25 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                 case EBaseType.Float:
                     value = BitConverter.ToSingle(byteData, startIndex);
                     break;
-                case EBaseType.UInt32:
+                case EBaseType.Ulong:
                     value = BitConverter.ToUInt32(byteData, startIndex);
                     break;
-                case EBaseType.Int32:
+                case EBaseType.Long:
                     value = BitConverter.ToInt32(byteData, startIndex);
                     break;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     value = BitConverter.ToUInt16(byteData, startIndex);
                     break;
-                case EBaseType.Int16:
+                case EBaseType.Short:
                     value = BitConverter.ToInt16(byteData, startIndex);
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     value = byteData[startIndex];
                     break;
                 case EBaseType.Char:
                     value = Encoding.GetEncoding(1251).GetChars(byteData, startIndex, 1)[0];
                     break;
-                case EBaseType.HexUInt8:
+                case EBaseType.Byte64:
                     value = byteData[startIndex];
                     break;
             }
@@ -198,26 +198,26 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     // byte order the host runs with.
                     value = BitConverter.ToSingle(data, startIndex);
                     break;
-                case EBaseType.UInt32:
+                case EBaseType.Ulong:
                     value = BitConverter.ToUInt32(data, startIndex);
                     break;
-                case EBaseType.Int32:
+                case EBaseType.Long:
                     value = BitConverter.ToInt32(data, startIndex);
                     break;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     value = BitConverter.ToUInt16(data, startIndex);
                     break;
-                case EBaseType.Int16:
+                case EBaseType.Short:
                     value = BitConverter.ToInt16(data, startIndex);
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     value = data[startIndex];
                     break;
                 case EBaseType.Char:
                     // Decodes exactly one byte with code page 1251 into one char.
                     value = Encoding.GetEncoding(1251).GetChars(data, startIndex, 1)[0];
                     break;
-                case EBaseType.HexUInt8:
+                case EBaseType.Byte64:
                     value = data[startIndex];
                     break;
                 default:
@@ -248,7 +248,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         Array.ConstrainedCopy(BitConverter.GetBytes(floatValue), 0, data, destinationIndex, 4);
                     }
                     break;
-                case EBaseType.UInt32:
+                case EBaseType.Ulong:
                     uint uint32Value;
                     if (value is uint)
                     {
@@ -256,7 +256,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         Array.ConstrainedCopy(BitConverter.GetBytes(uint32Value), 0, data, destinationIndex, 4);
                     }
                     break;
-                case EBaseType.Int32:
+                case EBaseType.Long:
                     int int32Value;
                     if (value is int)
                     {
@@ -264,7 +264,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         Array.ConstrainedCopy(BitConverter.GetBytes(int32Value), 0, data, destinationIndex, 4);
                     }
                     break;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     ushort uint16Value;
                     if (value is ushort)
                     {
@@ -272,7 +272,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         Array.ConstrainedCopy(BitConverter.GetBytes(uint16Value), 0, data, destinationIndex, 2);
                     }
                     break;
-                case EBaseType.Int16:
+                case EBaseType.Short:
                     short int16Value;
                     if (value is short)
                     {
@@ -280,7 +280,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         Array.ConstrainedCopy(BitConverter.GetBytes(int16Value), 0, data, destinationIndex, 2);
                     }
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     byte uint8Value;
                     if (value is byte)
                     {
@@ -299,7 +299,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                             data, destinationIndex, 1);
                     }
                     break;
-                case EBaseType.HexUInt8:
+                case EBaseType.Byte64:
                     byte hexUint8Value;
                     if (value is byte)
                     {
@@ -339,24 +339,24 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     convertedValue = Convert.ToSingle(value.ToString().Replace(',', '.'),
                         System.Globalization.CultureInfo.InvariantCulture);
                     break;
-                case EBaseType.UInt32:
+                case EBaseType.Ulong:
                     convertedValue = Convert.ToUInt32(value);
                     break;
-                case EBaseType.Int32:
+                case EBaseType.Long:
                     convertedValue = Convert.ToInt32(value);
                     break;
-                case EBaseType.UInt16:
+                case EBaseType.Ushort:
                     convertedValue = Convert.ToUInt16(value);
                     break;
-                case EBaseType.Int16:
+                case EBaseType.Short:
                     convertedValue = Convert.ToInt16(value);
                     break;
-                case EBaseType.UInt8:
+                case EBaseType.Byte:
                     convertedValue = Convert.ToByte(value);
                     break;
                 case EBaseType.Char:
                     break;
-                case EBaseType.HexUInt8:
+                case EBaseType.Byte64:
                     convertedValue = Convert.ToByte(value);
                     break;
                 default:
@@ -397,29 +397,29 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                                 out floatValue);
                             value = floatValue;
                             break;
-                        case EBaseType.UInt32:
+                        case EBaseType.Ulong:
                             uint uint32Value;
                             // Integer types parse in the current culture, with no comma
                             // replacement and no hex.
                             resultParse = uint.TryParse(stringValue, out uint32Value);
                             value = uint32Value;
                             break;
-                        case EBaseType.Int32:
+                        case EBaseType.Long:
                             int int32Value;
                             resultParse = int.TryParse(stringValue, out int32Value);
                             value = int32Value;
                             break;
-                        case EBaseType.UInt16:
+                        case EBaseType.Ushort:
                             ushort uint16Value;
                             resultParse = ushort.TryParse(stringValue, out uint16Value);
                             value = uint16Value;
                             break;
-                        case EBaseType.Int16:
+                        case EBaseType.Short:
                             short int16Value;
                             resultParse = short.TryParse(stringValue, out int16Value);
                             value = int16Value;
                             break;
-                        case EBaseType.UInt8:
+                        case EBaseType.Byte:
                             byte uint8Value;
                             resultParse = byte.TryParse(stringValue, out uint8Value);
                             value = uint8Value;
@@ -429,7 +429,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                             resultParse = char.TryParse(stringValue, out charValue);
                             value = charValue;
                             break;
-                        case EBaseType.HexUInt8:
+                        case EBaseType.Byte64:
                             byte hexUint8Value;
                             // Parsed as decimal here, even though the type is named hex.
                             resultParse = byte.TryParse(stringValue, out hexUint8Value);
@@ -448,7 +448,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         // Admissibility is checked on the displayed (scaled) value, before
                         // unscaling. value is still set even when this check fails, so callers
                         // must look at the return value.
-                        resultParse = format.IsAdmissible(convertedValue) == EValueAdmission.Valid;
+                        resultParse = format.IsAdmissible(convertedValue) == EValueAdmission.Normal;
                         convertedValue = format.UnScaleValue(convertedValue);
                         switch (BaseType)
                         {
@@ -458,26 +458,26 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                                 // OverflowException, which the catch below turns into false.
                                 value = Convert.ToSingle(convertedValue);
                                 break;
-                            case EBaseType.UInt32:
+                            case EBaseType.Ulong:
                                 value = Convert.ToUInt32(convertedValue);
                                 break;
-                            case EBaseType.Int32:
+                            case EBaseType.Long:
                                 value = Convert.ToInt32(convertedValue);
                                 break;
-                            case EBaseType.UInt16:
+                            case EBaseType.Ushort:
                                 value = Convert.ToUInt16(convertedValue);
                                 break;
-                            case EBaseType.Int16:
+                            case EBaseType.Short:
                                 value = Convert.ToInt16(convertedValue);
                                 break;
-                            case EBaseType.UInt8:
+                            case EBaseType.Byte:
                                 value = Convert.ToByte(convertedValue);
                                 break;
                             case EBaseType.Char:
                                 // A formatted value cannot become a Char. The thrown exception is
                                 // logged and reported as false.
                                 throw new InvalidCastException();
-                            case EBaseType.HexUInt8:
+                            case EBaseType.Byte64:
                                 value = Convert.ToByte(convertedValue);
                                 break;
                             default:
@@ -521,25 +521,25 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                             // accept or reject different text than TryParse.
                             oValue = float.Parse(strValue);
                             break;
-                        case EBaseType.UInt32:
+                        case EBaseType.Ulong:
                             oValue = uint.Parse(strValue);
                             break;
-                        case EBaseType.Int32:
+                        case EBaseType.Long:
                             oValue = int.Parse(strValue);
                             break;
-                        case EBaseType.UInt16:
+                        case EBaseType.Ushort:
                             oValue = ushort.Parse(strValue);
                             break;
-                        case EBaseType.Int16:
+                        case EBaseType.Short:
                             oValue = short.Parse(strValue);
                             break;
-                        case EBaseType.UInt8:
+                        case EBaseType.Byte:
                             oValue = byte.Parse(strValue);
                             break;
                         case EBaseType.Char:
                             oValue = char.Parse(strValue);
                             break;
-                        case EBaseType.HexUInt8:
+                        case EBaseType.Byte64:
                             oValue = byte.Parse(strValue);
                             break;
                         default:
@@ -551,7 +551,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     var convertedValue = double.Parse(strValue);
                     // Input that is not admissible returns null without logging, the same as a
                     // parse error.
-                    if (formatMeasure.IsAdmissible(convertedValue) == EValueAdmission.Valid)
+                    if (formatMeasure.IsAdmissible(convertedValue) == EValueAdmission.Normal)
                     {
                         convertedValue = formatMeasure.UnScaleValue(convertedValue);
                         switch (BaseType)
@@ -559,24 +559,24 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                             case EBaseType.Float:
                                 oValue = Convert.ToSingle(convertedValue);
                                 break;
-                            case EBaseType.UInt32:
+                            case EBaseType.Ulong:
                                 oValue = Convert.ToUInt32(convertedValue);
                                 break;
-                            case EBaseType.Int32:
+                            case EBaseType.Long:
                                 oValue = Convert.ToInt32(convertedValue);
                                 break;
-                            case EBaseType.UInt16:
+                            case EBaseType.Ushort:
                                 oValue = Convert.ToUInt16(convertedValue);
                                 break;
-                            case EBaseType.Int16:
+                            case EBaseType.Short:
                                 oValue = Convert.ToInt16(convertedValue);
                                 break;
-                            case EBaseType.UInt8:
+                            case EBaseType.Byte:
                                 oValue = Convert.ToByte(convertedValue);
                                 break;
                             case EBaseType.Char:
                                 throw new InvalidCastException();
-                            case EBaseType.HexUInt8:
+                            case EBaseType.Byte64:
                                 oValue = Convert.ToByte(convertedValue);
                                 break;
                             default:
@@ -595,10 +595,11 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
             return oValue;
         }
 
-        public object Clone()
+        /// <summary>
+        /// Derived types override this, so a clone keeps their items, fields or Count.
+        /// </summary>
+        public virtual object Clone()
         {
-            // Always builds a plain DataType, so cloning an ArrayDataType loses Count and array
-            // behaviour.
             return new DataType(BaseType, CellTypeName);
         }
 

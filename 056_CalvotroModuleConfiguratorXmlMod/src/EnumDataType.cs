@@ -104,9 +104,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 			object oValue = null;
 			switch (this.BaseType)
 			{
-				case EBaseType.none:
+				case EBaseType.None:
 					throw new ArgumentException();
-				case EBaseType.unsignedInt:
+				case EBaseType.Ulong:
 					int nMask = this.Mask;
 
 					uint uintValue = BitConverter.ToUInt32(arData, nStartIndex);
@@ -121,7 +121,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 						oValue = uintValue;
 					}
 					break;
-				case EBaseType.twoBytes:
+				case EBaseType.Ushort:
 					nMask = this.Mask;
 
 					ushort ushortValue = BitConverter.ToUInt16(arData, nStartIndex);
@@ -134,7 +134,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 						oValue = ushortValue;
 					}
 					break;
-				case EBaseType.singleByte:
+				case EBaseType.Byte:
 					nMask = this.Mask;
 
 					byte byteValue = arData[nStartIndex];
@@ -147,7 +147,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 						oValue = byteValue;
 					}
 					break;
-				case EBaseType.customStruct:
+				case EBaseType.CustomStruct:
 					throw new ArgumentException();
 				default:
 					throw new ArgumentException();
@@ -165,9 +165,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 			object oValue = null;
 			switch (this.BaseType)
 			{
-				case EBaseType.none:
+				case EBaseType.None:
 					throw new ArgumentException();
-				case EBaseType.unsignedInt:
+				case EBaseType.Ulong:
 					int nMask = this.Mask;
 
 					uint uintValue = BitConverter.ToUInt32(arData, nStartIndex);
@@ -181,7 +181,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 					}
 
 					break;
-				case EBaseType.twoBytes:
+				case EBaseType.Ushort:
 					nMask = this.Mask;
 
 					ushort ushortValue = BitConverter.ToUInt16(arData, nStartIndex);
@@ -195,7 +195,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 					}
 
 					break;
-				case EBaseType.singleByte:
+				case EBaseType.Byte:
 					nMask = this.Mask;
 
 					byte byteValue = arData[nStartIndex];
@@ -209,7 +209,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 					}
 
 					break;
-				case EBaseType.customStruct:
+				case EBaseType.CustomStruct:
 					throw new ArgumentException();
 				default:
 					throw new ArgumentException();
@@ -231,9 +231,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 
 			switch (this.BaseType)
 			{
-				case EBaseType.none:
+				case EBaseType.None:
 					throw new ArgumentException();
-				case EBaseType.unsignedInt:
+				case EBaseType.Ulong:
 				{
 					// The pattern match needs the exact boxed type. An int or a ulong is rejected
 					// even when its value fits.
@@ -268,7 +268,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 				}
 
 				break;
-				case EBaseType.twoBytes:
+				case EBaseType.Ushort:
 				{
 					if (oValue is ushort ushortValue)
 					{
@@ -296,7 +296,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 				}
 
 				break;
-				case EBaseType.singleByte:
+				case EBaseType.Byte:
 				{
 					if (oValue is byte byteValue)
 					{
@@ -324,7 +324,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 				}
 
 				break;
-				case EBaseType.customStruct:
+				case EBaseType.CustomStruct:
 					throw new ArgumentException();
 				default:
 					throw new ArgumentException();
@@ -346,20 +346,20 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 
 			switch (this.BaseType)
 			{
-				case EBaseType.none:
+				case EBaseType.None:
 					break;
-				case EBaseType.unsignedInt:
+				case EBaseType.Ulong:
 					// Convert accepts any convertible type here, unlike CommitValue. A value too
 					// large for the base type throws OverflowException.
 					uValue = Convert.ToUInt32(oValue);
 					break;
-				case EBaseType.twoBytes:
+				case EBaseType.Ushort:
 					uValue = Convert.ToUInt16(oValue);
 					break;
-				case EBaseType.singleByte:
+				case EBaseType.Byte:
 					uValue = Convert.ToByte(oValue);
 					break;
-				case EBaseType.customStruct:
+				case EBaseType.CustomStruct:
 					break;
 			}
 
@@ -398,20 +398,20 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 
 			switch (this.BaseType)
 			{
-				case EBaseType.none:
+				case EBaseType.None:
 					break;
-				case EBaseType.unsignedInt:
+				case EBaseType.Ulong:
 					oValue = uValue;
 					break;
-				case EBaseType.twoBytes:
+				case EBaseType.Ushort:
 					// Narrowing is unchecked, so 300 parsed for a single byte becomes 44 rather
 					// than failing.
 					oValue = (ushort)uValue;
 					break;
-				case EBaseType.singleByte:
+				case EBaseType.Byte:
 					oValue = (byte)uValue;
 					break;
-				case EBaseType.customStruct:
+				case EBaseType.CustomStruct:
 					break;
 				default:
 					throw new ArgumentOutOfRangeException();
@@ -434,18 +434,18 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 			uint uValue = item?.ValueInRegister ?? uint.Parse(strValue);
 			switch (this.BaseType)
 			{
-				case EBaseType.none:
+				case EBaseType.None:
 					break;
-				case EBaseType.unsignedInt:
+				case EBaseType.Ulong:
 					oValue = uValue;
 					break;
-				case EBaseType.twoBytes:
+				case EBaseType.Ushort:
 					oValue = (ushort)uValue;
 					break;
-				case EBaseType.singleByte:
+				case EBaseType.Byte:
 					oValue = (byte)uValue;
 					break;
-				case EBaseType.customStruct:
+				case EBaseType.CustomStruct:
 					break;
 			}
 
@@ -470,9 +470,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 				{
 					switch (this.BaseType)
 					{
-						case EBaseType.none:
+						case EBaseType.None:
 							throw new ArgumentException();
-						case EBaseType.unsignedInt:
+						case EBaseType.Ulong:
 						{
 							uint uintValue = (uint)value;
 							if (this.BitOffset.HasValue)
@@ -482,7 +482,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 						}
 
 						break;
-						case EBaseType.twoBytes:
+						case EBaseType.Ushort:
 						{
 							ushort ushortValue = (ushort)value;
 							if (this.BitOffset.HasValue)
@@ -492,7 +492,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 						}
 
 						break;
-						case EBaseType.singleByte:
+						case EBaseType.Byte:
 						{
 							byte byteValue = (byte)value;
 							if (this.BitOffset.HasValue)
@@ -502,7 +502,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 						}
 
 						break;
-						case EBaseType.customStruct:
+						case EBaseType.CustomStruct:
 							throw new ArgumentException();
 						default:
 							throw new ArgumentException();
@@ -537,9 +537,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 				{
 					switch (this.BaseType)
 					{
-						case EBaseType.none:
+						case EBaseType.None:
 							throw new ArgumentException();
-						case EBaseType.unsignedInt:
+						case EBaseType.Ulong:
 						{
 							uint uintValue = (uint)oValue;
 							uint destValue = 0;
@@ -553,7 +553,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 							break;
 						}
 
-						case EBaseType.twoBytes:
+						case EBaseType.Ushort:
 						{
 							ushort ushortValue = (ushort)oValue;
 							ushort ushortDestValue = 0;
@@ -567,7 +567,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 							break;
 						}
 
-						case EBaseType.singleByte:
+						case EBaseType.Byte:
 						{
 							byte byteValue = (byte)oValue;
 							byte byteDestValue = 0;
@@ -581,7 +581,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 							break;
 						}
 
-						case EBaseType.customStruct:
+						case EBaseType.CustomStruct:
 							throw new ArgumentException();
 						default:
 							throw new ArgumentException();
@@ -591,9 +591,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 				{
 					switch (this.BaseType)
 					{
-						case EBaseType.none:
+						case EBaseType.None:
 							throw new ArgumentException();
-						case EBaseType.unsignedInt:
+						case EBaseType.Ulong:
 						{
 							uint uintValue = (uint)oValue;
 							uint uintPrevValue = (uint)oPrevValue;
@@ -610,7 +610,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 							break;
 						}
 
-						case EBaseType.twoBytes:
+						case EBaseType.Ushort:
 						{
 							ushort ushortValue = (ushort)oValue;
 							ushort ushortPrevValue = (ushort)oPrevValue;
@@ -625,7 +625,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 							break;
 						}
 
-						case EBaseType.singleByte:
+						case EBaseType.Byte:
 						{
 							byte byteValue = (byte)oValue;
 							byte byteDestValue = (byte)oPrevValue;
@@ -640,7 +640,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 							break;
 						}
 
-						case EBaseType.customStruct:
+						case EBaseType.CustomStruct:
 							throw new ArgumentException();
 						default:
 							throw new ArgumentException();
@@ -661,6 +661,22 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 		public void Add(uint value, string p, string firmWareVisibility)
 		{
 			this.Items.Add(new EnumItem(value, p, firmWareVisibility));
+		}
+
+		/// <summary>
+		/// The clone holds all items of this type, so narrowing it by version leaves this one as it
+		/// is.
+		/// </summary>
+		public override object Clone()
+		{
+			var clone = new EnumDataType(this.BaseType, this.CellTypeName)
+			{
+				BitOffset = this.BitOffset,
+				BitLength = this.BitLength,
+				Description = this.Description
+			};
+			clone.baseItems.AddRange(this.baseItems);
+			return clone;
 		}
 
 		public override string ToString()

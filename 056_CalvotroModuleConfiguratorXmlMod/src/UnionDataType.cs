@@ -133,6 +133,17 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 			return this.baseFields.All(baseField => baseField.Value.IsEqualByVersion(version1, version2));
 		}
 
+		public override object Clone()
+		{
+			var clone = new UnionDataType(this.BaseType, this.CellTypeName);
+			foreach (var baseField in this.baseFields)
+			{
+				clone.Add(baseField.Key, (EnumDataType)baseField.Value.Clone());
+			}
+
+			return clone;
+		}
+
 		public override string ToString()
 		{
 			StringBuilder builder = new StringBuilder();

@@ -28,12 +28,12 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
                 Assert.Null(Connect(communicator));
 
                 // 100 bytes: more than one 64-byte packet.
-                var read = new TestRegister(0x10, new byte[100]);
+                var read = Layouts.Register(0x10, new byte[100]);
                 communicator.Read(new[] { read });
                 Assert.Equal(module.GetData(0x10, 100), read.Content);
 
-                communicator.Write(new[] { new TestRegister(0x80, 0xDE, 0xAD, 0xBE) });
-                var back = new TestRegister(0x7F, new byte[5]);
+                communicator.Write(new[] { Layouts.Register(0x80, 0xDE, 0xAD, 0xBE) });
+                var back = Layouts.Register(0x7F, new byte[5]);
                 communicator.Read(new[] { back });
                 Assert.Equal(new byte[] { 0x7F, 0xDE, 0xAD, 0xBE, 0x83 }, back.Content);
                 Assert.Equal(new byte[] { 0xDE, 0xAD, 0xBE }, module.GetData(0x80, 3));

@@ -33,13 +33,13 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
             {
                 Assert.Null(Connect(communicator));
 
-                communicator.Write(new[] { new TestRegister(0x20, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66) });
+                communicator.Write(new[] { Layouts.Register(0x20, 0x11, 0x22, 0x33, 0x44, 0x55, 0x66) });
                 // Three bytes: the fourth byte of the last word is read from the module and kept.
-                communicator.Write(new[] { new TestRegister(0x20, 0xA1, 0xA2, 0xA3) });
-                var command = communicator.BeginWrite(new[] { new TestRegister(0x40, 0x07) }, ECommunicatorRequestPriority.High, true);
-                var queued = new TestRegister(0x40, 0, 0);
+                communicator.Write(new[] { Layouts.Register(0x20, 0xA1, 0xA2, 0xA3) });
+                var command = communicator.BeginWrite(new[] { Layouts.Register(0x40, 0x07) }, ECommunicatorRequestPriority.High, true);
+                var queued = Layouts.Register(0x40, 0, 0);
                 var read = communicator.BeginRead(new[] { queued }, ECommunicatorRequestPriority.Low);
-                var blocking = new TestRegister(0x20, new byte[6]);
+                var blocking = Layouts.Register(0x20, new byte[6]);
                 communicator.Read(new[] { blocking });
 
                 Assert.Equal(new byte[] { 0xA1, 0xA2, 0xA3, 0x44, 0x55, 0x66 }, blocking.Content);
@@ -73,8 +73,8 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
 
                 // Longer than one packet: split, written and read back in parts.
                 var data = Enumerable.Range(0, 301).Select(i => (byte)(i * 7)).ToArray();
-                communicator.Write(new[] { new TestRegister(0x100, data) });
-                var back = new TestRegister(0x100, new byte[data.Length]);
+                communicator.Write(new[] { Layouts.Register(0x100, data) });
+                var back = Layouts.Register(0x100, new byte[data.Length]);
                 communicator.Read(new[] { back });
                 Assert.Equal(data, back.Content);
 
@@ -105,11 +105,11 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
                 {
                     Assert.Null(Connect(communicator));
 
-                    communicator.Write(new[] { new TestRegister(0x11, 1, 2, 3, 4) });
-                    communicator.Write(new[] { new TestRegister(0x10, 9, 8, 7) });
-                    communicator.Write(new[] { new TestRegister(0x30, 0x34, 0x12) }, true);
-                    var back = new TestRegister(0x10, new byte[5]);
-                    var command = new TestRegister(0x30, 0, 0);
+                    communicator.Write(new[] { Layouts.Register(0x11, 1, 2, 3, 4) });
+                    communicator.Write(new[] { Layouts.Register(0x10, 9, 8, 7) });
+                    communicator.Write(new[] { Layouts.Register(0x30, 0x34, 0x12) }, true);
+                    var back = Layouts.Register(0x10, new byte[5]);
+                    var command = Layouts.Register(0x30, 0, 0);
                     communicator.Read(new[] { back, command });
 
                     Assert.Equal(new byte[] { 9, 8, 7, 3, 4 }, back.Content);

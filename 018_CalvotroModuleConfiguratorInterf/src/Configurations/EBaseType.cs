@@ -12,6 +12,8 @@ namespace Calvotro.ModuleConfigurator.Interfaces.Configurations
         Short = 4,
         Byte = 5,
         Char = 6,
-        Byte64 = 7
+        Byte64 = 7,
+        None = 8,
+        CustomStruct = 9
     }
 }

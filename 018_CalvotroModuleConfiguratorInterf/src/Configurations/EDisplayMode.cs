@@ -3,6 +3,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces.Configurations
     public enum EDisplayMode
     {
         All,
-        PluginOnly
+        PluginOnly,
+        FixedColumns
     }
 }

@@ -4,6 +4,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces.Configurations
     {
         Auto,
         ParamatersAsColumns,
-        NodesAsColumns
+        NodesAsColumns,
+        AsTableMultipleChildNodes
     }
 }

@@ -61,8 +61,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
 
         /// <summary>
         /// The returned layout shares data types, format measures, module info, communications,
-        /// firmware and saving groups with this one; only the parameter tree, commands and report
-        /// groups are rebuilt. Throws when version is null.
+        /// firmware and saving groups with this one; the parameter tree (with copies of the
+        /// parameters), commands and report groups are rebuilt. Throws when version is null.
         /// </summary>
         public IModuleLayout FilterByFirmwareVersion(IVersion version)
         {
@@ -79,12 +79,13 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
             ret.InternalCommunications = InternalCommunications;
             ret.InternalFirmwareParameter = InternalFirmwareParameter;
             // These parameters become null when the firmware does not support them.
-            ret.InternalAlarmLogicParameter = FilterParameter(version, InternalAlarmLogicParameter);
-            ret.InternalModuleNumberParameter = FilterParameter(version, InternalModuleNumberParameter);
+            var copies = new Dictionary<XmlParameter, XmlParameter>();
+            ret.InternalAlarmLogicParameter = FilterParameter(version, InternalAlarmLogicParameter, copies);
+            ret.InternalModuleNumberParameter = FilterParameter(version, InternalModuleNumberParameter, copies);
             // When the root group is unavailable for this version the result has no parameter
             // tree, and the command and report group filters below then read a null
             // ParametersGroup.
-            if (!FilterByVersionParametersGroup(version, InternalParameterGroup, ret.InternalParameterGroup))
+            if (!FilterByVersionParametersGroup(version, InternalParameterGroup, ret.InternalParameterGroup, copies))
             {
                 ret.InternalParameterGroup = null;
             }
@@ -102,7 +103,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
             foreach (XmlParameterGroup reportGroup in InternalReportGroups
                 .Select(sourceReportGroup => new { sourceReportGroup, destGroup = new XmlParameterGroup() })
                 .Where(e => ret.ParametersGroup.ParameterGroupIsContainsObjectWithTag(e.sourceReportGroup.TagsPath) 
-                   && FilterByVersionParametersGroup(version, e.sourceReportGroup, e.destGroup))
+                   && FilterByVersionParametersGroup(version, e.sourceReportGroup, e.destGroup, copies))
                 .Select(e => e.destGroup))
             {
                 XmlConfigurationsProvider.CountCharacters(reportGroup);
@@ -156,15 +157,22 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
         }
 
         /// <summary>
-        /// A null parameter or one unsupported by this version gives null. Like FilterCommand, the
-        /// shared data type is narrowed in place.
+        /// A null parameter or one unsupported by this version gives null. Otherwise a copy of the
+        /// parameter with its own narrowed copy of the data type, so filtering another version
+        /// leaves this result as it is. One layout holds one copy of each parameter.
         /// </summary>
-        private static XmlParameter FilterParameter(IVersion version, XmlParameter parameter)
+        private static XmlParameter FilterParameter(IVersion version, XmlParameter parameter, IDictionary<XmlParameter, XmlParameter> copies)
         {
             if (parameter == null || !parameter.FirmWareAvailabilityChecker.Check(version.Version))
                 return null;
-            parameter.DataType.FilterByVersion(version);
-            return parameter;
+            if (!copies.TryGetValue(parameter, out var copy))
+            {
+                var dataType = (IDataType)parameter.DataType.Clone();
+                dataType.FilterByVersion(version);
+                copy = parameter.CopyWithDataType(dataType);
+                copies.Add(parameter, copy);
+            }
+            return copy;
         }
 
         /// <summary>
@@ -173,7 +181,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
         /// without copying when the group has no checker or fails it.
         /// </summary>
         private static bool FilterByVersionParametersGroup(IVersion version, XmlParameterGroup sourceGroup,
-            XmlParameterGroup destinationGroup)
+            XmlParameterGroup destinationGroup, IDictionary<XmlParameter, XmlParameter> copies)
         {
             if (sourceGroup.FirmWareAvailabilityChecker == null)
                 return false;
@@ -203,7 +211,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
             // Caches are shared with the source list, not filtered.
             destinationGroup.InternalCaches = sourceGroup.InternalCaches;
             foreach (XmlParameter filteredParam in sourceGroup.InternalParameters
-                .Select(sourceParameter => FilterParameter(version, sourceParameter))
+                .Select(sourceParameter => FilterParameter(version, sourceParameter, copies))
                 .Where(filteredParam => filteredParam != null))
             {
                 destinationGroup.InternalParameters.Add(filteredParam);
@@ -216,7 +224,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
             }
             foreach (XmlParameterGroup childGroup in sourceGroup.InternalChildGroups
                 .Select(sourceChildGroup => new { sourceChildGroup, destGroup = new XmlParameterGroup() })
-                .Where(e => FilterByVersionParametersGroup(version, e.sourceChildGroup, e.destGroup)
+                .Where(e => FilterByVersionParametersGroup(version, e.sourceChildGroup, e.destGroup, copies)
                  ).Select(e => e.destGroup))
             {
                 destinationGroup.InternalChildGroups.Add(childGroup);

@@ -182,11 +182,11 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
     }
 
     /// <summary>
-    /// A non-empty CurrentValueString wins over CurrentValue. If both are empty, the marker text
-    /// for no value is shown.
+    /// A non-empty CurrentValueString wins over CurrentValue, which is shown formatted by the
+    /// parameter's data type and format. If both are empty, the marker text for no value is shown.
     /// </summary>
     protected string GetFormatedValue(XmlParameter parameter) =>
-      string.IsNullOrEmpty(parameter.CurrentValueString) ? parameter.CurrentValue == null ? "<нет значения>" : parameter.CurrentValue.ToString() : parameter.CurrentValueString;
+      string.IsNullOrEmpty(parameter.CurrentValueString) ? parameter.CurrentValue == null ? "<нет значения>" : parameter.ToString() : parameter.CurrentValueString;
 
     /// <summary>
     /// Counts the nesting levels of the group, including itself. A group with no subgroups gives 1.

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using NLog;
-using PdfSharp.Pdf;
+using PdfSharpCore.Pdf;
 using Calvotro.ModuleConfigurator.Interfaces.Configurations;
 using Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities;
-using Unit = MigraDoc.DocumentObjectModel.Unit;
+using Unit = MigraDocCore.DocumentObjectModel.Unit;
 
 namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGenerator
 {
@@ -69,7 +69,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
         {
             // The renderer is created with Unicode enabled so the Cyrillic text in titles and
             // parameter names renders.
-            var renderer = new PdfDocumentRenderer(true, PdfFontEmbedding.Default) { Document = _document };
+            var renderer = new PdfDocumentRenderer(true) { Document = _document };
 
             // Rendering runs before the cancel check, so a cancel during rendering takes effect
             // only once rendering has finished.
@@ -329,7 +329,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
             var amountCellMerge = _depth - (parametersGroup.LevelNumber - _rootLevel) - 1;
             var isMergeRight = amountCellMerge > 0;
 
-            foreach (var xmlParameter in parametersGroup.Parameters)
+            foreach (var xmlParameter in parametersGroup.InternalParameters)
             {
                 if (xmlParameter.IsReporting)
                 {
@@ -476,7 +476,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
 
                 FormMatrixHeader(table, listContent, nStartColumnIndex, nLastColumnIndex);
 
-                foreach (var xmlParameter in parametersGroup.Parameters)
+                foreach (var xmlParameter in parametersGroup.InternalParameters)
                 {
                     if (xmlParameter.IsReporting)
                     {
