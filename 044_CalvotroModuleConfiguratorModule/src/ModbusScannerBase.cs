@@ -96,7 +96,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners
         {
             var scanningState = new ScanningState(callbackState)
             {
-                State = EScanState.Scanning
+                State = EScanState.InProcess
             };
             // The scan runs on a background task; progress and results reach the caller only
             // through the ScanningState.
@@ -108,9 +108,9 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners
         public void UpdateComPortNames()
         {
             SerialPortController.GetFilteredComPort();
-            // The collection is replaced rather than refilled, and this setter raises no change
-            // notification.
+            // The collection is replaced rather than refilled, so its change is raised for the view.
             this.ComPortInfos = new ObservableCollection<ComPortInfo>(SerialPortController.FilteredComPort);
+            this.RaisePropertyChanged(nameof(this.ComPortInfos));
         }
 
         private void Scanning(ScanningState callbackState)
@@ -128,7 +128,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners
                 catch (Exception ex)
                 {
                     callbackState.ErrorMessage = ex.Message;
-                    callbackState.State = EScanState.Error;
+                    callbackState.State = EScanState.IsError;
                     return;
                 }
                 // Addresses 0 to 254 are polled; a byte counter cannot reach 255 with this
@@ -139,7 +139,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners
                     // finishes first.
                     if (callbackState.IsCancellationRequest)
                     {
-                        callbackState.State = EScanState.Cancel;
+                        callbackState.State = EScanState.IsCanceled;
                         return;
                     }
                     var request = GetIdentityInfoRequest(i);
@@ -173,7 +173,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners
                         var transport = new CommunicationInfo()
                         {
                             CommunicatorName = CommunicatorName,
-                            Settings = $"ComPortSpeed={this.SelectedSpeed};ModuleAddress={i};ComPortName={this.SelectedComPortName}"
+                            Settings = $"ComPortSpeed={this.SelectedSpeed};ModuleAddress={i};ComPortName={this.selectedComPortName}"
                         };
                         var hardware = $"{Resources.Address}: {i} (0x{i:X2}), Ver: {firmwareVersion}";
                         var enumerable = founded as IModuleLayoutInfo[] ?? founded.ToArray();
@@ -189,7 +189,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners
                     // before ScanOk is set.
                     callbackState.Progress = 100.0 / 255 * i;
                 }
-                callbackState.State = EScanState.ScanOk;
+                callbackState.State = EScanState.IsSuccess;
             }
         }
 

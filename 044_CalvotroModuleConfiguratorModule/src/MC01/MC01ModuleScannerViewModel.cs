@@ -59,10 +59,10 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
         /// <param name="callbackState">делегат оповещения о статусе и ошибках</param>
         public void BeginScan(Action<ScanningState> callbackState)
         {
-            var scanningState = new ScanningState(callbackState){State = EScanState.InProgress};
+            var scanningState = new ScanningState(callbackState){State = EScanState.InProcess};
             if (scanningState.IsCancellationRequest)
             {
-                scanningState.State = EScanState.Cancelled;
+                scanningState.State = EScanState.IsCanceled;
                 return;
             }
             var scanningTaskArgs = new ScanningTaskArgs() { ScanningState = scanningState };
@@ -105,7 +105,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
             {
                 if (scanningState.IsCancellationRequest)
                 {
-                    scanningState.State = EScanState.Cancelled;
+                    scanningState.State = EScanState.IsCanceled;
                     return;
                 }
                 using (var controller = new SerialPortController(comPortName, 19200, 500, 500))
@@ -138,7 +138,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
                     catch (Exception excp)
                     {
                         scanningState.ErrorMessage = excp.Message;
-                        scanningState.State = EScanState.Error;
+                        scanningState.State = EScanState.IsError;
                         // The failure is reported, and the scan moves on to the next checked port.
                         // This port adds no progress.
                         continue;
@@ -166,7 +166,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
                         // within one command and leaves the state as Cancelled.
                         if (scanningState.IsCancellationRequest)
                         {
-                            scanningState.State = EScanState.Cancelled;
+                            scanningState.State = EScanState.IsCanceled;
                             return;
                         }
                         // Сброс режима модуля
@@ -182,7 +182,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
 
                         if (scanningState.IsCancellationRequest)
                         {
-                            scanningState.State = EScanState.Cancelled;
+                            scanningState.State = EScanState.IsCanceled;
                             return;
                         }
 
@@ -197,14 +197,14 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
 
                         if (scanningState.IsCancellationRequest)
                         {
-                            scanningState.State = EScanState.Cancelled;
+                            scanningState.State = EScanState.IsCanceled;
                             return;
                         }
 
                         // Проверка связи с модулем по адресу на шине
                         request = MC01Requests.GetTestConnectionRequest(moduleInfo.BusAddress);
                         response = controller.ExecuteCommand(request);
-                        if ((response == null) || (response[0] == request.Data[0]))
+                        if ((response != null) && (response[0] == request.Data[0]))
                         {
                             // Keeps only the names that still resolve to a registered layout, in
                             // ModuleNames order. Names with no current layout are dropped.
@@ -241,7 +241,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
             }
             // Set even when some ports ended in Error, so the final state reports only whether the
             // loop ran to the end.
-            scanningState.State = EScanState.Complete;
+            scanningState.State = EScanState.IsSuccess;
         }
 
         /// <summary>
