@@ -54,6 +54,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellCalc
 
         private void ChangeValue()
         {
+            Result = _k * InputValue + _b;
             RaisePropertyChanged("InputValue");
             RaisePropertyChanged("Result");
         }
@@ -88,7 +89,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellCalc
         {
             // Null or empty text gives 0. Otherwise long.Parse throws on anything that is not an
             // integer in the long range.
-            InputValue = string.IsNullOrEmpty(stringValue) ? 0: long.Parse(Parameter.CurrentValue.ToString());
+            InputValue = string.IsNullOrEmpty(stringValue) ? 0: long.Parse(stringValue);
             // Result is computed from InputValue, so InputValue must be set first. For example,
             // with K 2, B 3 and value 10, Result is 23.
             Result = _k * InputValue + _b;

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using Calvotro.ModuleConfigurator.Interfaces.Permissions;
 using Calvotro.ModuleConfigurator.Interfaces.Plugins;
-using Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.Configurations;
 using Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.DataTypes;
 
 namespace Calvotro.ModuleConfigurator.Plugins.Common.CellEnum
@@ -24,7 +22,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellEnum
             EnumItemsSource = new List<string>();
         }
 
-        public List<string> EnumItemsSource { get; }
+        public List<string> EnumItemsSource { get; private set; }
 
         public string SelectedEnumItem
         {
@@ -44,7 +42,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellEnum
         {
             _enumDataType = Parameter.DataType as EnumDataType;
 
-            EnumItemsSource.Clear();
+            EnumItemsSource = new List<string>();
             if ((_enumDataType != null) && (_enumDataType.Items.Count > 0))
             {
                 foreach (var enumItem in _enumDataType.Items.Select(x => x.StringValue))
@@ -64,6 +62,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellEnum
                     }
                 }
             }
+
+            // A new list each time, raised so the combo box shows the new items.
+            RaisePropertyChanged(nameof(EnumItemsSource));
 
             if (stringValue == null)
             {

@@ -164,9 +164,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.IC400.IC400CellAlarmLogicEditor
             get
             {
                 var reportValue = new StringBuilder();
-                // Throws if UpdateValue cleared the selection and no edit has run since, because
-                // selectedLogicOut is then null.
-                reportValue.Append(selectedLogicOut.StringValue);
+                // Empty while no output is selected (no value loaded and no edit since).
+                reportValue.Append(selectedLogicOut?.StringValue);
                 if (warState == true)
                 {
                     reportValue.Append("; War");

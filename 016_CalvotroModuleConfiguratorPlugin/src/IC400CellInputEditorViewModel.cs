@@ -119,10 +119,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.IC400.IC400CellInputEditor
             {
                 var result = new StringBuilder();
 
-                // This needs selectedInput and selectedChangesTimeout to be non-null, which holds
-                // only after a value was loaded or edited.
-                result.Append("Input " + selectedInput.StringValue);
-                result.Append("; ChangeTimeout " + selectedChangesTimeout.StringValue);
+                // The selections are empty until a value was loaded or edited.
+                result.Append("Input " + selectedInput?.StringValue);
+                result.Append("; ChangeTimeout " + selectedChangesTimeout?.StringValue);
                 if (inputInversion == true) {
                     result.Append("; InputInversion");
                 }

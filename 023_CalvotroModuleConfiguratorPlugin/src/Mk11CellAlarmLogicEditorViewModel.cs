@@ -144,9 +144,8 @@ public EnumItem SelectedLogicOut
             get
             {
                 var value = new StringBuilder();
-                // Assumes a group is selected; with no current value selectedLogicOut is null and
-                // this throws.
-                value.Append(this.selectedLogicOut.StringValue);
+                // Empty while no group is selected (no current value).
+                value.Append(this.selectedLogicOut?.StringValue);
                 if (this.warState == true)
                 {
                     value.Append("; War");

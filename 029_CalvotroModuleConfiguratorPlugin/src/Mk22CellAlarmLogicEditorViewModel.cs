@@ -263,11 +263,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellAlarmLogicEditor
             get
             {
                 var reportString = new StringBuilder();
-                reportString.Append(selectedLogicOutGroup1.StringValue);
+                reportString.Append(selectedLogicOutGroup1?.StringValue);
 
-                // This needs non-null selections and flags. These are set by UpdateValue with a
-                // current value or by any ChangeValue. Otherwise .Value and StringValue throw.
-                if (isCheckedInversionGroup1.Value)
+                // Selections and flags are empty until UpdateValue with a current value or any
+                // ChangeValue sets them; empty ones add nothing.
+                if (isCheckedInversionGroup1 == true)
                 {
                     // U+0303 is a combining tilde. It is drawn over the last character of the
                     // output name to mark inversion, for example "A" followed by it renders as
@@ -275,8 +275,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellAlarmLogicEditor
                     reportString.Append("\u0303");
                 }
 
-                reportString.Append(selectedLogicOutGroup2.StringValue);
-                if (isCheckedInversionGroup2.Value)
+                reportString.Append(selectedLogicOutGroup2?.StringValue);
+                if (isCheckedInversionGroup2 == true)
                 {
                     reportString.Append("\u0303");
                 }
