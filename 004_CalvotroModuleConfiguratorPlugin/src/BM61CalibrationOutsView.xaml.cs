@@ -27,6 +27,16 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
             var title = wizardViewModel.WizardPages[e.OldIndex].Title;
             if (e.MovePageIndexType == EMovePageIndexType.Next)
             {
+                // Leaving step one switches the channel's output on before the converter values
+                // are adjusted; leaving step five switches it off again.
+                if (title == Properties.Resources.TitleStepOne)
+                {
+                    dataContext.CalibrOutsOnOff(true);
+                }
+                if (title == Properties.Resources.TitleStepFive)
+                {
+                    dataContext.CalibrOutsOnOff(false);
+                }
                 if (title == Properties.Resources.TitleStepTwo)
                 {
                     // Blocks moving past step two while the entered current range fails the check;
@@ -47,7 +57,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
                 }
             }
             // The final move stores the edited values in the parameters and tells the operator.
-            if (e.MovePageIndexType == EMovePageIndexType.Final)
+            if (e.MovePageIndexType == EMovePageIndexType.Finish)
             {
                 dataContext.DoFinishActions();
             } 

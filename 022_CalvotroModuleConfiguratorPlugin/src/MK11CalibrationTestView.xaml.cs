@@ -35,7 +35,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationTest
 
 			// Several titles can be checked in one move. Each branch is independent, and only the
 			// step-three check can cancel the move.
-			if (e.MovePageIndexType == EMovePageIndexType.Further) // Обработка кнопки ВПЕРЕД
+			if (e.MovePageIndexType == EMovePageIndexType.Next) // Обработка кнопки ВПЕРЕД
 			{
 				if (page_title == Properties.Resources.TitleStepTwo) // Начало экрана вторых настроек.
 				{

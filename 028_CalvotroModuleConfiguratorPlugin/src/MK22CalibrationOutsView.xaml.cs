@@ -33,7 +33,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationOuts
             switch (e.MovePageIndexType)
             {
                 case EMovePageIndexType.Next:
-                    if (currentPage == Resources.TitleStepOne)
+                    if (currentPage == Properties.Resources.TitleStepOne)
                     {
                         // Reading this property also shows the invalid-range text for 1.5 s when
                         // it fails, so the Next step is cancelled and the hint appears together.
@@ -53,18 +53,19 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationOuts
 
                     // Leaving step two switches the output to the maximum converter value for the
                     // next page.
-                    if (currentPage == Resources.TitleStepTwo)
+                    if (currentPage == Properties.Resources.TitleStepTwo)
                         vm.WriteDacDirectData(vm.MaxCapValue);
 
                     // Leaving step four drives the converter to zero before the final page.
-                    if (currentPage == Resources.TitleStepFour)
+                    if (currentPage == Properties.Resources.TitleStepFour)
                         vm.WriteDacDirectData(0);
 
                     break;
                 case EMovePageIndexType.Finish:
                     vm.DoFinishActions();
                     break;
-                case EMovePageIndexType.Prior:
+                case EMovePageIndexType.Back:
+                case EMovePageIndexType.BackAfterFinish:
                     break;
                 default:
                     // Any new movement type must get its own case here, or page changes will

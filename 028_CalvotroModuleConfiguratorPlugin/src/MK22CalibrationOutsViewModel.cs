@@ -9,7 +9,6 @@ using Calvotro.ModuleConfigurator.Common.Styles;
 using Calvotro.ModuleConfigurator.Interfaces;
 using Calvotro.ModuleConfigurator.Interfaces.Configurations;
 using Calvotro.ModuleConfigurator.Interfaces.Plugins;
-using Calvotro.ModuleConfigurator.Interfaces.ViewModels;
 using Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationOuts.Properties;
 
 namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationOuts
@@ -218,9 +217,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationOuts
                 listOfParams.FindAll(x => x.CurrentValue == null).Select(x => x.Register));
 
             CurrMinValue = Convert.ToDouble(currMinParam.CurrentValue);
-            // The backing fields are set directly here. Going through the setters would recompute
-            // MinCalibrValue and also write the converter values to the device during loading.
-            currMaxValue = Convert.ToDouble(currMaxParam.CurrentValue);
+            // The maximum goes through its setter, which derives MinCalibrValue from it. The
+            // converter values are set through their backing fields, because their setters would
+            // write them to the device during loading.
+            CurrMaxValue = Convert.ToDouble(currMaxParam.CurrentValue);
 
             minCapValue = Convert.ToUInt16(minCapParam.CurrentValue);
             maxCapValue = Convert.ToUInt16(maxCapParam.CurrentValue);

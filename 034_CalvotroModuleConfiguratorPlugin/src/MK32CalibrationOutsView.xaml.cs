@@ -36,7 +36,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
 		    // Constants strings exactly.
 		    string title = wizard.WizardPages[e.OldIndex].Title;
 		    
-			if (e.MovePageIndexType == EMovePageIndexType.NEXT_PAGE)
+			if (e.MovePageIndexType == EMovePageIndexType.Next)
 			{
                 if (title == Constants.TitleStepOne)
 			    {
@@ -69,7 +69,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
                 }
 			}
 
-            if (e.MovePageIndexType == EMovePageIndexType.FINISH_PAGE)
+            if (e.MovePageIndexType == EMovePageIndexType.Finish)
             {
                 view_model.DoFinishActions();
             }

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Windows.Media;
 using Calvotro.ModuleConfigurator.Interfaces;
 using Calvotro.ModuleConfigurator.Interfaces.Configurations;
-using Calvotro.ModuleConfigurator.Interfaces.EventArgs;
 using Calvotro.ModuleConfigurator.Interfaces.Plugins;
 
 namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
@@ -75,12 +74,14 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
             set
             {
                 _currMaxValue = value;
-                // The minimum current is always derived as 20% of the maximum, e.g. 20 mA gives
-                // 4.0 mA, so any CurrMinValue set before this is overwritten.
-                CurrMinValue = Math.Round(_currMaxValue * 0.20, 2);
-                RaisePropertyChanged("CurrMinValue");
+                // The low calibration point is 20% of the maximum, e.g. 20 mA gives 4.0 mA; the
+                // range minimum CurrMinValue stays as it is.
+                MinCalibrValue = Math.Round(_currMaxValue * 0.20, 2);
+                RaisePropertyChanged("MinCalibrValue");
             }
         } 
+
+        public double MinCalibrValue { get; private set; }
         
         public int ChannelNumber { get; private set; }
 
@@ -113,7 +114,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
 
         public string StepTwoDescription
         {
-            get { return String.Format("Подберите такое значение ЦАП, чтобы на унифицированном выходе канала {0} был минимальный ток калибровки {1}mA:", ChannelNumber, Math.Round(CurrMinValue, 1)); }
+            get { return String.Format("Подберите такое значение ЦАП, чтобы на унифицированном выходе канала {0} был минимальный ток калибровки {1}mA:", ChannelNumber, Math.Round(MinCalibrValue, 1)); }
         }
 
         public string StepThreeDescription
@@ -191,8 +192,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
                 Host.Communicator.Read(parameters.FindAll(x => x.CurrentValue == null).Select(x => x.Register));
 
                 CurrMinValue =  Convert.ToDouble(_currMinParam.CurrentValue);
-                // Assigning through the property also resets CurrMinValue to 20% of the maximum,
-                // replacing the value read on the line above.
+                // Assigning through the property also derives MinCalibrValue from the maximum.
                 CurrMaxValue = Convert.ToDouble(_currMaxParam.CurrentValue);
                 // The backing fields are set directly so loading does not write to the device.
                 _minCapValue = Convert.ToUInt16(_minCapParam.CurrentValue);
