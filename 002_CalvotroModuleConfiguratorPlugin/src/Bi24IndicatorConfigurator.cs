@@ -5,9 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Calvotro.ModuleConfigurator.Common.MVVM;
 using System.ComponentModel.Composition;
-using Calvotro.ModuleConfigurator.Interfaces.Configurations.EventArgs;
 using Calvotro.ModuleConfigurator.Interfaces.Plugins;
-using Calvotro.ModuleConfigurator.Interfaces.Plugins.Constants;
 using Calvotro.ModuleConfigurator.Plugins.Bi24.BI24IndicatorConfigurator.Properties;
 
 namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24IndicatorConfigurator

@@ -6,6 +6,8 @@ namespace Calvotro.ModuleConfigurator.Interfaces
 
         Medium = 1,
 
-        Long = 2
+        Long = 2,
+
+        None = 3
     }
 }

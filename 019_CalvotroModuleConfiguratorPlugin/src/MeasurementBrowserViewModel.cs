@@ -301,16 +301,16 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MeasurementsBrowser
                 return;
             }
 
-            // Every register is read in one very-high-priority request; a parameter whose Register
+            // Every register is read in one high-priority request; a parameter whose Register
             // stayed null is passed along as null.
             Host.Communicator.BeginRead(
                 measurementParameters.Select(x => x.Register),
-                ECommunicatorRequestPriority.VeryHigh,
+                ECommunicatorRequestPriority.High,
                 result =>
                 {
                     // Lamps and number boxes are updated only when the read completes; other
                     // results leave the old values on screen.
-                    if (result.State == ECommunicatorRequestState.Complete)
+                    if (result.State == ECommunicatorRequestState.CompletedWithSuccess)
                     {
                         // Updates are queued to the UI thread asynchronously because the callback
                         // may run on a communicator thread.

@@ -144,7 +144,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
                     {
                         // Callbacks in any other state are ignored, so a failed or cancelled read
                         // leaves the displayed test-point values unchanged.
-                        if (f.State == ECommunicatorRequestState.Finished)
+                        if (f.State == ECommunicatorRequestState.CompletedWithSuccess)
                         {
                             UpdateValuesFromModule();
                         }

@@ -203,7 +203,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
         {
             switch (callback.State)
             {
-                case ECommunicatorRequestState.Success:
+                case ECommunicatorRequestState.CompletedWithSuccess:
                     // Polling runs on a worker task so that waiting for the module does not block
                     // the caller of the communicator callback.
                     Task.Factory.StartNew(delegate
@@ -253,13 +253,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
                     });
                     break;
 
-                case ECommunicatorRequestState.Error:
+                case ECommunicatorRequestState.CompleteWithError:
                     ExecutingRequestTextVisibility = Visibility.Collapsed;
                     Host.VisualController.ShowMessageBox(callback.ErrorMessage);
                     break;
-                case ECommunicatorRequestState.Progress:
+                case ECommunicatorRequestState.InProcess:
                     break;
-                case ECommunicatorRequestState.CancellationRequested:
+                case ECommunicatorRequestState.Canceled:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -268,8 +268,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
 
         private void BuildLinearPlot(byte[] moduleData = null)
         {
+            // The Y axis keeps the module's unit set in SetParameters.
             XAxisTitle = RequestIsSpectrum ? Resources.Hz : Resources.Ms;
-            YAxisTitle = RequestIsSpectrum ? Resources.Mms : Resources.mA;
 
             var moduleDataConvertedToListOfPoints = new List<DataPoint>();
             if (moduleData != null)
@@ -315,10 +315,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
             {
                 if (RequestIsSpectrum)
                 {
-                    xAxis.Minimum = moduleDataConvertedToListOfPoints.Min(x => x.Y);
-                    xAxis.Maximum = moduleDataConvertedToListOfPoints.Max(x => x.Y);
-                    yAxis.Minimum = moduleDataConvertedToListOfPoints.Min(x => x.X);
-                    yAxis.Maximum = MaxX;
+                    xAxis.Minimum = moduleDataConvertedToListOfPoints.Min(x => x.X);
+                    xAxis.Maximum = MaxX;
+                    yAxis.Minimum = moduleDataConvertedToListOfPoints.Min(x => x.Y);
+                    yAxis.Maximum = moduleDataConvertedToListOfPoints.Max(x => x.Y);
                 }
                 else
                 {
@@ -373,7 +373,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
                     {
                         // During a read, cancellation is passed to the communicator through the
                         // callback rather than by throwing an exception.
-                        case ECommunicatorRequestState.Progress:
+                        case ECommunicatorRequestState.InProcess:
                             if (isCancellationRequest)
                             {
                                 feedBack.IsCancellationRequest = true;
@@ -381,17 +381,19 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
 
                             RequestProgress = feedBack.PercentageProgress;
                             break;
-                        case ECommunicatorRequestState.Success:
+                        case ECommunicatorRequestState.CompletedWithSuccess:
                             RequestProgress = 0;
                             ReadingNowProgressVisibility = Visibility.Collapsed;
 
                             FillChart(readRegister.Content);
                             break;
-                        case ECommunicatorRequestState.Error:
-                            // This exception is thrown inside the communicator callback, not
-                            // inside the worker task's try block.
-                            throw new InvalidOperationException(Resources.DataReadingError + feedBack.ErrorMessage);
-                        case ECommunicatorRequestState.CancellationRequested:
+                        case ECommunicatorRequestState.CompleteWithError:
+                            CancelProgressState();
+                            Host.VisualController.ShowInfoMessage(new InfoMessageData(
+                                Resources.DataReadingError + feedBack.ErrorMessage,
+                                EInfoMessageType.Error));
+                            break;
+                        case ECommunicatorRequestState.Canceled:
                             CancelProgressState();
                             break;
                         default:
@@ -454,28 +456,28 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
                 throw new InvalidDataException(Resources.TagNotFound);
             }
 
-            // The module type decides the period label, the initial X title and the command
+            // The module type decides the period label, the Y axis unit and the command
             // register address. If the name matches none of these types, requestAddress keeps its
             // earlier value.
             if (Host.ModuleConfiguration.ModuleInfo.Name.Contains("MK20")
                 || Host.ModuleConfiguration.ModuleInfo.Name.Contains("МК20"))
             {
                 SignalPeriod1 = Resources.Period100ms;
-                XAxisTitle = Resources.Um;
+                YAxisTitle = Resources.Um;
                 requestAddress = 0xFF3F;
             }
             if (Host.ModuleConfiguration.ModuleInfo.Name.Contains("MK30")
                 || Host.ModuleConfiguration.ModuleInfo.Name.Contains("МК30"))
             {
                 SignalPeriod1 = Resources.Period500ms;
-                XAxisTitle = Resources.Mms;
+                YAxisTitle = Resources.Mms;
                 requestAddress = 0xFF3F;
             }
             if (Host.ModuleConfiguration.ModuleInfo.Name.Contains("MK32")
                 || Host.ModuleConfiguration.ModuleInfo.Name.Contains("МК32"))
             {
                 SignalPeriod1 = Resources.Period500ms;
-                XAxisTitle = Resources.Mms;
+                YAxisTitle = Resources.Mms;
                 requestAddress = 0xFF0F;
             }
             RaisePropertyChanged(nameof(SignalPeriod1));

@@ -99,12 +99,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22MeasurementResults
                     .Select(x => x.Register)
                 );
 
-                Host.Communicator.BeginRead(regsToRead, ECommunicatorRequestPriority.AboveNormal,
+                Host.Communicator.BeginRead(regsToRead, ECommunicatorRequestPriority.High,
                     delegate (CommunicatorRequestCallback f)
                     {
                         // On a failed read the dictionary keeps its earlier values rather than
                         // showing partial data.
-                        if (f.State == ECommunicatorRequestState.Success)
+                        if (f.State == ECommunicatorRequestState.CompletedWithSuccess)
                         {
                             Update();
                         }

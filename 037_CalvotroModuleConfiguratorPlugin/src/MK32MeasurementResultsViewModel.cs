@@ -36,10 +36,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
                 ParameterValueDict.Add( $"ConstValueMin0{i1:X}18", new DictValue<object>() );
                 ParameterValueDict.Add( $"ConstValueMax0{i1:X}1C", new DictValue<object>() );
                 ParameterValueDict.Add( $"VariableValueMax0{i2:X}20", new DictValue<object>() );
-                // Must stay in step with the tags from GetOutCurrentParams; the derived class
-                // builds OutCurrentMin0F14-style tags that have no key here.
+                // Must stay in step with the tags from GetOutCurrentParams, the derived class's
+                // OutCurrentMin0F14-style tags included.
                 ParameterValueDict.Add( $"OutCurrentMin0{i3}50", new DictValue<object>() );
                 ParameterValueDict.Add( $"OutCurrentMax0{i3}54", new DictValue<object>() );
+                ParameterValueDict.Add( $"OutCurrentMin0F{2 * i4 - 1}4", new DictValue<object>() );
+                ParameterValueDict.Add( $"OutCurrentMax0F{2 * i4 - 1}8", new DictValue<object>() );
             }
 
             // Indexing ParameterValueDict with a key missing here fails, so every tag a Refresh
@@ -101,7 +103,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
                 {
                     // The dictionary is only filled on success, so a failed read leaves the
                     // previous values on screen.
-                    if ( callback.State == ECommunicatorRequestState.CompletedSuccess )
+                    if ( callback.State == ECommunicatorRequestState.CompletedWithSuccess )
                         UpdateDictionary();
                 } );
             }

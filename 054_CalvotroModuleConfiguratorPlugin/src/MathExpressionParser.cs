@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
 {
@@ -42,9 +43,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                         }
                         break;
                     // A leading '-' leaves an empty left side, which Parse6 reads as 0, so "-T"
-                    // evaluates as 0 - T.
+                    // evaluates as 0 - T. A '-' right after '*' or '/' is a sign, not a split:
+                    // "2*-3" is 2 * (-3).
                     case '-':
-                        if (opened == 0)
+                        if (opened == 0 && (i == 0 || (s[i - 1] != '*' && s[i - 1] != '/')))
                         {
                             return new Operation(Operation.OperationType.otMinus,
                                                  Parse1(s.Substring(0, i)),
@@ -147,6 +149,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                 return Parse1(s.Substring(1, s.Length - 2));
             }
 
+            // A sign before a function, a parenthesis or "T": "-SIN(T)" is 0 - SIN(T).
+            if (s[0] == '-')
+            {
+                return new Operation(Operation.OperationType.otMinus, new Value(0.0), Parse3(s.Substring(1)));
+            }
+
             return Parse5(s);
         }
 
@@ -170,8 +178,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
             }
 
             double d;
-            // Uses the current culture, so the decimal separator follows the system settings.
-            if (double.TryParse(s, out d))
+            // Numbers are written with a dot, as "0.5", under every culture.
+            if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
             {
                 return new Value(d);
             }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
+using System.Globalization;
+using System.Linq;
 using System.Windows.Input;
 using Calvotro.ModuleConfigurator.Common.MVVM;
 using Calvotro.ModuleConfigurator.Interfaces;
@@ -69,6 +71,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                                                             }
                                                         }
 
+                                                        // The samples go to the module's buffer as bytes,
+                                                        // 0..5 V scaled onto 0..255: 64 bytes a part.
+                                                        var samples = mas.Select(v => (byte) Math.Round(v/5*255)).ToArray();
+                                                        bufferPart1.CurrentValue = samples.Take(64).ToArray();
+                                                        bufferPart2.CurrentValue = samples.Skip(64).ToArray();
+
                                                         // Points from index Size to 127 stay at 0.
                                                         FillGraph(mas);
                                                     });
@@ -120,9 +128,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
             {
                 if (periodParam != null)
                 {
-                    // The '.' to ',' swap suits a culture using a comma decimal separator; the
-                    // value is stored times 10, so 12.5 becomes 125.
-                    periodParam.CurrentValue = Convert.ToUInt16(Convert.ToDouble(value.ToString().Replace('.', ','))*10);
+                    // A dot or a comma separates the decimals under every culture; the value is
+                    // stored times 10, so 12.5 becomes 125.
+                    periodParam.CurrentValue = Convert.ToUInt16(Convert.ToDouble(value.ToString().Replace(',', '.'), CultureInfo.InvariantCulture)*10);
                 }
 
                 RaisePropertyChanged("Period");
