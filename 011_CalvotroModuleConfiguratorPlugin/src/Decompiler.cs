@@ -253,20 +253,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
                   break;
                case EAction.eMoveRegToMem:
                   // An assignment is always performed after a "MoveToReg" action.
-                  // On memory there is no assignment action but on cycle memory
-                  // there is, so we must duplicate it in that case.
-                  if (EData.eMemoryGlobal == m_eOperandType)
+                  if (EData.eMemoryGlobal == m_eOperandType || EData.eMemoryCycle == m_eOperandType)
                   {
-                     // A global-memory store appears in the formula as "x -> memGL.n"; the
-                     // register value is not pushed onto the stack.
+                     // A global- or cycle-memory store appears in the formula as "x -> memGL.n";
+                     // the register value is not pushed onto the stack, which holds only what
+                     // the generator parks in local memory.
                      Assign();
-                  }
-                  else if (EData.eMemoryCycle == m_eOperandType)
-                  {
-                     Assign();
-                     // A cycle store both prints the assignment and keeps the result available as
-                     // a later local-memory operand.
-                     PushToMemory();
                   }
                   else
                   {

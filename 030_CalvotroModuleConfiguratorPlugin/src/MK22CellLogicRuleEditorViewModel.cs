@@ -2,6 +2,8 @@ using System.Linq;
 using Calvotro.ModuleConfigurator.Interfaces.Plugins;
 using Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellLogicRuleEditor.Properties;
 using com.calitha.goldparser;
+using Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor;
+using Expression = Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor.Expression;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System;

@@ -3,6 +3,8 @@ using System.ComponentModel.Composition;
 using System.Resources;
 using System.Text;
 using com.calitha.goldparser;
+using Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor;
+using Expression = Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor.Expression;
 using Calvotro.ModuleConfigurator.Interfaces.Plugins;
 using Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor.Properties;
 using System.Windows;
@@ -324,16 +326,5 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor
             return new MK32CellLogicRuleEditorView();
         }
         
-    }
-
-    /// <summary>
-    /// Lets expression nodes dispatch to the handler for their own type through Accept, as the
-    /// instruction generator does in UpdateParameterValue.
-    /// </summary>
-    public interface IVisitor
-    {
-        void Visit(UnaryExpression expression);
-        void Visit(BinaryExpression expression);
-        void Visit(Variable variable);
     }
 }

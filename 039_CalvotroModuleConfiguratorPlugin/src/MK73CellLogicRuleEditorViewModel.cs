@@ -1,12 +1,11 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Text;
-using Calvotro.ModuleConfigurator.Interfaces.CommonUIElements;
-using Calvotro.ModuleConfigurator.Interfaces.Parameters;
-using Calvotro.ModuleConfigurator.Interfaces.Config;
 using Calvotro.ModuleConfigurator.Plugins.MK73.MK73CellLogicRuleEditor.Properties;
 using Calvotro.ModuleConfigurator.Interfaces.Plugins;
 using com.calitha.goldparser;
+using Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor;
+using Expression = Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor.Expression;
 using System.Windows;
 
 namespace Calvotro.ModuleConfigurator.Plugins.MK73.MK73CellLogicRuleEditor

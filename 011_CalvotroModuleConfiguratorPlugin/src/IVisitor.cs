@@ -1,4 +1,4 @@
-namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellLogicRuleEditor
+namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
 {
     /// <summary>
     /// Each expression node kind has its own Visit overload, so a new node kind needs a new method
