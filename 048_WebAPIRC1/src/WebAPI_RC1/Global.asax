@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="WebAPI_RC1.WebApiApplication" Language="C#" %>
