@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 
 namespace Calvotro.ModuleConfigurator.Tests.Helpers
 {
@@ -30,6 +32,15 @@ namespace Calvotro.ModuleConfigurator.Tests.Helpers
             if (line == null || !line.StartsWith("Listening"))
                 throw new InvalidOperationException("The ASP.NET host did not start: " + line);
             Client = new HttpClient { BaseAddress = new Uri($"http://localhost:{port}/"), Timeout = TimeSpan.FromMinutes(1) };
+        }
+
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         public string WorkingFolder { get; }

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="ExtWebApi.WebApiApplication" Language="C#" %>
