@@ -1,7 +1,7 @@
 // Stand-in for the ASP.NET SignalR server (Microsoft.AspNet.SignalR.Core and .SystemWeb, not served
 // here), with the 1.x server API that 052 is written against and enough of the wire protocol for
 // the SignalR .NET client 2.4.2: negotiate, connect and reconnect over server-sent events, start,
-// send, abort and ping. A connection's messages go out in order on its event stream; there is no
+// send and abort. A connection's messages go out in order on its event stream; there is no
 // long polling, WebSockets, keep-alive, scale-out or message replay after a reconnect.
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -82,9 +82,6 @@ namespace Microsoft.AspNet.SignalR
                     break;
                 case "start":
                     WriteJson(context, new { Response = "started" });
-                    break;
-                case "ping":
-                    WriteJson(context, new { Response = "pong" });
                     break;
                 case "send":
                     if (connection == null)

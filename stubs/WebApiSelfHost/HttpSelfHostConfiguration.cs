@@ -5,13 +5,9 @@ namespace System.Web.Http.SelfHost
 {
     public class HttpSelfHostConfiguration : HttpConfiguration
     {
-        public HttpSelfHostConfiguration(string baseAddress) : this(new Uri(baseAddress))
+        public HttpSelfHostConfiguration(string baseAddress)
         {
-        }
-
-        public HttpSelfHostConfiguration(Uri baseAddress)
-        {
-            BaseAddress = baseAddress;
+            BaseAddress = new Uri(baseAddress);
         }
 
         public Uri BaseAddress { get; }

@@ -49,12 +49,6 @@ namespace System.Web.Http.SelfHost
             return Task.FromResult(0);
         }
 
-        public Task CloseAsync()
-        {
-            listener?.Stop();
-            return Task.FromResult(0);
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing)

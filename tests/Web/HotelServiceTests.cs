@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -118,7 +119,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
             Assert.Equal("{\"$id\":\"1\",\"Answer\":0.9}", Text("GET", "api/Info"));
             Assert.Contains("\"Email\":\"vorname.nachname@domain.siehe.oben\"",
                 Text("POST", "api/Info", Json("{\"All\":true,\"Settings\":{\"IncludeEMail\":true}}")));
-            Assert.Equal("\"Hallo Welt\"", Text("POST", "api/Echo", new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("message", "Hallo Welt") })));
+            Assert.Equal("\"Hallo Welt\"", Text("POST", "api/Echo", new FormUrlEncodedContent(new[] { new KeyValuePair<string, string>("message", "Hallo Welt") })));
             Assert.Equal("{\"$id\":\"1\",\"Name\":\"Susi Sorglos\",\"Abteilung\":{\"$id\":\"2\",\"AbteilungsName\":\"Management\",\"Manager\":{\"$ref\":\"1\"}}}",
                 Text("GET", "api/Emp"));
             Assert.Equal("<double>42</double>", Text("GET", "api/MiniBar?hotelId=1&roomNumber=12", accept: "application/json"));

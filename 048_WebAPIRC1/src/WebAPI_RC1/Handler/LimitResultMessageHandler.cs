@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Linq;
 using System.Net.Http;
@@ -16,7 +17,7 @@ namespace WebAPI_RC1.Handler {
       var content = response.Content as ObjectContent;
       var items = content?.Value as IList;
       if (items != null && items.Count > MaxResults) {
-        var limited = (IList) System.Activator.CreateInstance(items.GetType());
+        var limited = (IList) Activator.CreateInstance(items.GetType());
         foreach (var item in items.Cast<object>().Take(MaxResults)) limited.Add(item);
         content.Value = limited;
       }
