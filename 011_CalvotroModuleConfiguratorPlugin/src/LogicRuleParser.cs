@@ -136,8 +136,20 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
          var expression = ParseOr();
          while (Current.Text == "->")
          {
-            m_nPosition++;
-            expression = new BinaryExpression(BinaryExpression.EOperation.eAssign, expression, ParseOr());
+            var start = ++m_nPosition;
+            var target = ParseOr();
+            // Only memGL.N and memCY.N take a stored result; other stores are the code generator's own.
+            if (target is Variable variable && variable.Type != Variable.EType.eMemoryGlobal && variable.Type != Variable.EType.eMemoryCycle)
+            {
+               while (ToVariable(m_Tokens[start].Text) == null)
+               {
+                  start++;
+               }
+
+               throw TokenError(m_Tokens[start]);
+            }
+
+            expression = new BinaryExpression(BinaryExpression.EOperation.eAssign, expression, target);
          }
 
          return expression;
@@ -200,13 +212,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
       }
 
       /// <summary>
-      /// The variable a token names, or null.
+      /// The variable a token names, or null; an index takes six bits, 0 to 63.
       /// </summary>
       private static Variable ToVariable(string text)
       {
          var dot = text.IndexOf('.');
          if (dot < 0 || !s_mapNameType.TryGetValue(text.Substring(0, dot), out var type) ||
-             !byte.TryParse(text.Substring(dot + 1), NumberStyles.None, CultureInfo.InvariantCulture, out var index))
+             !byte.TryParse(text.Substring(dot + 1), NumberStyles.None, CultureInfo.InvariantCulture, out var index) || index > 63)
          {
             return null;
          }

@@ -18,5 +18,34 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor
         {
             ((MK32CellLogicRuleEditorViewModel)((Control)sender).Tag).UpdateParameterValue();
         }
+
+        /// <summary>
+        /// A placeholder shown for a missing value is cleared, so typing does not append to it;
+        /// a rule is selected whole.
+        /// </summary>
+        private void SelectText(object sender, RoutedEventArgs e)
+        {
+            var textBox = (TextBox)sender;
+            if (((MK32CellLogicRuleEditorViewModel)textBox.Tag).ValueIsNull)
+            {
+                textBox.Clear();
+            }
+            else
+            {
+                textBox.SelectAll();
+            }
+        }
+
+        /// <summary>
+        /// The first click only focuses the text box, so SelectText runs instead of placing a caret.
+        /// </summary>
+        private void SelectivelyIgnoreMouseButton(object sender, MouseButtonEventArgs e)
+        {
+            var textBox = (TextBox)sender;
+            if (!textBox.IsKeyboardFocusWithin)
+            {
+                textBox.Focus();
+            }
+        }
     }
 }

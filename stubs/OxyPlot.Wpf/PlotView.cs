@@ -36,9 +36,16 @@ namespace OxyPlot.Wpf
 
         public OxyRect ClientArea => new OxyRect(0, 0, ActualWidth, ActualHeight);
 
+        /// <summary>
+        /// Updates the model (its default axes among it) on the view's thread, then draws it.
+        /// </summary>
         public void InvalidatePlot(bool updateData = true)
         {
-            Dispatcher.BeginInvoke(new System.Action(InvalidateVisual));
+            Dispatcher.BeginInvoke(new System.Action(() =>
+            {
+                ((IPlotModel)Model)?.Update(updateData);
+                InvalidateVisual();
+            }));
         }
 
         public void HideTracker()
@@ -69,7 +76,7 @@ namespace OxyPlot.Wpf
         {
             ((IPlotModel)e.OldValue)?.AttachPlotView(null);
             ((IPlotModel)e.NewValue)?.AttachPlotView((PlotView)d);
-            ((PlotView)d).InvalidateVisual();
+            ((PlotView)d).InvalidatePlot();
         }
 
         protected override void OnRender(DrawingContext drawingContext)

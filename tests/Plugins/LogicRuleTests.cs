@@ -28,15 +28,18 @@ namespace Calvotro.ModuleConfigurator.Tests.Plugins
             Assert.Equal(decompiled, decompiler.Formula);
         }
 
-        [Fact]
-        public void AnUnknownCharacterIsATokenErrorAtItsPosition()
+        [Theory]
+        [InlineData("sysGL.1 # sysER.2", "#", 8)]
+        [InlineData("sysGL.1 | memGL.64", "memGL.64", 10)]
+        [InlineData("sysGL.1 -> (memPC.2)", "memPC.2", 12)]
+        public void WhatTheInstructionsCannotHoldIsATokenErrorAtItsPosition(string rule, string token, int position)
         {
-            var (expression, tokenError, parseError) = Parse("sysGL.1 # sysER.2");
+            var (expression, tokenError, parseError) = Parse(rule);
 
             Assert.Null(expression);
             Assert.Null(parseError);
-            Assert.Equal("#", tokenError.Text);
-            Assert.Equal(8, tokenError.Location.Position);
+            Assert.Equal(token, tokenError.Text);
+            Assert.Equal(position, tokenError.Location.Position);
         }
 
         [Fact]

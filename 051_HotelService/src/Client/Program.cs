@@ -55,8 +55,10 @@ namespace Client
                 // The buffer holds 204800 bytes, which is 200 * 1024, matching the factor in the
                 // byte count below. For example, the third read reports 614400 bytes.
                 var buffer = new byte[204800];
-                while (stream.Read(buffer, 0, buffer.Length) > 0)
+                int read;
+                while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
                 {
+                    fileStream.Write(buffer, 0, read);
                     count++;
                     Console.WriteLine((count * 200 * 1024) + " Bytes gelesen");
                 }
