@@ -21,9 +21,11 @@ namespace SelfHost
                 throw new System.Security.SecurityException("Benutzer ist nicht registriert!");
             }
             
-            // The result of Verify is discarded, so a certificate whose chain fails to verify is
-            // still accepted here.
-            certificate.Verify();
+            // A certificate whose chain fails to verify (expired, revoked, untrusted) is refused.
+            if (!certificate.Verify())
+            {
+                throw new System.Security.SecurityException("Zertifikat ist nicht gültig!");
+            }
             SetUpPrincipal(certificate);
         }
 

@@ -91,6 +91,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
         {
             Assert.Equal("\"Kunden\"", Send(HttpMethod.Get, "api/kunden").Content.ReadAsStringAsync().Result);
             Assert.Equal("\"KundenMock\"", Send(HttpMethod.Get, "api/kunden", "X-Debug", "Mock").Content.ReadAsStringAsync().Result);
+            Assert.Equal("\"KundenMock\"", Send(HttpMethod.Get, "api/kunden", "x-debug", "Mock").Content.ReadAsStringAsync().Result);
             Assert.Equal(HttpStatusCode.BadRequest, Send(HttpMethod.Get, "api/adresse?adresse=Hauptstr 5,12345", "X-Debug", "Mock").StatusCode);
         }
     }

@@ -5,7 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Calvotro.ModuleConfigurator.Tests.Helpers;
 using Xunit;
@@ -107,6 +109,20 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
             Assert.NotNull(line.Result);
             stream.Result.Dispose();
 
+            // A listener that has gone away is dropped; the bookings after it still succeed.
+            using (var gone = new TcpClient("localhost", 1307))
+            {
+                var get = Encoding.ASCII.GetBytes("GET /api/HotelState HTTP/1.1\r\nHost: localhost:1307\r\n\r\n");
+                gone.GetStream().Write(get, 0, get.Length);
+                while (!gone.GetStream().DataAvailable)
+                    Text("POST", "api/HotelState?hotelId=2", new StringContent(""));
+            }
+            for (var i = 0; i < 3; i++)
+            {
+                Thread.Sleep(200);
+                Text("POST", "api/HotelState?hotelId=2", new StringContent(""));
+            }
+
             Assert.Equal(HttpStatusCode.BadRequest, Send("POST", "api/HotelState?hotelId=9", new StringContent("")).StatusCode);
             for (var i = 0; i < 100; i++)
                 Text("POST", "api/HotelState?hotelId=4", new StringContent(""));
@@ -150,7 +166,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
             Assert.True(client.WaitForExit(10000));
             Assert.Equal("Fertig gelesen", line);
             Assert.Contains("100% heruntergeladen", output.ToString());
-            Assert.Contains("409600 Bytes gelesen", output.ToString());
+            Assert.Contains("500000 Bytes gelesen", output.ToString());
         }
     }
 }

@@ -28,9 +28,9 @@ namespace ExtWebApi.Selection
 
         public override HttpControllerDescriptor SelectController(HttpRequestMessage request)
         {
-            // Only the first value of the X-Debug header is compared, and the comparison is
-            // case-sensitive.
-            if (request.Headers.Contains("X-Debug") && request.Headers.Where(h => h.Key == "X-Debug").First().Value.First() == "Mock")
+            // Only the first value of the X-Debug header is compared; the header's name may come in
+            // any case, its value is compared case-sensitively.
+            if (request.Headers.Contains("X-Debug") && request.Headers.GetValues("X-Debug").First() == "Mock")
             {
                 string controllerName = base.GetControllerName(request) + "Mock";
                 // Lowercasing assumes the mapping's keys are lowercase. A key in other case would

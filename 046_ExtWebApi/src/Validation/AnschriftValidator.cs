@@ -20,8 +20,8 @@ namespace ExtWebApi.Validation
         {
             List<ModelValidationResult> result = new List<ModelValidationResult>();
 
-            // metadata.Model holds the property value; a null value would throw here.
-            string addr = metadata.Model.ToString(); // entspricht dem property wert !
+            // metadata.Model holds the property value; a null value is checked as an empty one.
+            string addr = Convert.ToString(metadata.Model); // entspricht dem property wert !
 
             var parts = addr.Split(' ');
 

@@ -52,15 +52,15 @@ namespace Client
             using (var fileStream = new FileStream("c:\\temp\\download.dat", FileMode.Create))
             {
                 var count = 0;
-                // The buffer holds 204800 bytes, which is 200 * 1024, matching the factor in the
-                // byte count below. For example, the third read reports 614400 bytes.
+                // The buffer holds 204800 bytes (200 * 1024); a read may return fewer, and the
+                // byte count sums what each read returned.
                 var buffer = new byte[204800];
                 int read;
                 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
                 {
                     fileStream.Write(buffer, 0, read);
-                    count++;
-                    Console.WriteLine((count * 200 * 1024) + " Bytes gelesen");
+                    count += read;
+                    Console.WriteLine(count + " Bytes gelesen");
                 }
             }
             Console.WriteLine("Fertig gelesen");
@@ -162,7 +162,7 @@ namespace Client
             {
                 InnerHandler = new HttpClientHandler()
             };
-            var client = HttpClientFactory.Create(new LoggingMessageHandler());
+            var client = new HttpClient(handler);
 
             // The CSV body can only be read with FlatFileFormatter, so it is passed explicitly.
             // The default formatters are not used for reading here.

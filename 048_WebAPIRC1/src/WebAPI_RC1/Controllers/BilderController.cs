@@ -12,12 +12,12 @@ namespace WebAPI_RC1.Controllers {
   public class BilderController : ApiController {
     public HttpResponseMessage Get() {
       var response = new HttpResponseMessage();
-      FileStream file = new FileStream(@"c:\temp\bilder\info.dat", FileMode.Open);
+      FileStream file = new FileStream(@"c:\temp\bilder\info.dat", FileMode.Open, FileAccess.Read, FileShare.Read);
       response.Content = new StreamContent(file);
       return response;
     }
 
-    public async void Put() {
+    public async Task Put() {
       var stream = await Request.Content.ReadAsStreamAsync();
       var bytes = 0L;
       var buffer = new byte[0x19000];

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
@@ -35,11 +36,20 @@ namespace WebAPI_RC1.Controllers {
         }
         zimmer--;
         hotelState[hotelId] = zimmer;
-      }
 
-      foreach (StreamWriter writer in clients) {
-        writer.WriteLine("data: Hotel:" + hotelId + ", Anzahl: " + zimmer + "\n");
-        writer.Flush();
+        // Ein Client, dessen Verbindung geschlossen ist, wird entfernt
+        for (int i = clients.Count; i > 0; i--) {
+          StreamWriter writer;
+          clients.TryDequeue(out writer);
+          try {
+            writer.WriteLine("data: Hotel:" + hotelId + ", Anzahl: " + zimmer + "\n");
+            writer.Flush();
+            clients.Enqueue(writer);
+          }
+          catch (Exception) {
+            writer.Dispose();
+          }
+        }
       }
 
       return zimmer;
@@ -47,7 +57,9 @@ namespace WebAPI_RC1.Controllers {
 
     public static void OnStreamAvailable(Stream stream, HttpContent headers, TransportContext context) {
       var writer = new StreamWriter(stream);
-      clients.Enqueue(writer);
+      lock (clients) {
+        clients.Enqueue(writer);
+      }
     }
 
 
