@@ -16,7 +16,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
             var fileInfo = new FileInfo(sourceConfigPath);
 
             MatchCollection includeMatchCollection =
-                Regex.Matches(sourceConfigContent, @"<\s*Include\s*>.*</\s*Include\s*>", RegexOptions.IgnoreCase);
+                Regex.Matches(sourceConfigContent, @"<\s*Include\s*>.*?</\s*Include\s*>", RegexOptions.IgnoreCase);
 
             foreach (Match match in includeMatchCollection)
             {

@@ -638,8 +638,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                 groupClone.Length = groupTemplate.Length;
             }
             groupClone.IsRefreshing = groupTemplate.IsRefreshing;
-            // The copies do not carry IsPrivateWriteAccess, so columns made by cloning lose
-            // private write access set on the template.
+            // The copies carry IsPrivateWriteAccess from the template.
             for (int i = 0; i < groupTemplate.InternalParameters.Count; i++)
             {
                 XmlParameter parameter = new XmlParameter
@@ -654,7 +653,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                     FirmWareAvailabilityChecker = groupTemplate.InternalParameters[i].FirmWareAvailabilityChecker,
                     Format = groupTemplate.InternalParameters[i].Format,
                     SeparatorGroupName = groupTemplate.InternalParameters[i].SeparatorGroupName,
-                    ImmediateWrite = groupTemplate.InternalParameters[i].ImmediateWrite
+                    ImmediateWrite = groupTemplate.InternalParameters[i].ImmediateWrite,
+                    IsPrivateWriteAccess = groupTemplate.InternalParameters[i].IsPrivateWriteAccess
                 };
                 groupClone.InternalParameters.Add(parameter);
             }
@@ -837,6 +837,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                     parameterGroup.Address = group.Address;
                 }
                 parameterGroup.IsRefreshing = group.IsRefreshing;
+                parameterGroup.IsPrivateWriteAccess = group.IsPrivateWriteAccess;
                 instances = parameterGroup.InternalParameters;
                 group.InternalChildGroups.Add(parameterGroup);
             }
@@ -853,14 +854,15 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
             {
                 case "Item":
                     XmlParameter paramTemplate = ParseParameter(reader, configuration, parameterGroup);
+                    // A hidden Item gives null and no elements.
+                    if (paramTemplate == null)
+                        break;
                     // Applies the group's private access only when the program runs protected. The
-                    // copies below do not carry IsPrivateWriteAccess, so this flag stays on the
-                    // template.
+                    // copies below carry IsPrivateWriteAccess from the template.
                     if (group.IsPrivateWriteAccess && ProgramAccessLevel.IsProtected) paramTemplate.IsPrivateWriteAccess = true;
                     // Elements are packed back to back by data type size. For a 2-byte type at
                     // 0x100, element 3 is at 0x106.
                     uint uByteLength = paramTemplate.DataType.GetByteLength();
-                    // A hidden Item makes paramTemplate null, and the next line then throws.
                     for (int i = 0; i < uLength; i++)
                     {
                         XmlParameter xmlParameter = new XmlParameter
@@ -875,7 +877,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                             Description = paramTemplate.Description,
                             IsRefreshing = paramTemplate.IsRefreshing,
                             SeparatorGroupName = paramTemplate.SeparatorGroupName,
-                            ImmediateWrite = paramTemplate.ImmediateWrite
+                            ImmediateWrite = paramTemplate.ImmediateWrite,
+                            IsPrivateWriteAccess = paramTemplate.IsPrivateWriteAccess
                         };
                         instances.Add(xmlParameter);
                     }
@@ -902,7 +905,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                                 AdditionalInfo = templateParameter.AdditionalInfo,
                                 IsRefreshing = templateParameter.IsRefreshing,
                                 SeparatorGroupName = templateParameter.SeparatorGroupName,
-                                ImmediateWrite = templateParameter.ImmediateWrite
+                                ImmediateWrite = templateParameter.ImmediateWrite,
+                                IsPrivateWriteAccess = templateParameter.IsPrivateWriteAccess
                             }));
                             // Convert.ToUInt16 throws if the total offset goes past 65535.
                             offset = Convert.ToUInt16(offset + templateParameterGroup.Length);
@@ -949,6 +953,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                             xmlParameter.IsRefreshing = xmlParamTemplate.IsRefreshing;
                             xmlParameter.SeparatorGroupName = xmlParamTemplate.SeparatorGroupName;
                             xmlParameter.ImmediateWrite = xmlParamTemplate.ImmediateWrite;
+                            xmlParameter.IsPrivateWriteAccess = xmlParamTemplate.IsPrivateWriteAccess;
                             structGroup.InternalParameters.Add(xmlParameter);
                         }
                         structGroup.TableId = configuration.NTableLastId;

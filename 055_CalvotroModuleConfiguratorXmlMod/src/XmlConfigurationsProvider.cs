@@ -119,9 +119,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
         }
 
         /// <summary>
-        /// Returns null when some rule tag has no register. On any other exception the message is
-        /// shown and a partly filled configuration is still returned and passed through
-        /// JoinSameRegisters.
+        /// Returns null when some rule tag has no register or the file fails to parse; the message
+        /// is shown then.
         /// </summary>
         public IModuleLayout GetModuleLayout(string path)
         {
@@ -142,14 +141,15 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
 
             var configurationResult = new ModuleConfiguration();
 
-            // The signature is checked on the raw file at path, before includes are merged, so
-            // included files are not covered by it.
+            // The signature is checked on the raw file at path; included files are not covered by
+            // it, so a file with includes is not reported as signed.
             configurationResult.InternalModuleInfo.SignatureIsValid = XmlSignChecker.CheckXmlSign(Properties.Resources.PublicKey, path);
 
             var validationResult = false;
             // Includes are spliced in as text before validation, so schema errors refer to the
             // merged document, not to the individual files.
             string configFileText = ConfigurationFileIncludeAggregator.Aggregate(path);
+            configurationResult.InternalModuleInfo.SignatureIsValid &= configFileText == File.ReadAllText(path);
             var stringReader = new StringReader(configFileText);
 
             try
@@ -313,8 +313,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                         errorList += $"\n Тэга {xmlRuleParameter.TagName} не существует";
                     }
 
-                    // Set before throwing so the code after the catch knows to return null instead
-                    // of the partial configuration.
+                    // Set before throwing; the catch below sets it for every other failure too.
                     validationResult = true;
 
                     throw new Exception(errorList);
@@ -341,13 +340,13 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
             catch (Exception ex)
             {
                 logger.Error(ex, "Error purse xml configuration. " + ex.Message);
+                validationResult = true;
                 // Without a visual controller (no desktop) the error is only logged.
                 if (visualController != null)
                     ShowErrorMessage(ex.Message);
             }
 
-            // Only the unknown-tag case is nulled here; other failures fall through with the
-            // partial result.
+            // A failed parse gives null, not the partial result.
             if (validationResult)
             {
                 configurationResult = null;
@@ -433,9 +432,12 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                     bool isIncluded = false;
                     using (XmlReader readerLayout = XmlReader.Create(path))
                     {
-                        // A file with no ModuleLayout element is skipped without raising k.
+                        // A file with no ModuleLayout element is skipped; k still counts it.
                         if (!readerLayout.ReadToFollowing("ModuleLayout"))
+                        {
+                            k++;
                             continue;
+                        }
                         string moduleModel = readerLayout.GetAttribute("Model");
                         string icon = readerLayout.GetAttribute("Icon");
                         string equipmentName = readerLayout.GetAttribute("EquipmentName");
@@ -502,8 +504,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                             description = null;
                         }
 
-                        // k only grows for files that were added, while countPathMain counts every
-                        // file in the main folder, so skipped main files shift this boundary.
+                        // k counts every file before this one, as countPathMain counts every file
+                        // in the main folder.
                         if (k >= countPathMain)
                             isIncluded = true;
                         // The signature is checked for every file during listing, so the cost
@@ -516,6 +518,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                 catch (Exception ex)
                 {
                     logger.Error(ex);
+                    k++;
                     continue;
                 }
 
@@ -644,7 +647,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
             string fileName = null;
             // Contains uses equality from the info type; the cast assumes a cached entry is an
             // XmlModuleConfigurationInfo.
-            if (xmlModuleConfigurationInfos.Contains(moduleConfigurationInfo))
+            if (xmlModuleConfigurationInfos != null && xmlModuleConfigurationInfos.Contains(moduleConfigurationInfo))
                 fileName = ((XmlModuleConfigurationInfo)moduleConfigurationInfo).FileName;
             else
             {

@@ -108,11 +108,10 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         oValue = arByte;
                         break;
                     case EBaseType.Char:
-                        // The string ends at the first zero byte or at the end of arData,
-                        // whichever comes first. Count does not limit it, so text can run into the
-                        // following cells if there is no zero byte.
+                        // The string ends at the first zero byte, at Count characters or at the end
+                        // of arData, whichever comes first.
                         var nLength = 0;
-                        while (nStartIndex + nLength < arData.Length)
+                        while (nLength < Count && nStartIndex + nLength < arData.Length)
                         {
                             if (arData[nStartIndex + nLength] == 0)
                                 break;
@@ -155,9 +154,10 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                         throw new ArgumentException();
                     break;
                 case EBaseType.Byte:
+                    // A shorter array, which TryParse accepts, writes its own bytes only.
                     var ar = oValue as byte[];
                     if (ar != null)
-                        Array.ConstrainedCopy(ar, 0, arData, nDestinationIndex, Count);
+                        Array.ConstrainedCopy(ar, 0, arData, nDestinationIndex, Math.Min(ar.Length, Count));
                     else
                         throw new ArgumentException();
                     break;
@@ -268,13 +268,13 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                 case EBaseType.Byte:
                     if (string.IsNullOrEmpty(strValue))
                         return false;
-                    // Tokens are split on single spaces. Double spaces produce an empty token, and
-                    // then byte.Parse throws. Parse exceptions here are not caught and reach the
-                    // caller.
+                    // Tokens are split on single spaces. A token that is not a hex byte, or the
+                    // empty one between double spaces, makes the result false.
                     var bytesStrValues = strValue.Trim(' ').Split(' ');
                     var bytes = new byte[bytesStrValues.Length];
                     for (var i = 0; i < bytes.Length; i++)
-                        bytes[i] = byte.Parse(bytesStrValues[i], System.Globalization.NumberStyles.HexNumber);
+                        if (!byte.TryParse(bytesStrValues[i], System.Globalization.NumberStyles.HexNumber, null, out bytes[i]))
+                            return false;
 
                     // When there are too many bytes, the result is false but oValue still holds
                     // the full, untruncated array.
@@ -318,9 +318,9 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                 case EBaseType.Ushort:
                     break;
                 case EBaseType.Byte:
-                    // Unlike TryParse, the input is not trimmed, so a trailing space yields an
-                    // empty token that is not parsed when it falls beyond Count.
-                    var bytesStrValues = strValue.Split(' ');
+                    // Trimmed as in TryParse, so the trailing space of ConvertToString's output
+                    // yields no empty token.
+                    var bytesStrValues = strValue.Trim(' ').Split(' ');
                     var bytes = new byte[bytesStrValues.Length];
                     // The array is sized by token count, but only the first Count tokens are
                     // parsed. For example, "01 02 03" with Count 2 gives { 0x01, 0x02, 0x00 }.

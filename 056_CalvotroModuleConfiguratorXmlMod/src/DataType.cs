@@ -56,9 +56,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     byteLength = 1;
                     break;
                 case EBaseType.Byte64:
-                    // A HexUInt8 cell occupies this many bytes, although FetchValue and
-                    // CommitValue touch only its first byte.
-                    byteLength = 64;
+                    // A HexUInt8 cell is one byte, as FetchValue and CommitValue read and write it.
+                    byteLength = 1;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();

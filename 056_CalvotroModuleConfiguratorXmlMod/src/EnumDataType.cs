@@ -404,11 +404,12 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 					oValue = uValue;
 					break;
 				case EBaseType.Ushort:
-					// Narrowing is unchecked, so 300 parsed for a single byte becomes 44 rather
-					// than failing.
+					// A number wider than the register fails, e.g. 300 for a single byte.
+					bTryParce &= uValue <= ushort.MaxValue;
 					oValue = (ushort)uValue;
 					break;
 				case EBaseType.Byte:
+					bTryParce &= uValue <= byte.MaxValue;
 					oValue = (byte)uValue;
 					break;
 				case EBaseType.CustomStruct:

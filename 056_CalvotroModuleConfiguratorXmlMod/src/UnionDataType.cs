@@ -108,10 +108,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 
 		int ICollection<KeyValuePair<string, EnumDataType>>.Count => this.baseFields.Count;
 
-		/// <summary>
-		/// Reports read-only even though Add, Remove and Clear all change the contents.
-		/// </summary>
-		bool ICollection<KeyValuePair<string, EnumDataType>>.IsReadOnly => true;
+		bool ICollection<KeyValuePair<string, EnumDataType>>.IsReadOnly => false;
 
 		bool ICollection<KeyValuePair<string, EnumDataType>>.Remove(KeyValuePair<string, EnumDataType> item)
 		{

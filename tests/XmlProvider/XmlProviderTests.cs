@@ -52,6 +52,7 @@ namespace Calvotro.ModuleConfigurator.Tests.XmlProvider
             var layout = Layouts.LoadBM61();
 
             Assert.Equal("BM61", layout.ModuleInfo.Name);
+            Assert.Equal("BM61", new XmlConfigurationsProvider(Layouts.ConfigsFolder).CreateModuleLayout(layout.ModuleInfo).ModuleInfo.Name);
             Assert.Equal("Модули ввода", layout.ModuleInfo.EquipmentName);
             Assert.Equal(4, layout.ModuleInfo.Communications.Count());
             Assert.Equal(new[] { "Root.Info", "Root.Main", "Root.Channels" }, layout.ReportGroups.Select(x => x.TagsPath));
@@ -139,6 +140,11 @@ namespace Calvotro.ModuleConfigurator.Tests.XmlProvider
             Assert.Same(first.Parameter("Threshold"), first.ReportGroups.Single(x => x.Tag == "Main").Parameters.First());
             Assert.Equal(new[] { "LockLogic", "UnlockLogic" }, first.ModuleCommands.Select(x => x.Tag));
             Assert.Equal(new[] { "LockLogic" }, second.ModuleCommands.Select(x => x.Tag));
+            var rootFrom110 = new XmlConfigurationsProvider(Layouts.ConfigsFolder).GetModuleLayout(Layouts.CopyOfBM61("Tag=\"Root\"", "Tag=\"Root\" FirmWareVisibility=\"gte110\""));
+            var none = rootFrom110.FilterByFirmwareVersion(rootFrom110.FirmwareVersions.Single(x => x.Version == 100));
+            Assert.Null(none.ParametersGroup);
+            Assert.Empty(none.ModuleCommands);
+            Assert.Empty(none.ReportGroups);
 
             var comparer = new FirmwareVersionsComparer();
             comparer.SetConfiguration(layout);
@@ -170,6 +176,10 @@ namespace Calvotro.ModuleConfigurator.Tests.XmlProvider
             {
                 // No desktop here to open the file with.
             }
+
+            var failed = new ReportGenerator(path).Generate(layout, new IParameterGroup[] { null });
+            Assert.True(SpinWait.SpinUntil(() => failed.IsError, 60000));
+            Assert.False(SpinWait.SpinUntil(() => failed.IsSuccess, 1000));
 
             var text = PdfText(path);
             Assert.Contains("Параметры настройки модуля BM61", text);
@@ -221,7 +231,42 @@ namespace Calvotro.ModuleConfigurator.Tests.XmlProvider
             var provider = new XmlConfigurationsProvider(Layouts.ConfigsFolder);
 
             Assert.Null(provider.GetModuleLayout(Layouts.CopyOfBM61("TagName=\"FW\"", "TagName=\"Unknown\"")));
-            Assert.NotNull(provider.GetModuleLayout(Layouts.CopyOfBM61("</PropertyCategory>\n  <ReportLayout>", "<ReportLayout>")));
+            Assert.Null(provider.GetModuleLayout(Layouts.CopyOfBM61("</PropertyCategory>\n  <ReportLayout>", "<ReportLayout>")));
+            Assert.Null(provider.GetModuleLayout(Layouts.CopyOfBM61("RefreshPeriod=\"10\"", "RefreshPeriod=\"zehn\"")));
+        }
+
+        [Fact]
+        public void ArrayAndTableCopiesKeepPrivateWriteAccessAndAHiddenArrayItemGivesNone()
+        {
+            var provider = new XmlConfigurationsProvider(Layouts.ConfigsFolder);
+            var path = Layouts.CopyOfBM61();
+            File.WriteAllText(path, File.ReadAllText(path)
+                .Replace("PrivateWriteAccess=\"false\">\n        <Name>Порог входа", "PrivateWriteAccess=\"true\">\n        <Name>Порог входа")
+                .Replace("PrivateWriteAccess=\"false\">\n          <Name>Уставка", "PrivateWriteAccess=\"true\">\n          <Name>Уставка"));
+            var parameters = provider.GetModuleLayout(path).ParametersGroup.GetAllParametersFromParameterGroup().ToList();
+            Assert.Equal(4, parameters.Count(x => x.Tag.StartsWith("In") && x.IsPrivateWriteAccess));
+            Assert.Equal(2, parameters.Count(x => x.Tag == "Setpoint" && x.IsPrivateWriteAccess));
+
+            var hidden = provider.GetModuleLayout(Layouts.CopyOfBM61("<Item Visible=\"true\" Refresh=\"false\" ImmediateWrite=\"false\" PrivateWriteAccess=\"false\">\n        <Name>Порог входа",
+                "<Item Visible=\"false\" Refresh=\"false\" ImmediateWrite=\"false\" PrivateWriteAccess=\"false\">\n        <Name>Порог входа"));
+            Assert.DoesNotContain(hidden.ParametersGroup.GetAllParametersFromParameterGroup(), x => x.Tag.StartsWith("In"));
+            Assert.Equal(2, hidden.ParametersGroup.GetAllParametersFromParameterGroup().Count(x => x.Tag == "Setpoint"));
+        }
+
+        [Fact]
+        public void DataTypesKeepToTheirSizeAndRefuseWhatDoesNotFit()
+        {
+            Assert.Equal(1u, new DataType(EBaseType.Byte64).GetByteLength());
+            Assert.False(Layouts.LoadBM61().Parameter("Mode").DataType.TryParse("300", null, out _));
+            Assert.Equal("ABCD", new ArrayDataType(EBaseType.Char, 4).FetchValue(Encoding.ASCII.GetBytes("ABCDEF"), 0));
+
+            var bytes = new ArrayDataType(EBaseType.Byte, 4);
+            Assert.True(bytes.TryParse("01 02", null, out var two));
+            var data = new byte[] { 9, 9, 9, 9 };
+            bytes.CommitValue(two, data, 0);
+            Assert.Equal(new byte[] { 1, 2, 9, 9 }, data);
+            Assert.False(bytes.TryParse("01 XY", null, out _));
+            Assert.False(bytes.TryParse("01  02", null, out _));
         }
 
         private static byte[] Commit(IParameter parameter, string text)

@@ -83,8 +83,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
             ret.InternalAlarmLogicParameter = FilterParameter(version, InternalAlarmLogicParameter, copies);
             ret.InternalModuleNumberParameter = FilterParameter(version, InternalModuleNumberParameter, copies);
             // When the root group is unavailable for this version the result has no parameter
-            // tree, and the command and report group filters below then read a null
-            // ParametersGroup.
+            // tree, and then no commands or report groups either.
             if (!FilterByVersionParametersGroup(version, InternalParameterGroup, ret.InternalParameterGroup, copies))
             {
                 ret.InternalParameterGroup = null;
@@ -93,7 +92,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
             // holds its tag path, so commands on removed groups disappear.
             foreach (XmlModuleCommand command in
                 InternalModuleCommandsDict.Values.Select(command => FilterCommand(version, (XmlModuleCommand)command))
-                                          .Where(filteredCommand => filteredCommand != null && ret.ParametersGroup.ParameterGroupIsContainsObjectWithTag(filteredCommand.TagsPath)))
+                                          .Where(filteredCommand => filteredCommand != null && ret.ParametersGroup != null && ret.ParametersGroup.ParameterGroupIsContainsObjectWithTag(filteredCommand.TagsPath)))
             {
                 // Keyed by Tag; two commands with the same tag make Add throw.
                 ret.InternalModuleCommandsDict.Add(command.Tag, command);
@@ -102,7 +101,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Entities
             // filtered tree and its own firmware check passes.
             foreach (XmlParameterGroup reportGroup in InternalReportGroups
                 .Select(sourceReportGroup => new { sourceReportGroup, destGroup = new XmlParameterGroup() })
-                .Where(e => ret.ParametersGroup.ParameterGroupIsContainsObjectWithTag(e.sourceReportGroup.TagsPath) 
+                .Where(e => ret.ParametersGroup != null && ret.ParametersGroup.ParameterGroupIsContainsObjectWithTag(e.sourceReportGroup.TagsPath) 
                    && FilterByVersionParametersGroup(version, e.sourceReportGroup, e.destGroup, copies))
                 .Select(e => e.destGroup))
             {

@@ -144,6 +144,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
             // Подготовка к формированию новой матрицы
             listContents.Clear();
             nCounter = 0;
+            nCurrentTableId = 0;
           }
           // Группа не может выводиться как матрица - выводим как обычно
           AddHeading(xgroup.Name, 3);

@@ -149,14 +149,15 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
                         XmlConfigurationsProvider.CountCharacters(internalReportParameter);
                     }
 
+                    var pdfGenerator = new PdfReport();
+
+                    // Subscribed before the task starts, so a cancel right after Generate is kept.
+                    state.CancelEvent += () => pdfGenerator.IsCanceled = true;
+
                     // The task is neither awaited nor stored; its outcome reaches the caller only
                     // through state flags.
                     Task.Factory.StartNew(() =>
                     {
-                        var pdfGenerator = new PdfReport();
-
-                        // A cancel requested before this subscription is lost.
-                        state.CancelEvent += () => pdfGenerator.IsCanceled = true;
 
                         try
                         {
@@ -199,17 +200,17 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
                         }
                         catch (Exception e)
                         {
-                            state.IsError = true;
                             state.ErrorMessage = e.Message;
+                            state.IsError = true;
                         }
 
-                        // Success is also reported after a failure that did not come from a
-                        // cancel, so IsError and IsSuccess may both be true.
+                        // Success is reported only when the report was neither canceled nor
+                        // failed.
                         if (pdfGenerator.IsCanceled)
                         {
                             state.IsCanceled = true;
                         }
-                        else
+                        else if (!state.IsError)
                         {
                             state.PercentageProgress = 100;
                             state.IsSuccess = true;
@@ -219,8 +220,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
             }
             catch (Exception e)
             {
-                state.IsError = true;
                 state.ErrorMessage = e.Message;
+                state.IsError = true;
             }
 
             return state;

@@ -74,7 +74,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.Widget
         /// </summary>
         private string GetAdditionalDirPath(string argument)
         {
-            var addPath = argument.Split('=')[1].Trim(' ');
+            var addPath = argument.Split(new[] { '=' }, 2)[1].Trim(' ');
             return Path.GetFullPath(addPath);
         }
 
