@@ -160,7 +160,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24Can2Configurator
                 SetDataByCanCodeSending();
 
                 // при изменении CanCodeSending переход на первый Parameter
-                CanCodeMsg = canCodeSending.Parameters[0];
+                CanCodeMsg = canCodeSending != null && canCodeSending.Parameters.Count > 0 ? canCodeSending.Parameters[0] : null;
                 RaisePropertyChanged("CanCodeMsg");
             }
         }
@@ -296,11 +296,14 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24Can2Configurator
                     var moduleTypeType = xmlReader.GetAttribute ("type");
                     moduleType = new ModuleType (moduleTypeName, moduleTypeCode, moduleTypeOffset, moduleTypeType);
                     xmlReader.Read();
-                    // Each child element up to the ModuleType end tag is read as a parameter.
+                    // Each child element up to the ModuleType end tag is read as a parameter;
+                    // whitespace and end tags between them are skipped.
                     while (xmlReader.Name != "ModuleType") {
-                        var paramName = xmlReader.GetAttribute ("name");
-                        var paramCode = byte.Parse(xmlReader.GetAttribute("code") ?? throw new InvalidOperationException(), NumberStyles.AllowHexSpecifier);
-                        moduleType.AddParameter (paramName, paramCode);
+                        if (xmlReader.NodeType == XmlNodeType.Element) {
+                            var paramName = xmlReader.GetAttribute ("name");
+                            var paramCode = byte.Parse(xmlReader.GetAttribute("code") ?? throw new InvalidOperationException(), NumberStyles.AllowHexSpecifier);
+                            moduleType.AddParameter (paramName, paramCode);
+                        }
                         xmlReader.Read();
                     }
                     xmlReader.ReadEndElement();

@@ -144,12 +144,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24IndicatorConfigurator
             {
                 isSetValuesToIndicator = true;
 
-                // With no value, only the brushes are greyed; IndicatorState is left as it was.
+                // With no value, the brushes are greyed and every segment's state is cleared.
                 if (numberParameter.CurrentValue == null)
                 {
                     for (byte indicNumber = 0; indicNumber < NumberItemsCount; indicNumber++)
                     {
                         IndicatorItems[indicNumber].Value = IndicatorParts.GetBrushIndicByNum(indicNumber, IndicatorState.IsNull);
+                        ((DictValueWithState<Brush>) IndicatorItems[indicNumber]).IndicatorState = IndicatorState.IsNull;
                     }
                 }
                 else

@@ -160,9 +160,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
                 // are reused.
                 Host.Communicator.Read(prms.FindAll(x => x.CurrentValue == null).Select(x => x.Register));
                 CurrMinValue = Convert.ToDouble(_currMinParam.CurrentValue);
-                // The backing field is set directly so the 20% minimum is not recomputed from the
-                // stored range on load.
-                _currMaxValue = Convert.ToDouble(_currMaxParam.CurrentValue);
+                // The maximum goes through its setter, which derives MinCalibrValue from it and the
+                // range minimum loaded above.
+                CurrMaxValue = Convert.ToDouble(_currMaxParam.CurrentValue);
                 AdcInMinValue = _adcInMinParam.CurrentValue;
                 AdcInMaxValue = Convert.ToUInt16(_adcInMaxParam.CurrentValue);
 

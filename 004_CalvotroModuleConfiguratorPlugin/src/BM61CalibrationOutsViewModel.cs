@@ -151,8 +151,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
 
         /// <summary>
         /// The tag addresses depend on the channel, so ChannelNumber must be set first. Only
-        /// registers with no cached value are read. Backing fields are assigned directly so the DAC
-        /// is not written while loading and MinCalibrValue keeps the value read from the device.
+        /// registers with no cached value are read. The converter values are assigned through their
+        /// backing fields so the DAC is not written while loading; the maximum current goes through
+        /// its setter, which derives MinCalibrValue from it.
         /// </summary>
         private void _downloadStaticValues()
         {
@@ -170,7 +171,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
                 var parameters = new List<IParameter> {_currMinParam, _currMaxParam, _minCapValueParam, _maxCapValueParam};
                 Host.Communicator.Read(parameters.FindAll(x => x.CurrentValue == null).Select(x => x.Register));
                 CurrMinValue = Convert.ToDouble(_currMinParam.CurrentValue);
-                _currMaxValue = Convert.ToDouble(_currMaxParam.CurrentValue);
+                CurrMaxValue = Convert.ToDouble(_currMaxParam.CurrentValue);
                 _minCapValue = Convert.ToUInt16(_minCapValueParam.CurrentValue);
                 _maxCapValue = Convert.ToUInt16(_maxCapValueParam.CurrentValue);
                 RaisePropertyChanged("CurrMinValue");

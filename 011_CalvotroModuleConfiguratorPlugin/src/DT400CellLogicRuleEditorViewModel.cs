@@ -238,8 +238,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
                }
             }
             // Only reached when the formula is valid; otherwise the call just resets the flag, so
-            // the next loss of focus writes the value.
-            OnValueChanged(strResult.ToString());
+            // the next loss of focus writes the value. A formula that fails to parse again writes
+            // nothing.
+            if (strResult.Length > 0)
+               OnValueChanged(strResult.ToString());
          }
          else
          {

@@ -111,10 +111,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MeasurementsBrowser
                                                  var serializer = new XmlSerializer(typeof(MeasurementBrowser));
                                                  var sb = new StringWriter();
                                                  serializer.Serialize(sb, measurementBrowser);
-                                                 // Writes to a fixed path on the C drive and replaces
-                                                 // any file already there; if the write fails, the
-                                                 // exception comes out of the command.
-                                                 File.WriteAllText("C:\\MeasurementBrowser.xml", sb.ToString());
+                                                 // Writes to the user's documents folder, which a
+                                                 // non-elevated session may write, and replaces any
+                                                 // file already there.
+                                                 File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "MeasurementBrowser.xml"), sb.ToString());
                                              });
         }
 

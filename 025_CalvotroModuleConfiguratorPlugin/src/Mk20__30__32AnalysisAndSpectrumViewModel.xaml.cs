@@ -284,7 +284,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
                 // the line ends at the axis limit.
                 for (var i = 0; i < moduleData.Length; i += 4, x += graphPointsDistance)
                 {
-                    moduleDataConvertedToListOfPoints.Add(i >= moduleData.Length - 1
+                    moduleDataConvertedToListOfPoints.Add(i >= moduleData.Length - 4
                         ? new DataPoint(MaxX, BitConverter.ToSingle(moduleData, i))
                         : new DataPoint(x, BitConverter.ToSingle(moduleData, i)));
                 }

@@ -188,7 +188,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellLogicRuleEditor
                         foreach (byte b in bytes) { sb.Append(b.ToString("X") + " "); }
                     }
                 }
-                OnValueChanged(sb.ToString());
+                // A formula that fails to parse writes nothing.
+                if (sb.Length > 0)
+                    OnValueChanged(sb.ToString());
             }
             else IsValidFormula = true; //this statement is needed because there is no value changing, but ViewModel notifies Editor to save the parameter
         }

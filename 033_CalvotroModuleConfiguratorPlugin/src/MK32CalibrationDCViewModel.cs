@@ -123,7 +123,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationDC
 
         public override void Refresh()
         {
-            // Shows the parameter object as text rather than its CurrentValue.
+            // A parameter of the layout prints its current value formatted by its data type.
             ValueChannel1 = Parameters.Find(x => x.Tag == "Channel1_Constant_ADC").ToString();
             ValueChannel2 = Parameters.Find(x => x.Tag == "Channel2_Constant_ADC").ToString();
             ValueChannel3 = Parameters.Find(x => x.Tag == "Channel3_Constant_ADC").ToString();

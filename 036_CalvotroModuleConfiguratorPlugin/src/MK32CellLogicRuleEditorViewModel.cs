@@ -252,7 +252,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor
                     }
                 }
 
-                OnValueChanged(str.ToString());
+                // A formula that fails to parse writes nothing.
+                if (str.Length > 0)
+                    OnValueChanged(str.ToString());
             }
             else
             {

@@ -292,8 +292,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK73.MK73CellLogicRuleEditor
                     // reported again through the same handlers.
                     Expression root = formulaParser.Parse(currentFormula);
 
-                    // If root is null, no value is assigned to newByteValue and an empty string is
-                    // passed to OnValueChanged.
+                    // If root is null, no value is assigned to newByteValue and nothing is written.
                     if (root != null)
                     {
                         InstructionCodeGen instrCodeGen = new InstructionCodeGen();
@@ -321,7 +320,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK73.MK73CellLogicRuleEditor
                     }
                 }
 
-                base.OnValueChanged(builder.ToString());
+                if (builder.Length > 0)
+                    base.OnValueChanged(builder.ToString());
             }
             else
                 IsValidFormula = true;

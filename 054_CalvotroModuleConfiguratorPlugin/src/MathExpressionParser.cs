@@ -32,8 +32,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                     case ')':
                         opened++;
                         break;
+                    // A sign right after the 'E' of a number is its exponent's: "1E-3" is 0.001.
                     case '+':
-                        if (opened == 0)
+                        if (opened == 0 && (i == 0 || s[i - 1] != 'E'))
                         {
                             // The left side stays at this level to absorb further '+' or '-'; the
                             // right side cannot hold any at depth 0.
@@ -46,7 +47,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                     // evaluates as 0 - T. A '-' right after '*' or '/' is a sign, not a split:
                     // "2*-3" is 2 * (-3).
                     case '-':
-                        if (opened == 0 && (i == 0 || (s[i - 1] != '*' && s[i - 1] != '/')))
+                        if (opened == 0 && (i == 0 || (s[i - 1] != '*' && s[i - 1] != '/' && s[i - 1] != 'E')))
                         {
                             return new Operation(Operation.OperationType.otMinus,
                                                  Parse1(s.Substring(0, i)),
@@ -191,7 +192,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
         public static Node Parse(string s)
         {
             // Uppercasing lets "sin", "cos" and "t" match the uppercase keywords.
-            return Parse1(s.Replace(" ", "").ToUpper());
+            return Parse1(s.Replace(" ", "").ToUpperInvariant());
         }
     }
 }

@@ -52,8 +52,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                                                         // One period of 2π is split into Size steps, e.g.
                                                         // Size 64 gives dx ≈ 0.098 rad.
                                                         var dx = 2 * Math.PI/Convert.ToByte(Size);
-                                                        // Fixed at 128 to match the device buffer; a Size
-                                                        // above 128 would overrun it.
+                                                        // Fixed at 128 to match the device buffer; the Size
+                                                        // setter refuses more.
                                                         var mas = new double[128];
                                                         for (var i = 0; i < Convert.ToByte(Size); i++)
                                                         {
@@ -97,9 +97,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
             get { return (sizeParam == null) ? null : sizeParam.CurrentValue; }
             set
             {
-                // Throws if the value is outside 0..255, and also if parameters are not set yet,
-                // since sizeParam is then null.
-                sizeParam.CurrentValue = Convert.ToByte(value);
+                // Throws if the value is outside 0..128, the samples the module's buffer holds, and
+                // also if parameters are not set yet, since sizeParam is then null.
+                var size = Convert.ToByte(value);
+                if (size > 128)
+                    throw new ArgumentOutOfRangeException(nameof(value));
+                sizeParam.CurrentValue = size;
                 RaisePropertyChanged("Size");
                 RaisePropertyChanged("SizeIsNotWrote");
                 RaisePropertyChanged("LabelPeriod");

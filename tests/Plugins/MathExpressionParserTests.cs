@@ -11,6 +11,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Plugins
         [InlineData("1+2*3-4/2", 0, 5)]
         [InlineData("1-2-3", 0, -4)]
         [InlineData("2*-3", 0, -6)]
+        [InlineData("1E-3*T", 2, 0.002)]
         [InlineData("-cos(T)+1", 0, 0)]
         [InlineData("2*(T+1)*(T-1)", 3, 16)]
         [InlineData("sin(T*(1+1))/(0.25+0.25)", Math.PI / 4, 2)]
