@@ -71,11 +71,12 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
             {
                 var isCompleted = false;
                 // The callback fires on every property change of the task state, so only the final
-                // states end the wait; Canceled does not and leaves the wait to the timeout.
+                // states end the wait: success, error and Canceled.
                 BeginRead(registers, ECommunicatorRequestPriority.Normal, f =>
                 {
                     if (f.State == ECommunicatorRequestState.CompletedWithSuccess ||
-                        f.State == ECommunicatorRequestState.CompleteWithError)
+                        f.State == ECommunicatorRequestState.CompleteWithError ||
+                        f.State == ECommunicatorRequestState.Canceled)
                         isCompleted = true;
                 });
 
@@ -104,7 +105,8 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
             // High priority, so it is queued ahead of pending Normal reads.
             BeginWrite(registers, ECommunicatorRequestPriority.High, isCommand, f =>
             {
-                if (f.State == ECommunicatorRequestState.CompletedWithSuccess || f.State == ECommunicatorRequestState.CompleteWithError)
+                if (f.State == ECommunicatorRequestState.CompletedWithSuccess || f.State == ECommunicatorRequestState.CompleteWithError
+                    || f.State == ECommunicatorRequestState.Canceled)
                     isCompleted = true;
             });
 
@@ -206,7 +208,17 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                                 break;
                             }
 
-                            var requestResult = ExecuteRequestWithRepeat(packet.Request);
+                            ParseResult requestResult;
+                            try
+                            {
+                                requestResult = ExecuteRequestWithRepeat(packet.Request);
+                            }
+                            catch (Exception e)
+                            {
+                                // An exchange that throws counts as a failed packet.
+                                logger.Error(e);
+                                requestResult = new ParseResult { ErrorMessage = e.Message, State = ParseResult.EParseResultState.IsErrorAndRequiredRepeat };
+                            }
 
                             if (requestResult.IsSuccess)
                             {
@@ -266,8 +278,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                             task.StateInfo.PercentageProgress = (int) Math.Ceiling(100d / requestCount * ++currentNumberOfProcessedRequests);
                         }
 
-                        // A cancellation seen at the end overrides errors already collected.
-                        if (task.StateInfo.IsCancellationRequest)
+                        // A cancellation, or a lost link that stopped the task early, overrides errors
+                        // already collected.
+                        if (task.StateInfo.IsCancellationRequest || task.StateInfo.State == ECommunicatorRequestState.Canceled)
                         {
                             task.StateInfo.State = ECommunicatorRequestState.Canceled;
                         }
@@ -297,8 +310,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                 }
                 catch (Exception e)
                 {
-                    // Logs any exception from a task and keeps the thread alive; the task state
-                    // may then stay unfinished.
+                    // Logs any exception from a task and keeps the thread alive.
                     logger.Error(e);
                 }
 
@@ -472,8 +484,10 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
         {
             // Cleared first so the queue thread cancels the current task at its next packet check.
             IsConnected = false;
-            // Pending tasks are dropped without a state change, so their callbacks never fire and
-            // blocking callers wait until the timeout.
+            // Pending tasks are dropped as canceled, so their callers learn of it at once.
+            CommunicatorQueueTask pendingTask;
+            while ((pendingTask = syncPriorityTaskQueue.Dequeue()) != null)
+                pendingTask.StateInfo.State = ECommunicatorRequestState.Canceled;
             syncPriorityTaskQueue.Clear();
 
             if (connectingThread != null && connectingThread.IsAlive)

@@ -223,8 +223,8 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
                 {
                     tempUserData = new byte[userData.Length + 1];
                     Array.Copy(userData, tempUserData, userData.Length);
-                    // ReadData is already swapped, so index 1 holds the register's original low
-                    // byte; the write keeps it and changes only the high byte.
+                    // ReadData is back in memory order, so index 1 holds the byte after the last one
+                    // written; the pad writes it back unchanged.
                     tempUserData[tempUserData.Length - 1] = readResultSt.ReadData[1];
                 }
                 else

@@ -157,6 +157,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
                 selectedProtocol = value;
                 communicator.Protocol = selectedProtocol;
                 RaisePropertyChanged("SelectedProtocol");
+                RaisePropertyChanged("AdditionalInfo");
                 Settings.Default.LastProtocol = selectedProtocol.ToString();
                 Settings.Default.Save();
             }
@@ -187,6 +188,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
                 selectedBusAddress = value;
                 communicator.BusAddress = byte.Parse(selectedBusAddress.Substring(2), NumberStyles.AllowHexSpecifier);
                 RaisePropertyChanged("SelectedBusAddress");
+                RaisePropertyChanged("AdditionalInfo");
                 Settings.Default.LastBusAddress = selectedBusAddress;
                 Settings.Default.Save();
             }

@@ -99,8 +99,12 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners
                 State = EScanState.InProcess
             };
             // The scan runs on a background task; progress and results reach the caller only
-            // through the ScanningState.
-            Task.Factory.StartNew(() => Scanning(scanningState));
+            // through the ScanningState, an exception in it as an error.
+            Task.Factory.StartNew(() => Scanning(scanningState)).ContinueWith(t =>
+            {
+                scanningState.ErrorMessage = t.Exception.InnerException.Message;
+                scanningState.State = EScanState.IsError;
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public Visual ScanSettingsWidget => new ModbusRTUScannerView(this);

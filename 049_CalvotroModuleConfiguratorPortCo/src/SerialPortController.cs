@@ -194,10 +194,12 @@ namespace Calvotro.ModuleConfigurator.PortControllers
 					// arrives or ReadTimeout fires.
 					var bytesToRead = comPort.BytesToRead > 0 ? comPort.BytesToRead : 1;
 					log.Debug("Кол-во байт к прочтению: " + bytesToRead);
-					// Bytes beyond the expected length are discarded rather than overflowing the
-					// buffer, yet still counted, which ends the loop.
+					// Only the bytes still missing are read; those beyond the expected length are
+					// discarded rather than overflowing the buffer, which ends the loop.
 					if (bytesToRead + readBytesCount > responseBytes.Length)
 					{
+						bytesToRead = Math.Max(0, responseBytes.Length - readBytesCount);
+						if (bytesToRead > 0) comPort.Read(responseBytes, readBytesCount, bytesToRead);
 						comPort.ReadExisting();
 					}
 					else
@@ -311,8 +313,8 @@ namespace Calvotro.ModuleConfigurator.PortControllers
 					var paramsKeyPath =
 						@"HKEY_LOCAL_MACHINE\System\CurrentControlSet\Enum\" + pnpDeviceId + @"\Device Parameters";
 					// The COM name comes from the device's registry parameters; it is empty when
-					// the value is missing.
-					var portName = Registry.GetValue(paramsKeyPath, "PortName", string.Empty).ToString();
+					// the value or the key is missing.
+					var portName = Convert.ToString(Registry.GetValue(paramsKeyPath, "PortName", string.Empty));
 					// Strips the "(COMn)" suffix from the caption so Description holds only the
 					// friendly name.
 					var numIndex = name.IndexOf(" (COM", StringComparison.Ordinal);

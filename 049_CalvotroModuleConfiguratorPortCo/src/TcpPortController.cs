@@ -131,29 +131,31 @@ namespace Calvotro.ModuleConfigurator.PortControllers
 				try
 				{
 					int rec;
+					var received = 0;
 					do
 					{
 						logger.Trace($"Available bytes is socket: {socket.Available}");
-						// Each Receive writes from offset zero, so a later chunk overwrites
-						// earlier bytes instead of appending.
-						rec = socket.Receive(responseBytes, requestCommand.SuccessResponseSize, SocketFlags.None);
+						// Each Receive appends after the bytes already received, up to the buffer's
+						// end.
+						rec = socket.Receive(responseBytes, received, responseBytes.Length - received, SocketFlags.None);
+						received += rec;
 						logger.Trace($"Received {rec} bytes");
 						logger.Trace("Response: " + BitConverter.ToString(responseBytes));
-						// Only a single Receive that returns the full length counts as complete.
-						if (!(rec < responseBytes.Length))
+						// The reply is complete once the buffer is full.
+						if (!(received < responseBytes.Length))
 						{
 							logger.Trace("Message accepted in full");
 							break;
 						}
 
-						// A short reply that is not an error is read again; the loop ends when the
-						// peer closes and Receive returns zero.
+						// A short reply that is not an error is read on; the loop ends when the peer
+						// closes and Receive returns zero, or when an error reply is complete.
 						if (requestCommand.IsResponseError(responseBytes) == false) continue;
 						var failedResponse = new byte[requestCommand.ErrorResponseSize];
 						Array.Copy(responseBytes, failedResponse, failedResponse.Length);
 						responseBytes = failedResponse;
 						logger.Trace("Failed response: " + BitConverter.ToString(failedResponse));
-					} while (rec > 0);
+					} while (rec > 0 && received < responseBytes.Length);
 				}
 				catch (Exception ex)
 				{

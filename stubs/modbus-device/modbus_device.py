@@ -20,8 +20,11 @@ pseudo-terminal, and prints where:  "TCP 127.0.0.1:<port>"  and  "PTY <path>".
 
   python3 modbus_device.py [--address 1] [--dialect modbus|calvotro] [--tcp PORT] [--pty]
                            [--identifier 61] [--firmware 258] [--memory-size 65536] [--corrupt-crc]
+                           [--split] [--trailing-byte]
 
---corrupt-crc sends every reply with a wrong CRC, as a noisy line would.
+--corrupt-crc sends every reply with a wrong CRC, as a noisy line would; --split sends every
+reply in two parts 50 ms apart, as a gateway may; --trailing-byte sends one zero byte more after
+every reply, as a line echo may.
 """
 import argparse
 import os
@@ -136,6 +139,11 @@ def serve_stream(module, receive, send):
             frame, buffer = buffer[:length], buffer[length:]
             reply = module.answer(frame)
             if reply:
+                reply += b'\0' if module.trailing_byte else b''
+                if module.split:
+                    send(reply[:3])
+                    time.sleep(0.05)
+                    reply = reply[3:]
                 send(reply)
 
 
@@ -194,9 +202,12 @@ def main():
     parser.add_argument('--firmware', type=int, default=258)
     parser.add_argument('--memory-size', type=int, default=65536)
     parser.add_argument('--corrupt-crc', action='store_true')
+    parser.add_argument('--split', action='store_true')
+    parser.add_argument('--trailing-byte', action='store_true')
     options = parser.parse_args()
     module = Module(options.address, options.dialect, options.identifier, options.firmware, options.memory_size,
                     options.corrupt_crc)
+    module.split, module.trailing_byte = options.split, options.trailing_byte
     threads = []
     if options.tcp is not None:
         threads.append(threading.Thread(target=serve_tcp, args=(module, options.tcp), daemon=True))

@@ -41,6 +41,20 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
         }
 
         [Fact]
+        public void TheEmulatorAnswersShortUnknownAndOverlongFramesWithErrors()
+        {
+            var adapter = new MC01FakeDataProvider(new BM61ModulePrototype());
+            adapter.InitOrReconnect();
+            byte[] Send(params byte[] frame) => adapter.ExecuteCommand(new MC01Request(Crc8Calculator.AddCRC8(frame), 0, 0));
+
+            Assert.Equal(Crc8Calculator.AddCRC8(new byte[0]), adapter.ExecuteCommand(new MC01Request(new byte[] { 0x44 }, 0, 0)));
+            Assert.Equal(Crc8Calculator.AddCRC8(new byte[] { 0xD5, 0x03 }), Send(0x55, 0x36));
+            adapter.ExecuteCommand(MC01Requests.GetSetModeRequest(EMC01Mode.I2C1));
+            // Nine data bytes declared, one carried: a Length error.
+            Assert.Equal(Crc8Calculator.AddCRC8(new byte[] { 0xC2, 0x04 }), Send(0x42, 0x36, 0x10, 9, 1));
+        }
+
+        [Fact]
         public void ConnectFailsWhenNoModuleAnswersAtTheBusAddress()
         {
             using (var communicator = new MC01Communicator(EMC01Mode.I2C2, 0x40, new MC01FakeDataProvider(new MK32ModulePrototype())))

@@ -25,10 +25,12 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
             Assert.False(Crc16.Crc16IsValid(new byte[] { 0x01, 0x11, 0xC0, 0x2D }));
         }
 
-        [Fact]
-        public void ModbusRtuOnASerialLineReadsAndWrites()
+        [Theory]
+        [InlineData("--pty --address 5")]
+        [InlineData("--pty --address 5 --trailing-byte")]
+        public void ModbusRtuOnASerialLineReadsAndWrites(string line)
         {
-            using (var device = new ModbusDevice("--pty --address 5"))
+            using (var device = new ModbusDevice(line))
             using (var communicator = new ModbusRtuCommunicator { ComPortName = device.PtyPath, ModuleAddress = 5 })
             {
                 Assert.Null(Connect(communicator));
@@ -62,10 +64,12 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
             }
         }
 
-        [Fact]
-        public void ModbusRtuOverTcpReadsWritesAndDropsALostLink()
+        [Theory]
+        [InlineData("--tcp 0 --address 9")]
+        [InlineData("--tcp 0 --address 9 --split")]
+        public void ModbusRtuOverTcpReadsWritesAndDropsALostLink(string link)
         {
-            var device = new ModbusDevice("--tcp 0 --address 9");
+            var device = new ModbusDevice(link);
             using (var communicator = new ModbusRtuOverTcpCommunicator { ModuleAddress = 9 })
             {
                 communicator.PortController = new TcpPortController("127.0.0.1", device.TcpPort, 500, 500);
@@ -77,6 +81,16 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
                 var back = Layouts.Register(0x100, new byte[data.Length]);
                 communicator.Read(new[] { back });
                 Assert.Equal(data, back.Content);
+
+                // Disconnecting ends the running task and the queued one as canceled.
+                var running = communicator.BeginRead(new[] { Layouts.Register(0, new byte[6000]) }, ECommunicatorRequestPriority.Normal);
+                var queued = communicator.BeginRead(new[] { Layouts.Register(0, new byte[2]) }, ECommunicatorRequestPriority.Low);
+                Assert.True(SpinWait.SpinUntil(() => running.PercentageProgress > 0, 5000));
+                communicator.Disconnect();
+                Assert.True(SpinWait.SpinUntil(() => running.State != ECommunicatorRequestState.InProcess, 5000));
+                Assert.Equal(ECommunicatorRequestState.Canceled, running.State);
+                Assert.Equal(ECommunicatorRequestState.Canceled, queued.State);
+                Assert.Null(Connect(communicator));
 
                 // The idle link test finds the module gone and disconnects.
                 device.Dispose();

@@ -80,7 +80,10 @@ namespace Calvotro.ModuleConfigurator.Interfaces.Plugins
 						Focusable = true,
 						Content = this
 					};
-					this.contentControl.Resources.MergedDictionaries.Add(this.GetResourceDictionary());
+					// An editor without a resource dictionary of its own adds none.
+					var resourceDictionary = this.GetResourceDictionary();
+					if (resourceDictionary != null)
+						this.contentControl.Resources.MergedDictionaries.Add(resourceDictionary);
 				}
 				return this.contentControl;
 			}

@@ -59,17 +59,17 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
             Thread.Sleep(50);
             if (IsEnabled == false) return new byte[0];
             byte[] result = null;
-            // The short-frame and CRC results are overwritten by the switch for known request
-            // codes; they survive only for unknown codes.
+            // A short frame or a wrong CRC is answered as such; only a whole frame is executed, and
+            // an unknown request code gets a CommandCode error.
             if (requestCommand.Data.Length < 3)
             {
                 result = EmptyCommandResponse;
             }
-            if (Crc8Calculator.CheckCrc8(requestCommand.Data) == false)
+            else if (Crc8Calculator.CheckCrc8(requestCommand.Data) == false)
             {
                 result = GenerateErrorResponse(requestCommand.Data, EMC01AnswerErrorCode.Crc);
             }
-            switch (requestCommand.Data[0])
+            else switch (requestCommand.Data[0])
             {
                 case (byte)EMC01RequestCode.Service:
                     result = GetServiceCommandResponse(requestCommand.Data);
@@ -82,6 +82,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
                     break;
                 case (byte)EMC01RequestCode.Read:
                     result = GetReadCommandResponse(requestCommand.Data);
+                    break;
+                default:
+                    result = GenerateErrorResponse(requestCommand.Data, EMC01AnswerErrorCode.CommandCode);
                     break;
             }
             // Every answer gets a CRC byte appended, errors included.
@@ -141,9 +144,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
                 // Длина задается только тут.
                 writeDataLength = request[3];
                 writeBytes = new byte[writeDataLength];
-                // Copies the payload before the length checks, so a declared length longer than
-                // the frame throws here instead of returning a Length error.
-                Array.Copy(request, 4, writeBytes, 0, writeDataLength);
+                // Copies no more than the frame holds; a declared length longer than the frame is
+                // answered by the Length checks below.
+                Array.Copy(request, 4, writeBytes, 0, Math.Min(writeDataLength, request.Length - 4));
             }
             else
             {
@@ -153,7 +156,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
                 // Длина задается только тут.
                 writeDataLength = request[4];
                 writeBytes = new byte[writeDataLength];
-                Array.Copy(request, 5, writeBytes, 0, writeDataLength);
+                Array.Copy(request, 5, writeBytes, 0, Math.Min(writeDataLength, request.Length - 5));
             }
             if (writeDataLength > MaxLengthReadWriteData || writeDataLength < 1)
             {

@@ -14,10 +14,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
         }
 
         /// <summary>
-        /// 65535 bytes, so address 0xFFFF is out of range, and reads or writes crossing the end
-        /// throw.
+        /// 65536 bytes, the whole 16-bit address space; reads or writes crossing the end throw.
         /// </summary>
-        protected byte[] Memory = new byte[65535];
+        protected byte[] Memory = new byte[65536];
         protected Random Random = new Random();
 
         protected ModulePrototype(byte busAddress)
@@ -45,8 +44,8 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
             // written.
             while (address < Memory.Length/2)
             {
-                // Random.Next upper bound is exclusive, so values are 0..2.
-                var switchValue = Random.Next(0, 3);
+                // Random.Next upper bound is exclusive, so values are 0..3.
+                var switchValue = Random.Next(0, 4);
                 switch (switchValue)
                 {
                     case 0:
@@ -89,8 +88,8 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
 
         private byte GenerateBoolValue(uint address)
         {
-            // Upper bound exclusive: Next(0, 1) always returns 0.
-            Memory[address] = (byte)Random.Next(Convert.ToByte(false), Convert.ToByte(true));
+            // Upper bound exclusive, so one above true: 0 or 1.
+            Memory[address] = (byte)Random.Next(Convert.ToByte(false), Convert.ToByte(true) + 1);
             return sizeof(byte);
         }
 

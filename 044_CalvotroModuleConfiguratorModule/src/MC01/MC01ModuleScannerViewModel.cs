@@ -70,6 +70,12 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
             // and errors reach the caller only through scanningState.
             scanningTask = new Task(Scanning, scanningTaskArgs);
             scanningTask.Start();
+            // An exception in the scan ends it with an error instead of leaving it in process.
+            scanningTask.ContinueWith(t =>
+            {
+                scanningState.ErrorMessage = t.Exception.InnerException.Message;
+                scanningState.State = EScanState.IsError;
+            }, TaskContinuationOptions.OnlyOnFaulted);
         }
 
         /// <summary>
@@ -97,7 +103,7 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
         {
             var argumets = (ScanningTaskArgs) scanningTaskArgs;
             var scanningState = argumets.ScanningState;
-            var portsCount = SerialPortController.FilteredComPort.Count;
+            var portsCount = CheckedComPortNames.Count(x => x.IsChecked);
             var progress = 0;
 
             foreach (
