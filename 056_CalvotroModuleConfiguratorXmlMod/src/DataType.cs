@@ -53,10 +53,8 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
                     break;
                 case EBaseType.Byte:
                 case EBaseType.Char:
-                    byteLength = 1;
-                    break;
+                // A HexUInt8 cell is one byte, as FetchValue and CommitValue read and write it.
                 case EBaseType.Byte64:
-                    // A HexUInt8 cell is one byte, as FetchValue and CommitValue read and write it.
                     byteLength = 1;
                     break;
                 default:
