@@ -167,6 +167,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
             Assert.Equal("Fertig gelesen", line);
             Assert.Contains("100% heruntergeladen", output.ToString());
             Assert.Contains("500000 Bytes gelesen", output.ToString());
+            Assert.Equal(new byte[500000], File.ReadAllBytes(Path.Combine(site.WorkingFolder, @"c:\temp\download.dat")));
         }
     }
 }

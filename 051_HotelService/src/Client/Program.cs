@@ -49,6 +49,9 @@ namespace Client
             // in chunks instead of held in memory at once.
             var stream = await response.Content.ReadAsStreamAsync();
             Console.WriteLine("Habe Stream!");
+            // The response and its stream are released once the file is written.
+            using (response)
+            using (stream)
             using (var fileStream = new FileStream("c:\\temp\\download.dat", FileMode.Create))
             {
                 var count = 0;
