@@ -210,7 +210,18 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
              
                   // Generate instructions for the DT400 controller.
                   var codeGen = new InstructionCodeGen();
-                  node.Accept(codeGen);
+                  try
+                  {
+                     node.Accept(codeGen);
+                  }
+                  catch (IndexOutOfRangeException e)
+                  {
+                     // A rule longer than the controller holds is refused with the generator's
+                     // message, and nothing is written.
+                     ErrorMessage = e.Message;
+                     IsValidFormula = false;
+                     return;
+                  }
                   // Delete action for clearing the handler of instructions.
                   var arInstructions = codeGen.Instructions;
                   // The end-of-operation word sits right after the last generated instruction. The

@@ -162,7 +162,18 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellLogicRuleEditor
                     if (expr != null)
                     {
                         codegen = new InstructionCodeGen();
-                        expr.Accept(codegen);
+                        try
+                        {
+                            expr.Accept(codegen);
+                        }
+                        catch (IndexOutOfRangeException e)
+                        {
+                            // A rule longer than the module holds is refused with the generator's
+                            // message, and nothing is written.
+                            ErrorMessage = e.Message;
+                            IsValidFormula = false;
+                            return;
+                        }
 
                         ushort[] instructions = codegen.Instructions;
                         // 0xF800 is written right after the last generated instruction, so

@@ -225,7 +225,18 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor
                     if (expression != null)
                     {
                         InstructionCodeGen codeTree = new InstructionCodeGen();
-                        expression.Accept(codeTree);
+                        try
+                        {
+                            expression.Accept(codeTree);
+                        }
+                        catch (IndexOutOfRangeException e)
+                        {
+                            // A rule longer than the module holds is refused with the generator's
+                            // message, and nothing is written.
+                            ErrorMessage = e.Message;
+                            IsValidFormula = false;
+                            return;
+                        }
                         ushort[] result = codeTree.Instructions;
                         // Marks the end of the program with 0xF800 in the slot after the last
                         // instruction. The 32-byte block holds 16 words, so InstrNum must be at

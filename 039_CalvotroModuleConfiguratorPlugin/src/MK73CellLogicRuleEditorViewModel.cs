@@ -297,7 +297,18 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK73.MK73CellLogicRuleEditor
                     {
                         InstructionCodeGen instrCodeGen = new InstructionCodeGen();
 
-                        root.Accept(instrCodeGen);
+                        try
+                        {
+                            root.Accept(instrCodeGen);
+                        }
+                        catch (IndexOutOfRangeException e)
+                        {
+                            // A rule longer than the module holds is refused with the generator's
+                            // message, and nothing is written.
+                            ErrorMessage = e.Message;
+                            IsValidFormula = false;
+                            return;
+                        }
 
                         UInt16[] instructions = instrCodeGen.Instructions;
                         //в последнюю инструкцию добавляем команду Assign 
