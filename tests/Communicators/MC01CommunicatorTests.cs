@@ -3,6 +3,7 @@ using System.Threading;
 using Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator;
 using Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.Enums;
 using Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01;
+using Calvotro.ModuleConfigurator.Interfaces.Communicators;
 using Calvotro.ModuleConfigurator.Tests.Helpers;
 using Xunit;
 
@@ -37,6 +38,20 @@ namespace Calvotro.ModuleConfigurator.Tests.Communicators
                 communicator.Read(new[] { back });
                 Assert.Equal(new byte[] { 0x7F, 0xDE, 0xAD, 0xBE, 0x83 }, back.Content);
                 Assert.Equal(new byte[] { 0xDE, 0xAD, 0xBE }, module.GetData(0x80, 3));
+            }
+        }
+
+        [Fact]
+        public void AnExchangeThatThrowsEndsTheTaskWithAnError()
+        {
+            var module = new IC400ModulePrototype();
+            using (var communicator = new MC01Communicator(EMC01Mode.SPI, module.BusAddress, new MC01FakeDataProvider(module)))
+            {
+                Assert.Null(Connect(communicator));
+
+                // Past the end of the module memory: the emulator throws during the exchange.
+                var read = communicator.BeginRead(new[] { Layouts.Register(0xFFF0, new byte[32]) }, ECommunicatorRequestPriority.Normal);
+                Assert.True(SpinWait.SpinUntil(() => read.State == ECommunicatorRequestState.CompleteWithError, 10000));
             }
         }
 
