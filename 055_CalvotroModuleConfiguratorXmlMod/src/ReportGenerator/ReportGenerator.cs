@@ -158,7 +158,6 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider.ReportGene
                     // through state flags.
                     Task.Factory.StartNew(() =>
                     {
-
                         try
                         {
                             MemoryStream stream = null;
