@@ -24,8 +24,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24Can2Configurator
 
         public void AddParameter (string name, byte code)
         {
-            var param = new Parameter (name, code);
-            Parameters.Add (param);
+            Parameters.Add (new Parameter (name, code));
         }
     }
 

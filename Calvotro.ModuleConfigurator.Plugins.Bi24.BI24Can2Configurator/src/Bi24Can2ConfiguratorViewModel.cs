@@ -51,9 +51,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24Can2Configurator
         private IParameter canOffsetMsgParam;
         private IParameter canOnParam;
         private IParameter canSpeedParam;
-        private Tuple<byte, string> numFormat;
         private IParameter numFormatParam;
-        private Tuple<byte, int> selectedAddress;
         private IParameter typeParam;
 
         public Parameter CanCodeMsg
@@ -105,14 +103,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24Can2Configurator
                     return null;
                 }
                 // Returns null if the stored byte has no entry in the rate table.
-                selectedAddress = canSpeedSource.Find(x => x.Item1 == (byte) canSpeedParam.CurrentValue);
-                return selectedAddress;
+                return canSpeedSource.Find(x => x.Item1 == (byte) canSpeedParam.CurrentValue);
             }
 
             set {
-                selectedAddress = value;
-                if (selectedAddress != null) {
-                    canSpeedParam.CurrentValue = selectedAddress.Item1;
+                if (value != null) {
+                    canSpeedParam.CurrentValue = value.Item1;
                 }
                 RaisePropertyChanged("IsNotWriteCanSpeed");
                 RaisePropertyChanged("CanSpeed");
@@ -195,9 +191,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24Can2Configurator
             }
 
             set {
-                numFormat = value;
                 // Throws if value is null, for example when the selection is cleared.
-                numFormatParam.CurrentValue = numFormat.Item1;
+                numFormatParam.CurrentValue = value.Item1;
                 RaisePropertyChanged("NumFormat");
                 RaisePropertyChanged("IsNotWriteNumFormat");
             }
@@ -283,8 +278,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24Can2Configurator
         private void ParseCan2AdditionalInfo ()
         {
             can2Dictionary.Clear();
-            TextReader textReader = new StringReader(canCodeSendingParam.AdditionalInfo);
-            XmlReader xmlReader = XmlReader.Create (textReader);
+            XmlReader xmlReader = XmlReader.Create (new StringReader(canCodeSendingParam.AdditionalInfo));
             xmlReader.ReadStartElement();
             // The loop stops only at an element named Tips; without one it never ends.
             while (xmlReader.Name != "Tips") {

@@ -1,4 +1,3 @@
-using System.CodeDom.Compiler;
 using System.Windows.Controls;
 
 namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24Can2Configurator
