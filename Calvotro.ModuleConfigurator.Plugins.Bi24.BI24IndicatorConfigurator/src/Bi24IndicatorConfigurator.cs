@@ -159,9 +159,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24IndicatorConfigurator
                     {
                         // Bit n lights segment n. For example 0x05 checks segments 0 and 2 and
                         // unchecks the rest.
-                        var bitValue = (byte) numberParameter.CurrentValue & (1 << indicNumber);
-                        var bitBoolValue = Convert.ToBoolean( bitValue );
-                        var indicState = bitBoolValue ? IndicatorState.Checked : IndicatorState.Unchecked;
+                        var indicState = ((byte) numberParameter.CurrentValue & (1 << indicNumber)) != 0
+                            ? IndicatorState.Checked
+                            : IndicatorState.Unchecked;
 
                         IndicatorItems[indicNumber].Value = IndicatorParts.GetBrushIndicByNum(indicNumber, indicState);
                         ((DictValueWithState<Brush>) IndicatorItems[indicNumber]).IndicatorState = indicState;
@@ -181,7 +181,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24IndicatorConfigurator
 
         private void SetValueFromIndicatorItems()
         {
-            byte indicDefaultValue = 0b0000_0000;
+            byte numberValue = 0b0000_0000;
             // One known segment is enough to treat the whole digit as defined. Any IsNull segments
             // are then forced to Unchecked, so that one click on a blank digit gives a value
             // instead of null.
@@ -205,10 +205,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24IndicatorConfigurator
                     isSetValuesToIndicator = false;
                 }
 
-                switch (((DictValueWithState<Brush>) IndicatorItems[indicNumber]).IndicatorState)
+                switch (indicWithState.IndicatorState)
                 {
                     case IndicatorState.Checked:
-                        indicDefaultValue |= (byte)(1 << indicNumber);
+                        numberValue |= (byte)(1 << indicNumber);
                         break;
                     case IndicatorState.Unchecked:
                         continue;
@@ -224,7 +224,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Bi24.BI24IndicatorConfigurator
                 }
             }
 
-            numberParameter.CurrentValue = indicDefaultValue;
+            numberParameter.CurrentValue = numberValue;
             UpdateViewValue();
         }
     }
