@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -83,10 +82,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
                 _currMaxValue = value;
                 // The minimum calibration current is 20% of the range maximum, rounded to two
                 // places, e.g. 20 gives 4.00, 0.5 gives 0.1.
-                var temp = Math.Round(_currMaxValue*double.Parse(0.2.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture),2);
+                var minCalibrValue = Math.Round(_currMaxValue*0.2,2);
                 // Clamped up to the range minimum, so with range 4..10 the 20% value of 2 becomes
                 // 4.
-                MinCalibrValue = temp < CurrMinValue ? CurrMinValue : temp;
+                MinCalibrValue = minCalibrValue < CurrMinValue ? CurrMinValue : minCalibrValue;
                 RaisePropertyChanged("MinCalibrValue");
             }
         }
@@ -139,20 +138,20 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
                 System.Windows.Forms.MessageBoxIcon.Asterisk, null);
         }
         
-        private void _downloadStaticValues()
+        private void DownloadStaticValues()
         {
             if (Host.Communicator.IsConnected)
             {
                 // Tags embed ChannelNumber + 5, so channel 1 maps to "RangeCurrMin0600" and
                 // channel 2 to "RangeCurrMin0700".
-                var irtag = $"RangeCurrMin0{ChannelNumber + 5}00";
-                _currMinParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(irtag);
-                irtag = $"RangeCurrMax0{ChannelNumber + 5}04";
-                _currMaxParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(irtag);
-                irtag = $"AdcInMin0{ChannelNumber + 5}20";
-                _adcInMinParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(irtag);
-                irtag = $"AdcInMax0{ChannelNumber + 5}22";
-                _adcInMaxParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(irtag);
+                var tag = $"RangeCurrMin0{ChannelNumber + 5}00";
+                _currMinParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
+                tag = $"RangeCurrMax0{ChannelNumber + 5}04";
+                _currMaxParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
+                tag = $"AdcInMin0{ChannelNumber + 5}20";
+                _adcInMinParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
+                tag = $"AdcInMax0{ChannelNumber + 5}22";
+                _adcInMaxParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
                 var prms = new List<IParameter> { _currMinParam, _currMaxParam, _adcInMinParam, _adcInMaxParam };
 
@@ -174,7 +173,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
             }
         }
 
-        private void _setEnableCalibrationForm()
+        private void SetEnableCalibrationForm()
         {
             if (Host.Communicator.IsConnected)
             {
@@ -197,16 +196,16 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
             get { return "BM61CalibrationInputs"; }
         }
 
-        protected override void ConnectionChanged(bool is_connected)
+        protected override void ConnectionChanged(bool isConnected)
         {
-            if (is_connected)
+            if (isConnected)
             {
-                _downloadStaticValues();
+                DownloadStaticValues();
             }
-            _setEnableCalibrationForm();
+            SetEnableCalibrationForm();
         }
 
-        protected override void AlarmLogicChanged(bool? is_locked) => _setEnableCalibrationForm();
+        protected override void AlarmLogicChanged(bool? isLocked) => SetEnableCalibrationForm();
 
         public override Visual View
         {
@@ -221,7 +220,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
             // least one parameter.
             ChannelNumber = Parameters[0].TagsPath.Contains("Channel1") ? 1 : 2;
             RaisePropertyChanged("ChannelNumber");
-            _downloadStaticValues();
+            DownloadStaticValues();
         }
 
         public override void Refresh()

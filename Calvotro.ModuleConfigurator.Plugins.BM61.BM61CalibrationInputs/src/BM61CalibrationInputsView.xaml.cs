@@ -7,9 +7,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
     /// </summary>
     public partial class BM61CalibrationInputsView
     {
-        public BM61CalibrationInputsView(Bm61CalibrationInputsViewModel view_model)
+        public BM61CalibrationInputsView(Bm61CalibrationInputsViewModel viewModel)
         {
-            ViewModel = view_model;
+            ViewModel = viewModel;
             InitializeComponent();
         }
 
@@ -19,9 +19,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
         {
             // Page titles, not indexes, identify the step being left, so reordering pages keeps
             // this logic working but renaming a title resource breaks it.
-            var wizzard = (Wizard) sender;
-            var behvr = (Bm61CalibrationInputsViewModel) wizzard.DataContext;
-            var pageTitle = wizzard.WizardPages[e.OldIndex].Title;
+            var wizard = (Wizard) sender;
+            var viewModel = (Bm61CalibrationInputsViewModel) wizard.DataContext;
+            var pageTitle = wizard.WizardPages[e.OldIndex].Title;
             if (e.MovePageIndexType == EMovePageIndexType.Next)
             {
                 if (pageTitle == Properties.Resources.TitleStepOne)
@@ -29,31 +29,31 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationInputs
                     // Leaving the range step is refused until the minimum calibration current lies
                     // inside the range; the descriptions are refreshed only on success so later
                     // pages show the accepted values.
-                    if (!behvr.CurrMinMaxCalibrIsValid)
+                    if (!viewModel.CurrMinMaxCalibrIsValid)
                     {
                         e.Canceled = true;
                     }
                     else
                     {
-                        behvr.UpdateDescriptions();
+                        viewModel.UpdateDescriptions();
                     }
                 }
                 if (pageTitle == Properties.Resources.TitleStepTwo)
                 {
                     // The reading live at the moment of leaving the page is captured, so the user
                     // must advance only once the converter value has settled.
-                    behvr.AdcInMinValue = behvr.CurrentAdcData;
+                    viewModel.AdcInMinValue = viewModel.CurrentAdcData;
                 }
                 if (pageTitle == Properties.Resources.TitleStepThree)
                 {
-                    behvr.AdcInMaxValue = behvr.CurrentAdcData;
+                    viewModel.AdcInMaxValue = viewModel.CurrentAdcData;
                 }
             }
             if (e.MovePageIndexType == EMovePageIndexType.Finish)
             {
                 // Finish writes the collected values into the device settings; nothing is written
                 // when the wizard is left earlier.
-                behvr.DoFinishActions();
+                viewModel.DoFinishActions();
             }
         }
     }
