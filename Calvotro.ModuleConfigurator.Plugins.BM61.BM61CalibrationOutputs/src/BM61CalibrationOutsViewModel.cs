@@ -80,8 +80,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
 
                 if (Host.Communicator.IsConnected)
                 {
-                    bool? l = Host.ModuleConfiguration.IsLockedAlarmLogic;
-                    if (l??false) result = Properties.Resources.SubTitleStepOne;
+                    if (Host.ModuleConfiguration.IsLockedAlarmLogic ?? false) result = Properties.Resources.SubTitleStepOne;
                 }
 
                 return result;
@@ -155,7 +154,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
         /// backing fields so the DAC is not written while loading; the maximum current goes through
         /// its setter, which derives MinCalibrValue from it.
         /// </summary>
-        private void _downloadStaticValues()
+        private void DownloadStaticValues()
         {
             if (Host.Communicator.IsConnected)
             {
@@ -204,8 +203,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
         {
             if (Host.Communicator.IsConnected)
             {
-                bool? l = Host.ModuleConfiguration.IsLockedAlarmLogic;
-                IsCalibrationEnable = (l ?? false);
+                IsCalibrationEnable = Host.ModuleConfiguration.IsLockedAlarmLogic ?? false;
             }
             else
             {
@@ -226,16 +224,16 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
         /// <summary>
         /// Values are reloaded on every reconnect before the form's enabled state is recomputed.
         /// </summary>
-        protected override void ConnectionChanged(bool is_connected)
+        protected override void ConnectionChanged(bool isConnected)
         {
-            if (is_connected)
+            if (isConnected)
             {
-                _downloadStaticValues();
+                DownloadStaticValues();
             }
             SetEnableCalibrationForm();
         }
 
-        protected override void AlarmLogicChanged(bool? is_locked)
+        protected override void AlarmLogicChanged(bool? isLocked)
         {
             SetEnableCalibrationForm();            
         }
@@ -264,7 +262,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
                 ChannelNumber = 2;
             }
             RaisePropertyChanged("ChannelNumber");
-            _downloadStaticValues();
+            DownloadStaticValues();
         }
 
         public override void Refresh()

@@ -8,9 +8,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
     /// </summary>
     public partial class BM61CalibrationOutsView : UserControl
     {
-        public BM61CalibrationOutsView(Bm61CalibrationOutsViewModel view_model)
+        public BM61CalibrationOutsView(Bm61CalibrationOutsViewModel viewModel)
         {
-            this.ViewModel = view_model;
+            this.ViewModel = viewModel;
             InitializeComponent();
         }
 
@@ -22,9 +22,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.BM61.BM61CalibrationOutputs
         /// </summary>
         private void Wizard_OnSelectedPageChanged(object sender, SelectedPageChangedEventArgs e)
         {
-            var wizardViewModel = (Wizard) sender;
-            var dataContext = (Bm61CalibrationOutsViewModel) wizardViewModel.DataContext;
-            var title = wizardViewModel.WizardPages[e.OldIndex].Title;
+            var wizard = (Wizard) sender;
+            var dataContext = (Bm61CalibrationOutsViewModel) wizard.DataContext;
+            var title = wizard.WizardPages[e.OldIndex].Title;
             if (e.MovePageIndexType == EMovePageIndexType.Next)
             {
                 // Leaving step one switches the channel's output on before the converter values
