@@ -24,7 +24,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellCalc
     [Export(typeof(IPlugin))]
     public class CellCalcEditViewModel : CellValueEditorBase
     {
-        public CellCalcEditViewModel() : base()
+        public CellCalcEditViewModel()
         {
             // A gain of 1 and an offset of 0 make Result equal to the raw value until the user
             // edits them.
