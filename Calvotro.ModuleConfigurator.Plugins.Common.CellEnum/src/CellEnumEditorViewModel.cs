@@ -34,7 +34,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellEnum
             }
         }
 
-        public override string Name => @"EnumCell";
+        public override string Name => "EnumCell";
 
         public override string ReportValue => _selectedEnumItem;
 
