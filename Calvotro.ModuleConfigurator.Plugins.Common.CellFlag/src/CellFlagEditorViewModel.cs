@@ -55,7 +55,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellFlag
             {
                 // A null from the view is stored as false, so only UpdateValue leaves the flag
                 // unset.
-                this.isChecked = value == null ? false : value;
+                this.isChecked = value ?? false;
                 RaisePropertyChanged("IsChecked");
 
                 // Every set, even to the same value, reports a change and overwrites the displayed
