@@ -68,7 +68,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.CellUnion
             // Each field is merged in turn, starting from the current register value, so every
             // IntroduceField call gets the result of the previous one and bits outside all fields
             // are kept.
-            var value = (Fields.Aggregate(Parameter.CurrentValue, (current, field) => unionDataType.IntroduceField(field.FieldName, field.CurrentValue, current)));
+            var value = Fields.Aggregate(Parameter.CurrentValue, (current, field) => unionDataType.IntroduceField(field.FieldName, field.CurrentValue, current));
      
             OnValueChanged(value.ToString());
         }
