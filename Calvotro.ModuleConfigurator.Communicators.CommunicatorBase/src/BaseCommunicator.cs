@@ -38,7 +38,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
         private Thread connectingThread;
         private int currentRequestNum;
         private bool isConnected;
-        private string stateInfo;
+        private string stateMessage;
 
         [Localizable(true)]
         protected BaseCommunicator()
@@ -81,13 +81,13 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                 });
 
                 //Гарантированно снимаем блокировку с потока если операция выполняется больше ReadWriteTimeoutSec
-                var wa = Stopwatch.StartNew();
+                var stopwatch = Stopwatch.StartNew();
 
                 // Busy wait that spins a core until completion or the timeout; a timeout returns
                 // silently with no error to the caller.
                 while (!isCompleted)
                 {
-                    if (wa.Elapsed > TimeSpan.FromSeconds(ReadWriteTimeoutSec)) return;
+                    if (stopwatch.Elapsed > TimeSpan.FromSeconds(ReadWriteTimeoutSec)) return;
                 }
             }
         }
@@ -111,10 +111,10 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
             });
 
             //Гарантированно снимаем блокировку с потока если операция выполняется больше ReadWriteTimeoutSec
-            var wa = Stopwatch.StartNew();
+            var stopwatch = Stopwatch.StartNew();
             while (!isCompleted)
             {
-                if (wa.Elapsed > TimeSpan.FromSeconds(ReadWriteTimeoutSec)) return;
+                if (stopwatch.Elapsed > TimeSpan.FromSeconds(ReadWriteTimeoutSec)) return;
             }
         }
 
@@ -257,8 +257,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                             // Для конкретного пакета операций определяем регистры которые принимали участие при выполнении операции
                             var registers = new List<IRegister>();
                             // Removes duplicate registers so each is reported once per packet.
-                            var reg = packet.RegisterCompletedActionsInfos.Select(x => x.Register);
-                            foreach (var register in reg)
+                            foreach (var register in packet.RegisterCompletedActionsInfos.Select(x => x.Register))
                                 if (!registers.Contains(register))
                                     registers.Add(register);
 
@@ -284,7 +283,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
                         {
                             task.StateInfo.State = ECommunicatorRequestState.Canceled;
                         }
-                        else if (isError == true)
+                        else if (isError)
                         {
                             task.StateInfo.ErrorMessage = errorMessage.ToString();
                             task.StateInfo.State = ECommunicatorRequestState.CompleteWithError;
@@ -405,11 +404,11 @@ namespace Calvotro.ModuleConfigurator.Communicators.CommunicatorBase
         /// </summary>
         public string StateMessage
         {
-            get => stateInfo;
+            get => stateMessage;
             protected set
             {
-                stateInfo = value;
-                OnStateMessageChanged(stateInfo);
+                stateMessage = value;
+                OnStateMessageChanged(stateMessage);
             }
         }
 
