@@ -61,18 +61,18 @@ namespace Calvotro.ModuleConfigurator.ConfigurationFirmwareVersionsComparer
         {
             foreach (var oldVersionCommand in oldVersionCommands)
             {
-                var newVersionGroup = newVersionCommands.Find(x => x.Equals(oldVersionCommand));
+                var newVersionCommand = newVersionCommands.Find(x => x.Equals(oldVersionCommand));
 
-                if (newVersionGroup == null)
+                if (newVersionCommand == null)
                     ret.OldCommands.Add(oldVersionCommand);
             }
 
-            foreach (var newVersionGroup in newVersionCommands)
+            foreach (var newVersionCommand in newVersionCommands)
             {
-                var oldVersionGroup = oldVersionCommands.Find(x => x.Equals(newVersionGroup));
+                var oldVersionCommand = oldVersionCommands.Find(x => x.Equals(newVersionCommand));
 
-                if (oldVersionGroup == null)
-                    ret.NewCommands.Add(newVersionGroup);
+                if (oldVersionCommand == null)
+                    ret.NewCommands.Add(newVersionCommand);
             }
         }
 
