@@ -6,7 +6,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
    /// Builds the 14-word program by walking the tree, with at most 13 instructions plus the
    /// terminator the caller appends.
    /// </summary>
-   internal class InstructionCodeGen : ICodeGenerator
+   internal class InstructionCodeGen : CodeGenerator
    {
       #region Constructors
       /// <summary>
@@ -123,7 +123,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
             }
 
             // Puts the operand back on the register.
-            Instructions[m_nInstrIndex] &= 0xF800;
+            Instructions[m_nInstrIndex] &= (ushort) EMask.eAction;
             Instructions[m_nInstrIndex] |= (ushort) ((int) EData.eMemoryLocal << (int) EShift.eData | m_cMemoryIndex);
          }
          else

@@ -296,10 +296,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
                {
                   arInstructions[j] = BitConverter.ToUInt16(operand, i);
                }
-               var d = new Decompiler();
-               d.Decompile(arInstructions);
+               var decompiler = new Decompiler();
+               decompiler.Decompile(arInstructions);
                
-               currentFormula = d.Formula;
+               currentFormula = decompiler.Formula;
                RaisePropertyChanged("Formula");
             }
             ValueIsNull = false; // this is designed to passinterface check. Not used for DT400performance.

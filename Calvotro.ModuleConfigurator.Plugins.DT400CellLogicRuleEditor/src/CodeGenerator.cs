@@ -5,7 +5,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
    /// <summary>
    /// Defines a code generator for DT400.
    /// </summary>
-   internal abstract class ICodeGenerator : CodeInterpreter, IVisitor
+   internal abstract class CodeGenerator : CodeInterpreter, IVisitor
    {
       #region IVisitor Members
       /// <summary>

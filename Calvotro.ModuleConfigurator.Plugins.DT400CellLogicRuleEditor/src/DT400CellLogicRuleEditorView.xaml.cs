@@ -20,8 +20,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
       private void UIElement_OnPreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
       {
          // Forces the value update when lose focus.
-         var value = (Dt400CellLogicRuleEditorViewModel)((Control)sender).Tag;
-         value.UpdateParameterValue();
+         var viewModel = (Dt400CellLogicRuleEditorViewModel)((Control)sender).Tag;
+         viewModel.UpdateParameterValue();
       }
 
       private void SelectText(object sender, RoutedEventArgs e)

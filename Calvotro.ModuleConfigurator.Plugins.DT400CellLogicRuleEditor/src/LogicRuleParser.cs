@@ -218,7 +218,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.DT400CellLogicRuleEditor
       {
          var dot = text.IndexOf('.');
          if (dot < 0 || !s_mapNameType.TryGetValue(text.Substring(0, dot), out var type) ||
-             !byte.TryParse(text.Substring(dot + 1), NumberStyles.None, CultureInfo.InvariantCulture, out var index) || index > 63)
+             !byte.TryParse(text.Substring(dot + 1), NumberStyles.None, CultureInfo.InvariantCulture, out var index) || index > (int) CodeInterpreter.EMask.eIndex)
          {
             return null;
          }
