@@ -9,21 +9,19 @@ namespace Calvotro.ModuleConfigurator.Common.Converters
 
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			float num = 0f;
 			if (value != null && ((value is double) || (value is float)))
 			{
-				int num2 = 8;
+				int digits = 8;
 				if (parameter is string)
 				{
 					// A string that fails to parse sets the digits to zero, not eight; values
 					// outside 0 to 15 make Math.Round throw.
-					int.TryParse(parameter.ToString(), out num2);
+					int.TryParse(parameter.ToString(), out digits);
 				}
 				// Midpoints round to even, so 2.5 becomes 2.
-				num = System.Convert.ToSingle(Math.Round(System.Convert.ToDouble(value), num2));
-				return num;
+				return System.Convert.ToSingle(Math.Round(System.Convert.ToDouble(value), digits));
 			}
-			return num;
+			return 0f;
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
