@@ -6,7 +6,7 @@ using ControllerLib;
 namespace ControllerLibExample
 {
     /// <summary>
-    /// Hosts 014's controller library in Web API's in-memory server and calls
+    /// Hosts ControllerLib, the controller library, in Web API's in-memory server and calls
     /// GET api/calculator?a=A&amp;b=B; prints the answer.
     /// </summary>
     public static class Program
