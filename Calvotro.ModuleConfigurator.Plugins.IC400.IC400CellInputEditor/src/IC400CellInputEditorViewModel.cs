@@ -200,7 +200,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.IC400.IC400CellInputEditor
         [Localizable(true)] private void ChangeValue()
         {
             var typeUnion = Parameter.DataType as UnionDataType;
-            var intro = Parameter.CurrentValue;
+            var value = Parameter.CurrentValue;
             // Any field still unset is filled with its first item, or false, before packing. This
             // is needed because the register value is written from all three fields at once.
             if (selectedInput == null) {
@@ -222,16 +222,16 @@ namespace Calvotro.ModuleConfigurator.Plugins.IC400.IC400CellInputEditor
             var inputType = typeUnion[Resources.GroupInput];
             // Each field is merged into the previous union value, so the order only matters to the
             // extent that fields are laid over the existing bits.
-            intro = inputType.IntroduceValue(((DataType)inputType).Parse(selectedInput.ValueInRegister.ToString(), Parameter.Format), intro);
+            value = inputType.IntroduceValue(inputType.Parse(selectedInput.ValueInRegister.ToString(), Parameter.Format), value);
 
             var timeoutType = typeUnion[Resources.ChangeDelay1];
-            intro = timeoutType.IntroduceValue(((DataType)timeoutType).Parse(selectedChangesTimeout.ValueInRegister.ToString(), Parameter.Format), intro);
+            value = timeoutType.IntroduceValue(timeoutType.Parse(selectedChangesTimeout.ValueInRegister.ToString(), Parameter.Format), value);
 
             // The flag is converted to the base type of the union so that IntroduceField receives
             // a value of matching width.
-            intro = typeUnion.IntroduceField(Resources.InputInversion, (bool)inputInversion ? Convert.ChangeType(1, Parameter.DataType.GetBaseType()) : Convert.ChangeType(0, Parameter.DataType.GetBaseType()), intro);
+            value = typeUnion.IntroduceField(Resources.InputInversion, (bool)inputInversion ? Convert.ChangeType(1, Parameter.DataType.GetBaseType()) : Convert.ChangeType(0, Parameter.DataType.GetBaseType()), value);
 
-            OnValueChanged(intro.ToString());
+            OnValueChanged(value.ToString());
             UpdateView();
         }
 
