@@ -87,8 +87,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces.Communicators
             public bool ComparePriority(T element)
             {
                 // compare the current element with the one which needs to be inserted
-                T x = this.mElement;
-                return x.CompareTo(element) > 0;
+                return this.mElement.CompareTo(element) > 0;
             }
         }
     }

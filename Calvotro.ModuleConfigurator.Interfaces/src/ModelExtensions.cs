@@ -124,15 +124,15 @@ namespace Calvotro.ModuleConfigurator.Interfaces
                 }
  
                 var result = new List<IParameterGroup>();
-                List<IParameterGroup> allСhilds = group.ChildGroups.ToList();
-                if (allСhilds.Count > 0)
+                List<IParameterGroup> childGroups = group.ChildGroups.ToList();
+                if (childGroups.Count > 0)
                 {
                     int innerIndex = 0;
                     // A do-while is safe here only because the Count > 0 check above guarantees at
                     // least one child.
                     do
                     {
-                        List<IParameterGroup> foundGroups = FindParameterGroupsByTagPath(allСhilds[innerIndex], arPath, nextIndex);
+                        List<IParameterGroup> foundGroups = FindParameterGroupsByTagPath(childGroups[innerIndex], arPath, nextIndex);
                         if (foundGroups != null)
                         {
                             result.AddRange(foundGroups);
@@ -169,14 +169,14 @@ namespace Calvotro.ModuleConfigurator.Interfaces
                 }
 
                 IParameterGroup result = null;
-                List<IParameterGroup> allСhilds = group.ChildGroups.ToList();
-                if (allСhilds.Count > 0)
+                List<IParameterGroup> childGroups = group.ChildGroups.ToList();
+                if (childGroups.Count > 0)
                 {
-                    result = FindParameterGroupByTagPath(allСhilds[0], arPath, nextIndex);
+                    result = FindParameterGroupByTagPath(childGroups[0], arPath, nextIndex);
                     int innerIndex = 1;
                     while (result == null && innerIndex < group.ChildGroups.Count())
                     {
-                        result = FindParameterGroupByTagPath(allСhilds[innerIndex], arPath, nextIndex);
+                        result = FindParameterGroupByTagPath(childGroups[innerIndex], arPath, nextIndex);
                         ++innerIndex;
                     }
                 }
@@ -227,7 +227,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces
         /// </summary>
         public static IParameter FindParameterByTagAndAddress(this IParameterGroup parameterGroup, string parameterTag, int parameterAddress)
         {
-            List<IParameter> parameters = ModelExtensions.GetAllParametersFromParameterGroup(parameterGroup).FindAll((IParameter x) => x.Tag.ToUpper() == parameterTag.ToUpper() && x.Register.Address == parameterAddress);
+            List<IParameter> parameters = ModelExtensions.GetAllParametersFromParameterGroup(parameterGroup).FindAll(x => x.Tag.ToUpper() == parameterTag.ToUpper() && x.Register.Address == parameterAddress);
             if (parameters.Count > 1)
             {
                 throw new InvalidOperationException(string.Format("Найдено {0} параметров с тегом {1} и адресом {2} в текущей конфигурации.", parameters.Count, parameterTag, parameterAddress));
@@ -247,7 +247,7 @@ namespace Calvotro.ModuleConfigurator.Interfaces
         /// </summary>
         public static IParameter FindParameterByTagAndAddress(this IParameterGroup parameterGroup, string parameterTagAndAddressHex)
         {
-            List<IParameter> parameters = ModelExtensions.GetAllParametersFromParameterGroup(parameterGroup).FindAll((IParameter x) => string.Equals(GetTagAndAddressStringFromParameter(x), parameterTagAndAddressHex, StringComparison.InvariantCultureIgnoreCase));
+            List<IParameter> parameters = ModelExtensions.GetAllParametersFromParameterGroup(parameterGroup).FindAll(x => string.Equals(GetTagAndAddressStringFromParameter(x), parameterTagAndAddressHex, StringComparison.InvariantCultureIgnoreCase));
             if (parameters.Count > 1)
             {
                 throw new InvalidOperationException(string.Format("Найдено {0} параметров с тегом + адресом {1}.", parameters.Count, parameterTagAndAddressHex));

@@ -3,7 +3,6 @@ using Calvotro.ModuleConfigurator.Common.MVVM;
 namespace Calvotro.ModuleConfigurator.Interfaces.Plugins
 {
 	using System;
-	using Calvotro.ModuleConfigurator.Common.MVVM;
 
 	#region DictValue
 

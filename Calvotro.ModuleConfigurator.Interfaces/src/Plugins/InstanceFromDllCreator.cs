@@ -39,8 +39,8 @@ namespace Calvotro.ModuleConfigurator.Interfaces.Plugins
                                 {
                                     // Only an exact interface match counts, so T must be an
                                     // interface type.
-                                    Type type2 = type.GetInterfaces().FirstOrDefault(x => x == typeof(T));
-                                    if (type2 != null)
+                                    Type pluginInterface = type.GetInterfaces().FirstOrDefault(x => x == typeof(T));
+                                    if (pluginInterface != null)
                                     {
                                         pluginInstanceList.Add((T)Activator.CreateInstance(type));
                                     }
