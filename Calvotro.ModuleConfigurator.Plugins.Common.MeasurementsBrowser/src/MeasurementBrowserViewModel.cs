@@ -109,12 +109,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MeasurementsBrowser
                                                  measurementBrowser.Items.Add(block);
 
                                                  var serializer = new XmlSerializer(typeof(MeasurementBrowser));
-                                                 var sb = new StringWriter();
-                                                 serializer.Serialize(sb, measurementBrowser);
+                                                 var writer = new StringWriter();
+                                                 serializer.Serialize(writer, measurementBrowser);
                                                  // Writes to the user's documents folder, which a
                                                  // non-elevated session may write, and replaces any
                                                  // file already there.
-                                                 File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "MeasurementBrowser.xml"), sb.ToString());
+                                                 File.WriteAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "MeasurementBrowser.xml"), writer.ToString());
                                              });
         }
 
@@ -214,15 +214,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MeasurementsBrowser
                         ret.Add(new HeaderViewModel(header));
                         break;
                     case Model.StackPanel line:
-                        var viewLine = new LineViewModel(line) { Items = ConvertBlockItemsToViewModels(line.Items, hostSupervisor) };
-                        ret.Add(viewLine);
+                        ret.Add(new LineViewModel(line) { Items = ConvertBlockItemsToViewModels(line.Items, hostSupervisor) });
                         break;
                     case Model.MeasurementParameter mp:
                         ret.Add(new MeasurementParameterViewModel(mp, hostSupervisor));
                         break;
                     case Model.Block block:
-                        var viewBlock = new BlockViewModel(block) { Items = ConvertBlockItemsToViewModels(block.Items, hostSupervisor) };
-                        ret.Add(viewBlock);
+                        ret.Add(new BlockViewModel(block) { Items = ConvertBlockItemsToViewModels(block.Items, hostSupervisor) });
                         break;
                 }
             }
