@@ -81,7 +81,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationInputs
                 currMaxValue = value;
                 // The minimum calibration point follows the maximum at 20 %, rounded to 2 places:
                 // max 20.0 gives 4.0, max 5.0 gives 1.0.
-                var minCalibrNew = Math.Round(currMaxValue * Double.Parse(0.2.ToString()), 2);
+                var minCalibrNew = Math.Round(currMaxValue * 0.2, 2);
                 // Clamped up to CurrMinValue, so with min 4.0 and max 10.0 the computed 2.0
                 // becomes 4.0.
                 MinCalibrValue = minCalibrNew < CurrMinValue ? CurrMinValue : minCalibrNew;
@@ -125,18 +125,18 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationInputs
         {
             get
             {
-                string FirstPageSummary;
+                string firstPageSummary;
                 // The comparison with true is needed because IsLockedAlarmLogic is nullable; null
                 // counts as not locked.
                 if (Host.Communicator.IsConnected && (Host.ModuleConfiguration.IsLockedAlarmLogic == true))
                 {
-                    FirstPageSummary = Properties.Resources.SubTitleStepOne;
+                    firstPageSummary = Properties.Resources.SubTitleStepOne;
                 }
                 else
                 {
-                    FirstPageSummary = Properties.Resources.CalibrIsNotUnable;
+                    firstPageSummary = Properties.Resources.CalibrIsNotUnable;
                 }
-                return FirstPageSummary;
+                return firstPageSummary;
             }
         }
 
@@ -268,8 +268,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationInputs
         {
             // Find returns null when no parameter is tagged "AdcData", and the next line then
             // throws.
-            var adcDateParam = Parameters.Find(x => x.Tag == "AdcData");
-            CurrentAdcData = adcDateParam.CurrentValue;
+            var adcDataParam = Parameters.Find(x => x.Tag == "AdcData");
+            CurrentAdcData = adcDataParam.CurrentValue;
             RaisePropertyChanged("CurrentAdcData");
         }
     }

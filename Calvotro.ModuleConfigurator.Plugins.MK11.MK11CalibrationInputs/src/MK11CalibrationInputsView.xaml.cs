@@ -23,11 +23,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationInputs
 
         private void Wizard_OnSelectedPageChanged(object sender, SelectedPageChangedEventArgs e)
         {
-            var root = (Wizard)sender;
-            var dataContext = (MK11CalibrationInputsViewModel)root.DataContext;
+            var wizard = (Wizard)sender;
+            var dataContext = (MK11CalibrationInputsViewModel)wizard.DataContext;
             // Actions key on the page being left, matched by its localized title; renaming a title
             // resource changes which step runs.
-            var title = root.WizardPages[e.OldIndex].Title;
+            var title = wizard.WizardPages[e.OldIndex].Title;
 
             if (e.MovePageIndexType == EMovePageIndexType.Next)
             {
