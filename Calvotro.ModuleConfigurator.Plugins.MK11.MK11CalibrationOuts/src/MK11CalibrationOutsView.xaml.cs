@@ -21,9 +21,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationOuts
     /// </summary>
     public partial class MK11CalibrationOutsView
     {
-        public MK11CalibrationOutsView(MK11CalibrationOutsViewModel view_model) 
+        public MK11CalibrationOutsView(MK11CalibrationOutsViewModel viewModel) 
         {
-            ViewModel = view_model;
+            ViewModel = viewModel;
             InitializeComponent();
         }
 
