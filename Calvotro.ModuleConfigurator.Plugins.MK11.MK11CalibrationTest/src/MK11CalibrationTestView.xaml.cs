@@ -19,57 +19,57 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationTest
 	{
 		public MK11CalibrationTestViewModel ViewModel { get; }
 
-		public MK11CalibrationTestView(MK11CalibrationTestViewModel view_model)
+		public MK11CalibrationTestView(MK11CalibrationTestViewModel viewModel)
 		{
-			ViewModel = view_model;
+			ViewModel = viewModel;
 			InitializeComponent();
 		}
 
 		private void Wizard_OnSelectedPageChanged(object sender, SelectedPageChangedEventArgs e)
 		{
 			var wizard = (Wizard) sender;
-			var viewmodel = (MK11CalibrationTestViewModel) wizard.DataContext;
+			var viewModel = (MK11CalibrationTestViewModel) wizard.DataContext;
 			// Actions are keyed to the page being left, not the page being entered. They match on
 			// localized titles, so the wizard's page titles must come from these same resources.
-			var page_title = wizard.WizardPages[e.OldIndex].Title;
+			var pageTitle = wizard.WizardPages[e.OldIndex].Title;
 
 			// Several titles can be checked in one move. Each branch is independent, and only the
 			// step-three check can cancel the move.
 			if (e.MovePageIndexType == EMovePageIndexType.Next) // Обработка кнопки ВПЕРЕД
 			{
-				if (page_title == Properties.Resources.TitleStepTwo) // Начало экрана вторых настроек.
+				if (pageTitle == Properties.Resources.TitleStepTwo) // Начало экрана вторых настроек.
 				{
-					viewmodel.CalibrTestOnOff(true);
+					viewModel.CalibrTestOnOff(true);
 				}
 
-				if (page_title == Properties.Resources.TitleStepThree) // Обработка кнопки ВПЕРЕД выбора
+				if (pageTitle == Properties.Resources.TitleStepThree) // Обработка кнопки ВПЕРЕД выбора
 				{
-					if (!viewmodel.CurrMinMaxCalibrIsValid)
+					if (!viewModel.CurrMinMaxCalibrIsValid)
 					{
 						e.Canceled = true;
 					}
 				}
 
-				if (page_title == Properties.Resources.TitleStepFour) // Выставляем минимум из калибровки
+				if (pageTitle == Properties.Resources.TitleStepFour) // Выставляем минимум из калибровки
 				{
 					// Leaving step four or five resends the stored DAC value. This puts the output
 					// back to that level even if the other slider moved it meanwhile.
-					viewmodel.WriteDacDirectData(viewmodel.MinCapValue);
+					viewModel.WriteDacDirectData(viewModel.MinCapValue);
 				}
 
-				if (page_title == Properties.Resources.TitleStepFive) // Выставляем максимум из калибровки
+				if (pageTitle == Properties.Resources.TitleStepFive) // Выставляем максимум из калибровки
 				{
-					viewmodel.WriteDacDirectData(viewmodel.MaxCapValue);
+					viewModel.WriteDacDirectData(viewModel.MaxCapValue);
 				}
 
-				if (page_title == Properties.Resources.TitleStepSeven) // Выходим из состояния "задание тестового сигнала"
+				if (pageTitle == Properties.Resources.TitleStepSeven) // Выходим из состояния "задание тестового сигнала"
 				{
-					viewmodel.CalibrTestOnOff(false);
+					viewModel.CalibrTestOnOff(false);
 				}
 
-				if (page_title == Properties.Resources.TitleStepEight) // Запись параметров в модуль.
+				if (pageTitle == Properties.Resources.TitleStepEight) // Запись параметров в модуль.
 				{
-					viewmodel.DoFinishActions();
+					viewModel.DoFinishActions();
 				}
 			}
 
@@ -77,7 +77,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationTest
 			// step.
 			if (e.MovePageIndexType == EMovePageIndexType.BackAfterFinish) // Обработка кнопки НАЗАД
 			{
-				viewmodel.DoFinishActions();
+				viewModel.DoFinishActions();
 			}
 
 		}
@@ -248,20 +248,20 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationTest
 
 		public void CalibrTestOnOff(bool isOn)
 		{
-			Interfaces.Configurations.IModuleCommand tempEvent;
+			Interfaces.Configurations.IModuleCommand command;
 
 			if (isOn)
 			{
 				// The command tags carry the channel number, e.g. "TestOnChannel1" or
 				// "TestOffAllChannel2".
-				tempEvent = Host.ModuleConfiguration.ModuleCommands.ToList().Find(x => x.Tag == "TestOnChannel" + ChannelNumber);
+				command = Host.ModuleConfiguration.ModuleCommands.ToList().Find(x => x.Tag == "TestOnChannel" + ChannelNumber);
 			}
 			else
 			{
-				tempEvent = Host.ModuleConfiguration.ModuleCommands.ToList().Find(x => x.Tag == ("TestOffAllChannel" + ChannelNumber));
+				command = Host.ModuleConfiguration.ModuleCommands.ToList().Find(x => x.Tag == ("TestOffAllChannel" + ChannelNumber));
 			}
 
-			Host.Communicator.Write(new List<Interfaces.Configurations.IRegister> { tempEvent.Register }, true);
+			Host.Communicator.Write(new List<Interfaces.Configurations.IRegister> { command.Register }, true);
 		}
 
 		void DownloadStaticValues()
@@ -274,32 +274,32 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationTest
 			// For channel 1 the tag is "RangeCurrMin10600". For channel 2 it is
 			// "RangeCurrMin20700". The digit after the channel is always the channel number plus
 			// five.
-			var path = string.Format("RangeCurrMin{0}0{1}00", ChannelNumber, ChannelNumber + 5);
-			currMinParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			var tag = string.Format("RangeCurrMin{0}0{1}00", ChannelNumber, ChannelNumber + 5);
+			currMinParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
-			path = string.Format("RangeCurrMax{0}0{1}04", ChannelNumber, ChannelNumber + 5);
-			currMaxParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			tag = string.Format("RangeCurrMax{0}0{1}04", ChannelNumber, ChannelNumber + 5);
+			currMaxParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
-			path = string.Format("CurrMinCalibr{0}0{1}08", ChannelNumber, ChannelNumber + 5);
-			minCalibrParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			tag = string.Format("CurrMinCalibr{0}0{1}08", ChannelNumber, ChannelNumber + 5);
+			minCalibrParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
-			path = string.Format("TestEnabled{0}0{1}3C", ChannelNumber, ChannelNumber + 5);
-			testEnabledParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			tag = string.Format("TestEnabled{0}0{1}3C", ChannelNumber, ChannelNumber + 5);
+			testEnabledParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
-			path = string.Format("DacTestMin{0}0{1}38", ChannelNumber, ChannelNumber + 5);
-			minTestCapValueParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			tag = string.Format("DacTestMin{0}0{1}38", ChannelNumber, ChannelNumber + 5);
+			minTestCapValueParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
-			path = string.Format("DacTestMax{0}0{1}3A", ChannelNumber, ChannelNumber + 5);
-			maxTestCapValueParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			tag = string.Format("DacTestMax{0}0{1}3A", ChannelNumber, ChannelNumber + 5);
+			maxTestCapValueParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
-			path = string.Format("CurrTestMin{0}0{1}28", ChannelNumber, ChannelNumber + 5);
-			currTestMinParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			tag = string.Format("CurrTestMin{0}0{1}28", ChannelNumber, ChannelNumber + 5);
+			currTestMinParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
-			path = string.Format("CurrTestMax{0}0{1}2C", ChannelNumber, ChannelNumber + 5);
-			currTestMaxParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			tag = string.Format("CurrTestMax{0}0{1}2C", ChannelNumber, ChannelNumber + 5);
+			currTestMaxParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
-			path = string.Format("CurrTestON{0}0{1}24", ChannelNumber, ChannelNumber + 5);
-			minTestOnParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(path);
+			tag = string.Format("CurrTestON{0}0{1}24", ChannelNumber, ChannelNumber + 5);
+			minTestOnParam = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
 
 			var readParameters = new List<Interfaces.Configurations.IParameter>
 			{
@@ -392,7 +392,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CalibrationTest
 			RaisePropertyChanged(nameof(IsCalibrationEnable));
 		}
 
-		#region Overrides of PluginModel
+		#region Overrides of NodeEditorBase
 
 		public override string Name => "MK11CalibrationTest";
 
