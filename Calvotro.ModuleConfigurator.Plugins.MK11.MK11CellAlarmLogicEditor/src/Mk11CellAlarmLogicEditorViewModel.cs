@@ -20,7 +20,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CellAlarmLogicEditor
         private EnumItem selectedLogicOut;
         private bool? warState;
 
-    public bool? WarState
+        public bool? WarState
         {
             get
             {
@@ -35,7 +35,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11CellAlarmLogicEditor
             }
         }
 
-public bool? AlarmState
+        public bool? AlarmState
         {
             get
             {
@@ -49,9 +49,9 @@ public bool? AlarmState
             }
         }
 
-public List<EnumItem> GroupsSource { get; private set; }
+        public List<EnumItem> GroupsSource { get; private set; }
 
-public EnumItem SelectedLogicOut
+        public EnumItem SelectedLogicOut
         {
             get
             {
@@ -179,8 +179,8 @@ public EnumItem SelectedLogicOut
             {
                 // A register value with no matching group falls back to the first entry instead of
                 // leaving the selection empty.
-                var temp = this.GroupsSource.Find(x => x.ValueInRegister == Convert.ToUInt32(typeUnion.ExtractField(Properties.Resources.GrourpOutput1, this.Parameter.CurrentValue)));
-                this.selectedLogicOut = temp ?? this.GroupsSource[0];
+                var logicOut = this.GroupsSource.Find(x => x.ValueInRegister == Convert.ToUInt32(typeUnion.ExtractField(Properties.Resources.GrourpOutput1, this.Parameter.CurrentValue)));
+                this.selectedLogicOut = logicOut ?? this.GroupsSource[0];
                 this.warState = Convert.ToBoolean(typeUnion.ExtractField(Properties.Resources.OnWarLed, this.Parameter.CurrentValue));
                 this.alarmState = Convert.ToBoolean(typeUnion.ExtractField(Properties.Resources.OnAlarmLed, this.Parameter.CurrentValue));
             }
@@ -231,9 +231,9 @@ public EnumItem SelectedLogicOut
             // Refreshes the view before writing so defaults just filled in show at once.
             this.UpdateView();
 
-            var types = unionDataType[Properties.Resources.GrourpOutput1];
+            var outputType = unionDataType[Properties.Resources.GrourpOutput1];
             // Starts from the current value, so register bits outside these three fields are kept.
-            newValue = types.IntroduceValue(((DataType)types).Parse(this.selectedLogicOut.ValueInRegister.ToString(), this.Parameter.Format), newValue);
+            newValue = outputType.IntroduceValue(outputType.Parse(this.selectedLogicOut.ValueInRegister.ToString(), this.Parameter.Format), newValue);
             // The flags are converted to the parameter's base type to match the type of the value
             // being packed.
             newValue = unionDataType.IntroduceField(Properties.Resources.OnWarLed, this.WarState.Value ? Convert.ChangeType(1, this.Parameter.DataType.GetBaseType()) : Convert.ChangeType(0, this.Parameter.DataType.GetBaseType()), newValue);
