@@ -21,7 +21,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
         [Localizable(true)]
         public Mk11MeasurementResultsViewModel()
         {
-            var dict = new ObservableDictionary<string, object>
+            ParameterValueDict = new ObservableDictionary<string, object>
             {
                 { "Channel1_Defect", new DictValue<object>() },
                 { "Channel1_Test", new DictValue<object>() },
@@ -78,8 +78,6 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
                     Value = Resources.Parameter,
                 }}
             };
-
-            ParameterValueDict = dict;
         }
 
         #region Properties
@@ -90,7 +88,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
 
         #endregion
 
-        #region INodeEditorBase Members
+        #region NodeEditorBase Members
 
         public override string Name => "MK11Browser";
 
@@ -116,17 +114,17 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
             // eight parameters in total.
             for (var i = 8; i <= 9; i++)
             {
-                var testPointDataParameterNameTag1 = string.Format("TestPointData_10{0}17", i);
-                testPointDataParameters.Add(Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(testPointDataParameterNameTag1));
+                var tag = string.Format("TestPointData_10{0}17", i);
+                testPointDataParameters.Add(Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag));
 
-                testPointDataParameterNameTag1 = string.Format("TestPointData_20{0}1B", i);
-                testPointDataParameters.Add(Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(testPointDataParameterNameTag1));
+                tag = string.Format("TestPointData_20{0}1B", i);
+                testPointDataParameters.Add(Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag));
 
-                testPointDataParameterNameTag1 = string.Format("TestPointData_30{0}1F", i);
-                testPointDataParameters.Add(Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(testPointDataParameterNameTag1));
+                tag = string.Format("TestPointData_30{0}1F", i);
+                testPointDataParameters.Add(Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag));
 
-                testPointDataParameterNameTag1 = string.Format("TestPointData_40{0}23", i);
-                testPointDataParameters.Add(Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(testPointDataParameterNameTag1));
+                tag = string.Format("TestPointData_40{0}23", i);
+                testPointDataParameters.Add(Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag));
             }
 
             UpdateValuesFromHost();
@@ -135,12 +133,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
             {
                 if (Host.Communicator.IsConnected)
                 {
-                    var registers = (from x in testPointDataParameters.FindAll(x => x.ModuleValue == null)
-                                     select x.Register).AsEnumerable<IRegister>();
+                    var registers = testPointDataParameters.FindAll(x => x.ModuleValue == null).Select(x => x.Register);
                     // Only parameters with no module value yet are requested; once the read
                     // finishes, every collected test-point parameter is copied into the
                     // dictionary, including those already known.
-                    Host.Communicator.BeginRead(registers, ECommunicatorRequestPriority.High, delegate (CommunicatorRequestCallback f)
+                    Host.Communicator.BeginRead(registers, ECommunicatorRequestPriority.High, f =>
                     {
                         // Callbacks in any other state are ignored, so a failed or cancelled read
                         // leaves the displayed test-point values unchanged.
@@ -192,13 +189,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
         {
             // Each channel's output format is read from the module configuration, so the displayed
             // precision follows the device setting.
-            var format = Parameters.Find(x => x.Tag == "Channel1_FormatOut").ToString();
+            var format1 = Parameters.Find(x => x.Tag == "Channel1_FormatOut").ToString();
             var format2 = Parameters.Find(x => x.Tag == "Channel2_FormatOut").ToString();
 
             var value = Parameters.Find(x => x.Tag == "Channel1_Param").CurrentValue;
 
             ParameterValueDict["Channel1_Param"].Value =
-                ConvertParamValue(value, format);
+                ConvertParamValue(value, format1);
 
             value = Parameters.Find(x => x.Tag == "Channel2_Param").CurrentValue;
 
@@ -223,7 +220,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
 
             // Values that are not numeric, such as an empty string, give null, so the field shows
             // nothing instead of raising an error.
-            if (!double.TryParse(value.ToString(), out var tempval))
+            if (!double.TryParse(value.ToString(), out var number))
             {
                 return null;
             }
@@ -234,13 +231,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
             switch (formatMeasure)
             {
                 case "#.###":
-                    return tempval.ToString("0.000");
+                    return number.ToString("0.000");
                 case "##.##":
-                    return tempval.ToString("#0.00");
+                    return number.ToString("#0.00");
                 case "###.#":
-                    return tempval.ToString("##0.0");
+                    return number.ToString("##0.0");
                 case "####":
-                    return tempval.ToString("###0");
+                    return number.ToString("###0");
                 default:
                     return null;
             }
@@ -396,7 +393,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
         /// </summary>
         Brush ConvertToBrush (string boolOrNullValue, Color color)
         {
-            Brush tempInterface = null;
+            Brush brush = null;
             // The brush is created on the UI thread through a synchronous Invoke, so the result is
             // ready when this returns.
             Host.VisualController.Dispatcher.Invoke((Action)(() =>
@@ -404,32 +401,32 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK11.MK11MeasurementResults
                 switch (boolOrNullValue)
                 {
                     case "0":
-                        tempInterface = IndicatorBrushes.GetGrayRadialBrush();
+                        brush = IndicatorBrushes.GetGrayRadialBrush();
                         break;
                     case "1":
                         // A "1" with a colour other than red, green or orange leaves the result
                         // null.
                         if (color == Colors.Red)
                         {
-                            tempInterface = IndicatorBrushes.GetRedRadialBrush();
+                            brush = IndicatorBrushes.GetRedRadialBrush();
                         }
                         else if (color == Colors.Green)
                         {
-                            tempInterface = IndicatorBrushes.GetGreenRadialBrush();
+                            brush = IndicatorBrushes.GetGreenRadialBrush();
                         }
                         else if (color == Colors.Orange)
                         {
-                            tempInterface = IndicatorBrushes.GetOrangeRadialBrush();
+                            brush = IndicatorBrushes.GetOrangeRadialBrush();
                         }
                         break;
                     default:
-                        tempInterface = IndicatorBrushes.GetGhostWhiteRadialBrush();
+                        brush = IndicatorBrushes.GetGhostWhiteRadialBrush();
                         break;
                 }
                     
             }));
 
-            return tempInterface;
+            return brush;
         }
 
         #endregion
