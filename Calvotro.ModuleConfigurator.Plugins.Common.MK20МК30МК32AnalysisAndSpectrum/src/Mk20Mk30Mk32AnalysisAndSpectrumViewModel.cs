@@ -35,7 +35,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
     /// </summary>
     [UsedImplicitly]
     [Export(typeof(IPlugin))]
-    public class Mk20Мк30Мк32AnalysisAndSpectrumViewModel : NodeEditorBase
+    public class Mk20Mk30Mk32AnalysisAndSpectrumViewModel : NodeEditorBase
     {
         private Visibility executingRequestTextVisibility;
 
@@ -48,7 +48,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
         private IParameter statusParameter;
 
         [Localizable(true)]
-        public Mk20Мк30Мк32AnalysisAndSpectrumViewModel()
+        public Mk20Mk30Mk32AnalysisAndSpectrumViewModel()
         {
             PlotModel = new PlotModel();
 
@@ -118,7 +118,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
         /// The sample block runs from 0x4000 up to this address. A spectrum reads 0x1000 bytes and
         /// a signal reads 0x2000 bytes.
         /// </summary>
-        private int FinnishReadAddress => RequestIsSpectrum ? 0x5000 : 0x6000;
+        private int FinishReadAddress => RequestIsSpectrum ? 0x5000 : 0x6000;
 
         private static int StartReadAddress => 0x4000;
 
@@ -277,7 +277,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
                 // This is the spacing between points: MaxX divided by the number of 4-byte floats.
                 // For example, a signal of 0x2000 bytes gives 2048 points, and with MaxX of 1000
                 // the spacing is about 0.488.
-                var graphPointsDistance = MaxX / ((FinnishReadAddress - StartReadAddress) / (float)4);
+                var graphPointsDistance = MaxX / ((FinishReadAddress - StartReadAddress) / 4f);
 
                 double x = 0;
                 // Each sample is a 4-byte float. The last sample is placed exactly at MaxX so that
@@ -360,14 +360,14 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
             ReadingNowProgressVisibility = Visibility.Visible;
 
             // The whole sample block is read as one register, starting at StartReadAddress with a
-            // size of FinnishReadAddress minus StartReadAddress.
+            // size of FinishReadAddress minus StartReadAddress.
             var readRegister = new XmlRegister(StartReadAddress,
-                FinnishReadAddress - StartReadAddress,
+                FinishReadAddress - StartReadAddress,
                 ERegisterAccessMode.ReadOnly);
 
             Host.Communicator.BeginRead(new[] { readRegister },
                 ECommunicatorRequestPriority.High,
-                delegate (CommunicatorRequestCallback feedBack)
+                feedBack =>
                 {
                     switch (feedBack.State)
                     {

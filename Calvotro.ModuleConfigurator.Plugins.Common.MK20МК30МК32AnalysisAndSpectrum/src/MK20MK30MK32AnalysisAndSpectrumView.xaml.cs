@@ -13,13 +13,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.MK20МК30МК32AnalysisAnd
     public partial class MK20MK30MK32AnalysisAndSpectrumView : UserControl
     {
 
-        public Mk20Мк30Мк32AnalysisAndSpectrumViewModel ViewModel { get; }
+        public Mk20Mk30Mk32AnalysisAndSpectrumViewModel ViewModel { get; }
 
-        public MK20MK30MK32AnalysisAndSpectrumView(Mk20Мк30Мк32AnalysisAndSpectrumViewModel view_model)
+        public MK20MK30MK32AnalysisAndSpectrumView(Mk20Mk30Mk32AnalysisAndSpectrumViewModel viewModel)
         {
             // The view model is stored before InitializeComponent so that it is already available
             // while the XAML loads.
-            ViewModel = view_model;
+            ViewModel = viewModel;
             InitializeComponent();
         }
     }
