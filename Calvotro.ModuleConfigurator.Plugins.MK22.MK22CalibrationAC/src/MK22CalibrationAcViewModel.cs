@@ -19,20 +19,20 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationAC
     public class MK22CalibrationAcViewModel : NodeEditorBase
     {
         IParameter _paramAdcVar1FMinBottom;
-        IParameter _paramAdcVar1FMinTop;
-        IParameter _paramAdcVarpolyMinBottom;
-        IParameter _paramAdcVarPolyMinTop;
+        IParameter _paramAdcVar1FMaxTop;
+        IParameter _paramAdcVarPolyMinBottom;
+        IParameter _paramAdcVarPolyMaxTop;
 
-        public MK22CalibrationAcViewModel() : base()
+        public MK22CalibrationAcViewModel()
         {
             // Each capture copies the latest live readings, as set by Refresh, into the low or
             // high slot. Pressing a button again overwrites the earlier capture.
             BottomAmpCommand = new RelayCommand(() =>
                 {
-                    this.Adc1FCh3Buttom = this.Adc1FCh3;
-                    this.AdcPolyCh3Buttom = this.AdcPolyCh3;
-                    RaisePropertyChanged("Adc1FCh3Buttom");
-                    RaisePropertyChanged("AdcPolyCh3Buttom");
+                    this.Adc1FCh3Bottom = this.Adc1FCh3;
+                    this.AdcPolyCh3Bottom = this.AdcPolyCh3;
+                    RaisePropertyChanged("Adc1FCh3Bottom");
+                    RaisePropertyChanged("AdcPolyCh3Bottom");
                 });
             TopAmpCommand = new RelayCommand(() =>
                 {
@@ -51,11 +51,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationAC
 
         public object AdcPolyCh3 { get; private set; }
 
-        public object Adc1FCh3Buttom { get; set; }
+        public object Adc1FCh3Bottom { get; set; }
 
         public object Adc1FCh3Top { get; set; }
 
-        public object AdcPolyCh3Buttom { get; set; }
+        public object AdcPolyCh3Bottom { get; set; }
 
         public object AdcPolyCh3Top { get; set; }
 
@@ -76,29 +76,29 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationAC
         /// </summary>
         public void DoFinishAction()
         {
-            if (this.Adc1FCh3Buttom != null)
+            if (this.Adc1FCh3Bottom != null)
             {
-                _paramAdcVar1FMinBottom.CurrentValue = (ushort)this.Adc1FCh3Buttom;
+                _paramAdcVar1FMinBottom.CurrentValue = (ushort)this.Adc1FCh3Bottom;
             }
 
-            if (this.AdcPolyCh3Buttom != null)
+            if (this.AdcPolyCh3Bottom != null)
             {
-                _paramAdcVarpolyMinBottom.CurrentValue = (ushort)this.AdcPolyCh3Buttom;
+                _paramAdcVarPolyMinBottom.CurrentValue = (ushort)this.AdcPolyCh3Bottom;
             }
 
             if (this.Adc1FCh3Top != null)
             {
-                _paramAdcVar1FMinTop.CurrentValue = (ushort)this.Adc1FCh3Top;
+                _paramAdcVar1FMaxTop.CurrentValue = (ushort)this.Adc1FCh3Top;
             }
 
             if (this.AdcPolyCh3Top != null)
             {
-                _paramAdcVarPolyMinTop.CurrentValue = (ushort)this.AdcPolyCh3Top;
+                _paramAdcVarPolyMaxTop.CurrentValue = (ushort)this.AdcPolyCh3Top;
             }
             
             // The success message appears if even one of the four levels was captured. It does not
             // mean all four were written.
-            if (this.Adc1FCh3Buttom != null || this.AdcPolyCh3Buttom != null || this.Adc1FCh3Top != null
+            if (this.Adc1FCh3Bottom != null || this.AdcPolyCh3Bottom != null || this.Adc1FCh3Top != null
                 || this.AdcPolyCh3Top != null)
             {
                this.Host.VisualController.ShowMessageBox(Resources.CalibrationDataChanged,
@@ -159,9 +159,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationAC
         {
             base.SetHost(host);
             this._paramAdcVar1FMinBottom = this.Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress("AdcVar1fMin1A30");
-            this._paramAdcVarpolyMinBottom = this.Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress("AdcVarPolyMin1A34");
-            this._paramAdcVar1FMinTop = this.Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress("AdcVar1fMax1A32");
-            this._paramAdcVarPolyMinTop = this.Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress("AdcVarPolyMax1A36");
+            this._paramAdcVarPolyMinBottom = this.Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress("AdcVarPolyMin1A34");
+            this._paramAdcVar1FMaxTop = this.Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress("AdcVar1fMax1A32");
+            this._paramAdcVarPolyMaxTop = this.Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress("AdcVarPolyMax1A36");
         }
 
         /// <summary>

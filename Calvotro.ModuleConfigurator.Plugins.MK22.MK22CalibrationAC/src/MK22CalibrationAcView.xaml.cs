@@ -19,16 +19,16 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationAC
 
         private void Wizard_OnSelectedPageChanged(object sender, SelectedPageChangedEventArgs e)
         {
-            var vm = (MK22CalibrationAcViewModel) e.Wizard.DataContext;
+            var viewModel = (MK22CalibrationAcViewModel) e.Wizard.DataContext;
             // This is the title of the page being left, not the one being entered.
-            var curName = e.Wizard.WizardPages[e.OldIndex].Title;
+            var pageTitle = e.Wizard.WizardPages[e.OldIndex].Title;
             if (e.MovePageIndexType == EMovePageIndexType.Back)
             {
                 // Testing is switched off only when going back out of the step-zero page. Going
                 // back from any other page leaves it as it is.
-                if (curName == Properties.Resources.TitleStepZero)
+                if (pageTitle == Properties.Resources.TitleStepZero)
                 {
-                    vm.TestSensorOnOff(false);
+                    viewModel.TestSensorOnOff(false);
                 }
             }
 
@@ -36,8 +36,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationAC
             {
                 // Every Next move switches testing on and then writes the captured levels, so
                 // DoFinishAction runs once per forward step.
-                vm.TestSensorOnOff(true);
-                vm.DoFinishAction();
+                viewModel.TestSensorOnOff(true);
+                viewModel.DoFinishAction();
             }
         }
     }
