@@ -37,24 +37,24 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationDC
               // The limit tag comes from the channel number. Channel 1 gives "InAdcMax062A" and
               // channel 4 gives "InAdcMax092A". Only channels 1 to 4 keep a single digit, and a
               // non-numeric parameter makes int.Parse throw.
-              var adc_max = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress($"InAdcMax0{5 + int.Parse(channelNumber)}2A");
-              adc_max.CurrentValue = value;
+              var adcMax = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress($"InAdcMax0{5 + int.Parse(channelNumber)}2A");
+              adcMax.CurrentValue = value;
 
               string text = string.Format(Properties.Resources.ValueOfADCHighLevel, channelNumber, value);
               Host.VisualController.ShowMessageBox(text, MessageBoxButton.OK, System.Windows.Forms.MessageBoxIcon.Information, null);
             });
 
       BottomCommand = new RelayCommand<string>(
-        channel_number =>
+        channelNumber =>
         {
-          object value = GetType().GetProperty($"ValueChannel{channel_number}").GetValue(this, null);
+          object value = GetType().GetProperty($"ValueChannel{channelNumber}").GetValue(this, null);
 
           // Channel 2 gives "InAdcMin0728". The lower limit uses the same 5 + channel rule as the
           // upper one.
-          var adc_min = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress($"InAdcMin0{5 + int.Parse(channel_number)}28");
-          adc_min.CurrentValue = value;
+          var adcMin = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress($"InAdcMin0{5 + int.Parse(channelNumber)}28");
+          adcMin.CurrentValue = value;
 
-          string text = string.Format(Properties.Resources.ValueOfADCLowLevel, channel_number, value);
+          string text = string.Format(Properties.Resources.ValueOfADCLowLevel, channelNumber, value);
           Host.VisualController.ShowMessageBox(text, MessageBoxButton.OK, System.Windows.Forms.MessageBoxIcon.Information, null);
         });
 

@@ -7,11 +7,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationDC
   /// </summary>
   public partial class MK22CalibrationDcView
   {
-    public MK22CalibrationDcView(Mk22CalibrationDcViewModel view_model)
+    public MK22CalibrationDcView(Mk22CalibrationDcViewModel viewModel)
     {
       // Set before InitializeComponent because the XAML binds DataContext to this property, and
       // the property raises no change notification.
-      ViewModel = view_model;
+      ViewModel = viewModel;
       InitializeComponent();
     }
 
