@@ -25,19 +25,19 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationOuts
 
         private void Wizard_OnSelectedPageChanged(object sender, SelectedPageChangedEventArgs e)
         {
-            var w = (Wizard)sender;
-            var vm = (Mk22CalibrationOutsViewModel)w.DataContext;
+            var wizard = (Wizard)sender;
+            var viewModel = (Mk22CalibrationOutsViewModel)wizard.DataContext;
             // Page titles come from the resource strings, so the step checks below depend on each
             // page title matching its resource exactly.
-            var currentPage = w.WizardPages[e.OldIndex].Title;
+            var pageTitle = wizard.WizardPages[e.OldIndex].Title;
             switch (e.MovePageIndexType)
             {
                 case EMovePageIndexType.Next:
-                    if (currentPage == Properties.Resources.TitleStepOne)
+                    if (pageTitle == Properties.Resources.TitleStepOne)
                     {
                         // Reading this property also shows the invalid-range text for 1.5 s when
                         // it fails, so the Next step is cancelled and the hint appears together.
-                        if (!vm.CurrMinMaxCalibrIsValid)
+                        if (!viewModel.CurrMinMaxCalibrIsValid)
                         {
                             e.Canceled = true;
                         }
@@ -46,23 +46,23 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CalibrationOuts
                             // Driving the converter to the stored minimum before leaving step one
                             // lets the operator adjust it on the next page. The step texts are
                             // refreshed because CurrMaxValue may have changed.
-                            vm.WriteDacDirectData(vm.MinCapValue);                        
-                            vm.UpdateDescriptions();
+                            viewModel.WriteDacDirectData(viewModel.MinCapValue);                        
+                            viewModel.UpdateDescriptions();
                         }
                     }
 
                     // Leaving step two switches the output to the maximum converter value for the
                     // next page.
-                    if (currentPage == Properties.Resources.TitleStepTwo)
-                        vm.WriteDacDirectData(vm.MaxCapValue);
+                    if (pageTitle == Properties.Resources.TitleStepTwo)
+                        viewModel.WriteDacDirectData(viewModel.MaxCapValue);
 
                     // Leaving step four drives the converter to zero before the final page.
-                    if (currentPage == Properties.Resources.TitleStepFour)
-                        vm.WriteDacDirectData(0);
+                    if (pageTitle == Properties.Resources.TitleStepFour)
+                        viewModel.WriteDacDirectData(0);
 
                     break;
                 case EMovePageIndexType.Finish:
-                    vm.DoFinishActions();
+                    viewModel.DoFinishActions();
                     break;
                 case EMovePageIndexType.Back:
                 case EMovePageIndexType.BackAfterFinish:
