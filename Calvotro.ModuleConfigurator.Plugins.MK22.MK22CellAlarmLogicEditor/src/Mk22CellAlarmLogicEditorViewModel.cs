@@ -180,13 +180,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellAlarmLogicEditor
             get { return GetToolTip(selectedLogicOutGroup2); }
         }
 
-        /// <inheritdoc cref="IValueEditor.Name" />
+        /// <inheritdoc cref="CellValueEditorBase.Name" />
         public override string Name
         {
             get { return "MK22CellAlarmLogic"; }
         }
 
-        /// <inheritdoc cref="IValueEditor.UpdateValue" />
+        /// <inheritdoc cref="CellValueEditorBase.UpdateValue" />
         [Localizable(true)]
         public override void UpdateValue(string stringValue)
         {
@@ -250,14 +250,14 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellAlarmLogicEditor
             UpdateView();
         }
 
-        /// <inheritdoc cref="IValueEditor.View" />
+        /// <inheritdoc cref="CellValueEditorBase.View" />
         public override Visual View
         {
             // Every read creates a new view bound to this view model.
             get { return new Mk22CellAlarmLogicEditorView(this); }
         }
 
-        /// <inheritdoc cref="IValueEditor.ReportValue" />
+        /// <inheritdoc cref="CellValueEditorBase.ReportValue" />
         public override string ReportValue
         {
             get
