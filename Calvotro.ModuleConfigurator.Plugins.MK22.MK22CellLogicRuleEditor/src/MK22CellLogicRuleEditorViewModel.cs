@@ -59,13 +59,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellLogicRuleEditor
                     // The parse error handlers set isValidFormula to false without raising a
                     // notification. Saving the old value and resetting the field first lets the
                     // setter raise IsValidFormula only when the result actually changes.
-                    bool tmp = isValidFormula;
+                    bool wasValid = isValidFormula;
                     isValidFormula = true;
                     // Parse reports problems through ParseErrorEvent and TokenErrorEvent, so
                     // formulaParser must already exist; UpdateValue creates it and has to run
                     // before this setter.
                     formulaParser.Parse(currentFormula);
-                    if(tmp != isValidFormula) IsValidFormula = isValidFormula;
+                    if(wasValid != isValidFormula) IsValidFormula = isValidFormula;
                 }
 
             }
@@ -242,12 +242,12 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22CellLogicRuleEditor
                 var binaryFormula = Parameter.CurrentValue as byte[];
                 if (binaryFormula != null && binaryFormula.Length == 32)
                 {
-                    var shortarr = new ushort[16];
+                    var instructionWords = new ushort[16];
                     for (int i = 0, j = 0; i < binaryFormula.Length; i += 2, j++)
-                        shortarr[j] = BitConverter.ToUInt16(binaryFormula, i);
+                        instructionWords[j] = BitConverter.ToUInt16(binaryFormula, i);
 
                     Decompiler decompiler = new Decompiler();
-                    decompiler.Decompile(shortarr);
+                    decompiler.Decompile(instructionWords);
                     currentFormula = decompiler.Formula;
                     RaisePropertyChanged("Formula");
                 }
