@@ -11,9 +11,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22MeasurementResults
         /// The view model is passed in and stored before InitializeComponent so that bindings to
         /// ViewModel can resolve when the XAML loads.
         /// </summary>
-        public MK22MeasurementResultsView(MK22MeasurementResultsViewModel view_model)
+        public MK22MeasurementResultsView(MK22MeasurementResultsViewModel viewModel)
         {
-            ViewModel = view_model;
+            ViewModel = viewModel;
             InitializeComponent();
         }
 

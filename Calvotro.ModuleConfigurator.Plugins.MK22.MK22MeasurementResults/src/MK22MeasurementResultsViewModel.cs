@@ -100,7 +100,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22MeasurementResults
                 );
 
                 Host.Communicator.BeginRead(regsToRead, ECommunicatorRequestPriority.High,
-                    delegate (CommunicatorRequestCallback f)
+                    f =>
                     {
                         // On a failed read the dictionary keeps its earlier values rather than
                         // showing partial data.
@@ -248,11 +248,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22MeasurementResults
         {
             foreach (var parameter in Parameters.FindAll(x => x.Tag.Contains("_MeasurUnit")))
             {
-                var str = ParameterValueDict[parameter.Tag];
+                var unitValue = ParameterValueDict[parameter.Tag];
 
                 // The label becomes "Parameter, unit" once a unit has been read and returns to the
                 // plain caption when the value is cleared.
-                str.Value = parameter.CurrentValue != null ? $"{Properties.Resources.Parameter}, {parameter}" : Properties.Resources.Parameter;
+                unitValue.Value = parameter.CurrentValue != null ? $"{Properties.Resources.Parameter}, {parameter}" : Properties.Resources.Parameter;
             }
         }
 
@@ -309,7 +309,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK22.MK22MeasurementResults
             base.SetHost(host);
 
             // Init communicator connection changed
-            Host.Communicator.ConnectionChanged += delegate (object s, CommunicatorConnectionChangedEventArgs e)
+            Host.Communicator.ConnectionChanged += (s, e) =>
             {
                 if (e.IsConnected)
                 {
