@@ -42,16 +42,16 @@ public class Mk32CalibrationAcViewModel : NodeEditorBase
                     // The address embeds 3 + channel number, so channel 1 gives "VppAdcMax0444"
                     // and channel 4 gives "VppAdcMax0744". The returned parameter is used without
                     // a null check.
-                    var add = $"VppAdcMax0{3 + channelNumber}44";
-                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(add);
+                    var tag = $"VppAdcMax0{3 + channelNumber}44";
+                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
                     parameter.CurrentValue =
                         Parameters.Find(x => x.Tag == $"Channel{channelNumber}_VariableVpp").CurrentValue;
 
                     // The first-harmonic reading goes to the upper first-harmonic setting of the
                     // same channel, next to the peak-to-peak one.
-                    var add1 = $"Vpp1FAdcMax0{3 + channelNumber}4C";
-                    var parameter1 = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(add1);
-                    parameter1.CurrentValue =
+                    var tag1F = $"Vpp1FAdcMax0{3 + channelNumber}4C";
+                    var parameter1F = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag1F);
+                    parameter1F.CurrentValue =
                         Parameters.Find(x => x.Tag == $"Channel{channelNumber}_VariableRpm1F").CurrentValue;
                 }
 
@@ -71,14 +71,14 @@ public class Mk32CalibrationAcViewModel : NodeEditorBase
                     sb.Append(channelNumber + ", ");
                     // This is the lower counterpart of TopAmpCommand. It uses Min addresses whose
                     // suffix is 4 lower, 40/48 instead of 44/4C.
-                    var adr = $"VppAdcMin0{3 + channelNumber}40";
-                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(adr);
+                    var tag = $"VppAdcMin0{3 + channelNumber}40";
+                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
                     parameter.CurrentValue =
                         Parameters.Find(x => x.Tag == $"Channel{channelNumber}_VariableVpp").CurrentValue;
 
-                    var adr1 = $"Vpp1FAdcMin0{3 + channelNumber}48";
-                    var parameter1 = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(adr1);
-                    parameter1.CurrentValue =
+                    var tag1F = $"Vpp1FAdcMin0{3 + channelNumber}48";
+                    var parameter1F = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag1F);
+                    parameter1F.CurrentValue =
                         Parameters.Find(x => x.Tag == $"Channel{channelNumber}_VariableRpm1F").CurrentValue;
                 }
 
@@ -96,14 +96,14 @@ public class Mk32CalibrationAcViewModel : NodeEditorBase
                     sb.Append(channelNumber + ", ");
                     // RMS calibration writes the RMS reading to the Const... address and the
                     // first-harmonic reading to the Rms1F... address.
-                    var adr = $"ConstAdcMax0{3 + channelNumber}34";
-                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(adr);
+                    var tag = $"ConstAdcMax0{3 + channelNumber}34";
+                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
                     parameter.CurrentValue =
                         Parameters.Find(x => x.Tag == $"Channel{channelNumber}_VariableRms").CurrentValue;
 
-                    var adr1 = $"Rms1FAdcMax0{3 + channelNumber}3C";
-                    var parameter1 = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(adr1);
-                    parameter1.CurrentValue =
+                    var tag1F = $"Rms1FAdcMax0{3 + channelNumber}3C";
+                    var parameter1F = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag1F);
+                    parameter1F.CurrentValue =
                         Parameters.Find(x => x.Tag == $"Channel{channelNumber}_VariableRpm1F").CurrentValue;
                 }
 
@@ -119,14 +119,14 @@ public class Mk32CalibrationAcViewModel : NodeEditorBase
                 foreach (var channelNumber in GetActiveChannels())
                 {
                     sb.Append(channelNumber + ", ");
-                    var adr = $"ConstAdcMin0{3 + channelNumber}30";
-                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(adr);
+                    var tag = $"ConstAdcMin0{3 + channelNumber}30";
+                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
                     parameter.CurrentValue =
                         Parameters.Find(x => x.Tag == $"Channel{channelNumber}_VariableRms").CurrentValue;
 
-                    var adr1 = $"Rms1FAdcMin0{3 + channelNumber}38";
-                    var parameter1 = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(adr1);
-                    parameter1.CurrentValue =
+                    var tag1F = $"Rms1FAdcMin0{3 + channelNumber}38";
+                    var parameter1F = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag1F);
+                    parameter1F.CurrentValue =
                         Parameters.Find(x => x.Tag == $"Channel{channelNumber}_VariableRpm1F").CurrentValue;
                 }
 

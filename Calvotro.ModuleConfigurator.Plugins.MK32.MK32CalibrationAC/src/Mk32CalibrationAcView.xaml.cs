@@ -11,9 +11,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationAC
         /// ViewModel is assigned before InitializeComponent so that bindings created while the XAML
         /// loads can already reach it.
         /// </summary>
-        public Mk32CalibrationAcView(Mk32CalibrationAcViewModel view_model)
+        public Mk32CalibrationAcView(Mk32CalibrationAcViewModel viewModel)
         {
-            ViewModel = view_model;
+            ViewModel = viewModel;
             InitializeComponent();
         }
 
