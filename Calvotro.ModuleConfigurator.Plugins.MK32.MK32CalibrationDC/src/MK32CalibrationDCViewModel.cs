@@ -32,10 +32,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationDC
                     // For channel 1 the tag is "ConstAdcMin0" + 4 + "20", giving
                     // "ConstAdcMin0420"; channel 4 gives "ConstAdcMin0720".
                     var tag = "ConstAdcMin0" + (3 + channel) + "20";
-                    var node = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
+                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
                     // Copies the live ADC reading of this channel into its lower constant; no null
-                    // check is made on the node or the reading before use.
-                    node.CurrentValue = Parameters.Find(x => x.Tag == $"Channel{channel}_Constant_ADC").CurrentValue;
+                    // check is made on the parameter or the reading before use.
+                    parameter.CurrentValue = Parameters.Find(x => x.Tag == $"Channel{channel}_Constant_ADC").CurrentValue;
                 }
                 Host.VisualController.ShowMessageBox(@"Калибровочные данные изменены.", MessageBoxButton.OK, System.Windows.Forms.MessageBoxIcon.Information, null);
             }, () => GetActiveChannels().Count > 0);
@@ -47,8 +47,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationDC
                     // Same layout as the lower tags: channel 1 gives "ConstAdcMax0424", channel 4
                     // gives "ConstAdcMax0724".
                     var tag = "ConstAdcMax0" + (3 + channel) + "24";
-                    var node = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
-                    node.CurrentValue = Parameters.Find(x => x.Tag == $"Channel{channel}_Constant_ADC").CurrentValue;
+                    var parameter = Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(tag);
+                    parameter.CurrentValue = Parameters.Find(x => x.Tag == $"Channel{channel}_Constant_ADC").CurrentValue;
                 }
                 Host.VisualController.ShowMessageBox(@"Калибровочные данные изменены.", MessageBoxButton.OK, System.Windows.Forms.MessageBoxIcon.Information, null);
             }, () => GetActiveChannels().Count > 0);
