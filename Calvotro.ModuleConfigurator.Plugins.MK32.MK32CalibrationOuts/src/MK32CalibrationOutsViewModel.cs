@@ -130,11 +130,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
 
                 if (Host.Communicator.IsConnected && Host.ModuleConfiguration.IsLockedAlarmLogic == true)
                 {
-                    instruction = "Для калибровки выходного сигнала нажмите кнопку \"Начать\"";
+                    instruction = Constants.SubTitleStepOne;
                 }
                 else
                 {
-                    instruction = "Калибровка доступна только при установленном соединении с модулем и блокированной сигнализации";
+                    instruction = Constants.CalibrIsNotUnable;
                 }
 
                 return instruction;
@@ -159,17 +159,17 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
         {
             // This expects a parameter tagged "AnalogDirectData" among this plug-in's parameters;
             // without one, the next line throws.
-            var analog_direct_data_parameter = Parameters.Find(x => x.Tag == "AnalogDirectData");
-            analog_direct_data_parameter.CurrentValue = value;
+            var analogDirectDataParameter = Parameters.Find(x => x.Tag == "AnalogDirectData");
+            analogDirectDataParameter.CurrentValue = value;
 
-            Host.Communicator.Write(new List<IRegister>{analog_direct_data_parameter.Register}, false);
+            Host.Communicator.Write(new List<IRegister>{analogDirectDataParameter.Register}, false);
             // The register is read back right after the write so the stored value reflects what
             // the device holds.
-            Host.Communicator.Read(new List<IRegister>{analog_direct_data_parameter.Register});
+            Host.Communicator.Read(new List<IRegister>{analogDirectDataParameter.Register});
         }
 
         #region Служебные методы
-        void _downloadStaticValues()
+        void DownloadStaticValues()
 	    {
 	        if (Host.Communicator.IsConnected)
 	        {
@@ -222,7 +222,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
             Host.VisualController.ShowMessageBox("Калибровочные данные изменены!", MessageBoxButton.OK, MessageBoxIcon.Information);
         }
 
-        void _setEnableCalibrationForm()
+        void SetEnableCalibrationForm()
         {
             if (Host.Communicator.IsConnected)
             {
@@ -239,7 +239,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
         }
         #endregion
 
-        #region Переопределение IVisibleModelData
+        #region Переопределение NodeEditorBase
         /// <summary>
         /// Имя
         /// </summary>
@@ -248,21 +248,21 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
             get { return "MK32CalibrationOuts"; }
 		}
 
-        protected override void ConnectionChanged(bool is_connected)
+        protected override void ConnectionChanged(bool isConnected)
         {
-            if (is_connected)
+            if (isConnected)
             {
                 // Values are loaded again on reconnect, since SetParameters may have run while the
                 // device was offline.
-                _downloadStaticValues();
+                DownloadStaticValues();
             }
             
-            _setEnableCalibrationForm();
+            SetEnableCalibrationForm();
         }
 
-	    protected override void AlarmLogicChanged(bool? is_locked)
+	    protected override void AlarmLogicChanged(bool? isLocked)
 	    {
-	        _setEnableCalibrationForm();
+	        SetEnableCalibrationForm();
 	    }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
 
             RaisePropertyChanged("ChannelNumber");
 
-            _downloadStaticValues();
+            DownloadStaticValues();
 		}
 
         /// <summary>

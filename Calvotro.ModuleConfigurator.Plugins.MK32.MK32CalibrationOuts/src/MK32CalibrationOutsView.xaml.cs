@@ -11,11 +11,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
 		/// <summary>
 		/// ctor
 		/// </summary>
-		public Mk32CalibrationOutsView(Mk32CalibrationOutsViewModel view_model)
+		public Mk32CalibrationOutsView(Mk32CalibrationOutsViewModel viewModel)
 		{
 			// ViewModel must be set before InitializeComponent, because the XAML binds the
 			// wizard's DataContext to this property.
-			ViewModel = view_model;
+			ViewModel = viewModel;
 			InitializeComponent();
 		}
 
@@ -30,7 +30,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
 	    private void Wizard_OnSelectedPageChanged(object sender, SelectedPageChangedEventArgs e)
 		{
 			var wizard = (Wizard)sender;
-			var view_model = (Mk32CalibrationOutsViewModel)wizard.DataContext;
+			var viewModel = (Mk32CalibrationOutsViewModel)wizard.DataContext;
 
 		    // The title of the page being left decides what happens, so page titles must match the
 		    // Constants strings exactly.
@@ -42,7 +42,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
 			    {
 			        // The step-one check both blocks the move and briefly shows the warning text
 			        // when the minimum current is not below the maximum.
-			        if (!view_model.CurrMinMaxCalibrIsValid)
+			        if (!viewModel.CurrMinMaxCalibrIsValid)
 			        {
 			            e.Canceled = true;
 			        }
@@ -50,8 +50,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
 			        {
 			            // Before the minimum-current page opens, the saved minimum converter value
 			            // is sent to the device.
-			            view_model.WriteDacDirectData(view_model.MinCapValue);
-                        view_model.UpdateDescriptions();
+			            viewModel.WriteDacDirectData(viewModel.MinCapValue);
+                        viewModel.UpdateDescriptions();
 			        }
 			    }
 
@@ -59,19 +59,19 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CalibrationOuts
                 {
                     // Leaving the minimum page drives the output with the maximum converter value
                     // for the next step.
-                    view_model.WriteDacDirectData(view_model.MaxCapValue);
+                    viewModel.WriteDacDirectData(viewModel.MaxCapValue);
                 }
                 
                 if (title == Constants.TitleStepFour)
                 {
                     // Writing 0 on leaving the disable page stops driving the output directly.
-                    view_model.WriteDacDirectData(0);
+                    viewModel.WriteDacDirectData(0);
                 }
 			}
 
             if (e.MovePageIndexType == EMovePageIndexType.Finish)
             {
-                view_model.DoFinishActions();
+                viewModel.DoFinishActions();
             }
 			
 		}
