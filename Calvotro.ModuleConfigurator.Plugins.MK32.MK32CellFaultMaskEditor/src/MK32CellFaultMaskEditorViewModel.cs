@@ -82,7 +82,6 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellFaultMaskEditor
                 // A zero mask means no faults are selected, so the short text is empty.
                 if (Convert.ToInt64(Parameter.CurrentValue) == 0)
                 {
-                    result.Append(string.Empty);
                     return result.ToString();
                 }
 
@@ -121,7 +120,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellFaultMaskEditor
                 // The full text names the empty case explicitly, unlike the short text.
                 if (Convert.ToInt64(Parameter.CurrentValue) == 0)
                 {
-                    result.Append(Properties.Resources.NoItems + string.Empty);
+                    result.Append(Properties.Resources.NoItems);
                     return result.ToString();
                 }
 
@@ -133,8 +132,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellFaultMaskEditor
                     result.AppendLine();
                 }
 
-                string resultStr = result.ToString();
-                return resultStr;
+                return result.ToString();
             }
         }
 
@@ -212,15 +210,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellFaultMaskEditor
             // Starting from the current value keeps any bits that no union field covers; each
             // field is written into it in turn.
             var result = Parameter.CurrentValue;
+            int i = 0;
+            foreach (EnumDataType item in unionDataType.Values)
             {
-                int i = 0;
-                foreach (EnumDataType item in unionDataType.Values)
-                {
-                    // Every field is written as 1 or 0 in the union's base type, whether or not
-                    // its checkbox changed.
-                    result = item.IntroduceValue(Items[i].IsChecked ? Convert.ChangeType(1, unionDataType.GetBaseType()) : Convert.ChangeType(0, unionDataType.GetBaseType()), result);
-                    ++i;
-                }
+                // Every field is written as 1 or 0 in the union's base type, whether or not
+                // its checkbox changed.
+                result = item.IntroduceValue(Items[i].IsChecked ? Convert.ChangeType(1, unionDataType.GetBaseType()) : Convert.ChangeType(0, unionDataType.GetBaseType()), result);
+                ++i;
             }
 
             // The result is passed on as its string form, the same form that UpdateValue receives.
