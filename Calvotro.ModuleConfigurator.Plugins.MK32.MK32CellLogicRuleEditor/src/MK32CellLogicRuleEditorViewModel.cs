@@ -212,9 +212,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor
                 {
                     // An empty formula is stored as 32 zero bytes. They are written in decimal,
                     // which gives the same text as hex for zero.
-                    byte[] btest = new byte[32];
+                    byte[] emptyRule = new byte[32];
 
-                    foreach (byte item in btest)
+                    foreach (byte item in emptyRule)
                     {
                         str.Append(item.ToString() + " ");
                     }
@@ -224,10 +224,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor
                     Expression expression = formulaParser.Parse(currentFormula);
                     if (expression != null)
                     {
-                        InstructionCodeGen codeTree = new InstructionCodeGen();
+                        InstructionCodeGen codeGen = new InstructionCodeGen();
                         try
                         {
-                            expression.Accept(codeTree);
+                            expression.Accept(codeGen);
                         }
                         catch (IndexOutOfRangeException e)
                         {
@@ -237,21 +237,21 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor
                             IsValidFormula = false;
                             return;
                         }
-                        ushort[] result = codeTree.Instructions;
+                        ushort[] instructions = codeGen.Instructions;
                         // Marks the end of the program with 0xF800 in the slot after the last
                         // instruction. The 32-byte block holds 16 words, so InstrNum must be at
                         // most 15.
-                        result[codeTree.InstrNum] = (ushort) 0xF800;
+                        instructions[codeGen.InstrNum] = 0xF800;
 
                         byte[] newByteRule = new byte[32];
                         // Copies instructions 0..InstrNum, including the end marker, as two bytes
                         // each. With InstrNum = 3, four words fill bytes 0..7 and the remaining 24
                         // bytes stay zero.
-                        for (int i = 0, j = 0; i < codeTree.InstrNum + 1; i++)
+                        for (int i = 0, j = 0; i < codeGen.InstrNum + 1; i++)
                         {
                             // BitConverter uses the machine's byte order. On little-endian
                             // hardware 0xF800 becomes 00 F8 and is written as "0 F8".
-                            Array.ConstrainedCopy(BitConverter.GetBytes(result[i]), 0, newByteRule, j, 2);
+                            Array.ConstrainedCopy(BitConverter.GetBytes(instructions[i]), 0, newByteRule, j, 2);
                             j += 2;
                         }
 
@@ -310,23 +310,23 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32CellLogicRuleEditor
             {
                 // The rule is read from Parameter.CurrentValue rather than stringValue. Any value
                 // that is not exactly 32 bytes leaves the previous formula text unchanged.
-                byte[] val = Parameter.CurrentValue as byte[];
+                byte[] binaryFormula = Parameter.CurrentValue as byte[];
 
-                if (val != null && val.Length == 32)
+                if (binaryFormula != null && binaryFormula.Length == 32)
                 {
-                    ushort[] newTreeInstrs = new ushort[16];
+                    ushort[] instructions = new ushort[16];
                     // Rebuilds the 16 instruction words, two bytes each, in the same byte order
                     // that UpdateParameterValue writes.
-                    for (int i = 0, j = 0; i < val.Length; i += 2, j++)
+                    for (int i = 0, j = 0; i < binaryFormula.Length; i += 2, j++)
                     {
-                        newTreeInstrs[j] = BitConverter.ToUInt16(val, i);
+                        instructions[j] = BitConverter.ToUInt16(binaryFormula, i);
                     }
 
-                    Decompiler decompil = new Decompiler();
+                    Decompiler decompiler = new Decompiler();
                     // Turns the instruction words back into formula text.
-                    decompil.Decompile(newTreeInstrs);
+                    decompiler.Decompile(instructions);
 
-                    currentFormula = decompil.Formula;
+                    currentFormula = decompiler.Formula;
                     RaisePropertyChanged("Formula");
                 }
                 ValueIsNull = false;
