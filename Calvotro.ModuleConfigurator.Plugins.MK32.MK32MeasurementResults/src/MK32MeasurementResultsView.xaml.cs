@@ -11,9 +11,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
         /// The view model is assigned before InitializeComponent so bindings created while the XAML
         /// loads can already reach ViewModel.
         /// </summary>
-        public MK32MeasurementResultsView( MK32MeasurementResultsViewModel view_model )
+        public MK32MeasurementResultsView( MK32MeasurementResultsViewModel viewModel )
         {
-            ViewModel = view_model;
+            ViewModel = viewModel;
             InitializeComponent();
         }
 

@@ -12,13 +12,13 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
             if ( value is null )
                 return null;
 
-            var d = 0;
+            var address = 0;
 
             // Shows the address in decimal and two-digit hex, so 26 becomes "26 (0x1A)"; text that
             // is not an integer gives null.
-            if ( int.TryParse( value.ToString(), out d ) )
+            if ( int.TryParse( value.ToString(), out address ) )
             {
-                return $"{d} (0x{d:X2})";
+                return $"{address} (0x{address:X2})";
             }
 
             return null;

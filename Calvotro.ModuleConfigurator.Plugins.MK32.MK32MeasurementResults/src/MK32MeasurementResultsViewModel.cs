@@ -21,16 +21,16 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
 
             // All four counters step together, so channel 1 gets limit tags with 8 and 4 in them
             // and channel 4 gets B and 7; i1 and i2 print as one hex digit, i3 as decimal.
-            for ( int i1 = 0x8, i2 = 0x8, i3 = 0x4, i4 = 1; i4 <= 4; i4++, i3++, i1++, i2++ )
+            for ( int i1 = 0x8, i2 = 0x8, i3 = 0x4, channelNumber = 1; channelNumber <= 4; channelNumber++, i3++, i1++, i2++ )
             {
-                ParameterValueDict.Add( $"Channel{i4}_OffMode", new DictValue<object>() );
-                ParameterValueDict.Add( $"Channel{i4}_ErrorSenseHigh", new DictValue<object>() );
-                ParameterValueDict.Add( $"Channel{i4}_ErrorSenseLow", new DictValue<object>() );
-                ParameterValueDict.Add( $"Channel{i4}_Current", new DictValue<object>() );
-                ParameterValueDict.Add( $"Channel{i4}_MainValue", new DictValue<object>() );
-                ParameterValueDict.Add( $"Channel{i4}_ConstantADC", new DictValue<object>() );
-                ParameterValueDict.Add( $"Channel{i4}_PluginVariableRms", new DictValue<object>() );
-                ParameterValueDict.Add( $"Channel{i4}_PluginVariableVpp", new DictValue<object>() );
+                ParameterValueDict.Add( $"Channel{channelNumber}_OffMode", new DictValue<object>() );
+                ParameterValueDict.Add( $"Channel{channelNumber}_ErrorSenseHigh", new DictValue<object>() );
+                ParameterValueDict.Add( $"Channel{channelNumber}_ErrorSenseLow", new DictValue<object>() );
+                ParameterValueDict.Add( $"Channel{channelNumber}_Current", new DictValue<object>() );
+                ParameterValueDict.Add( $"Channel{channelNumber}_MainValue", new DictValue<object>() );
+                ParameterValueDict.Add( $"Channel{channelNumber}_ConstantADC", new DictValue<object>() );
+                ParameterValueDict.Add( $"Channel{channelNumber}_PluginVariableRms", new DictValue<object>() );
+                ParameterValueDict.Add( $"Channel{channelNumber}_PluginVariableVpp", new DictValue<object>() );
                 // These keys must match the tags built in UpdateStaticValues, or the indexer there
                 // finds no entry for the parameter.
                 ParameterValueDict.Add( $"ConstValueMin0{i1:X}18", new DictValue<object>() );
@@ -40,8 +40,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
                 // OutCurrentMin0F14-style tags included.
                 ParameterValueDict.Add( $"OutCurrentMin0{i3}50", new DictValue<object>() );
                 ParameterValueDict.Add( $"OutCurrentMax0{i3}54", new DictValue<object>() );
-                ParameterValueDict.Add( $"OutCurrentMin0F{2 * i4 - 1}4", new DictValue<object>() );
-                ParameterValueDict.Add( $"OutCurrentMax0F{2 * i4 - 1}8", new DictValue<object>() );
+                ParameterValueDict.Add( $"OutCurrentMin0F{2 * channelNumber - 1}4", new DictValue<object>() );
+                ParameterValueDict.Add( $"OutCurrentMax0F{2 * channelNumber - 1}8", new DictValue<object>() );
             }
 
             // Indexing ParameterValueDict with a key missing here fails, so every tag a Refresh
@@ -117,8 +117,8 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
                 if ( Host.VisualController.Dispatcher.IsInvokeRequired )
                     Host.VisualController.Dispatcher.BeginInvoke( (Action)UpdateDictionary );
                 else
-                    foreach ( var d in downloadingParameters )
-                        ParameterValueDict[d.GetTagAndAddressStringFromParameter()].Value = d.ToString();
+                    foreach ( var parameter in downloadingParameters )
+                        ParameterValueDict[parameter.GetTagAndAddressStringFromParameter()].Value = parameter.ToString();
             }
         }
 
@@ -176,11 +176,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
 
         private void UpdateCurrentValues()
         {
-            for ( int i4 = 1; i4 <= 4; i4++ )
+            for ( int channelNumber = 1; channelNumber <= 4; channelNumber++ )
             {
-                string tagCurrent = $"Channel{i4}_Current";
-                string tagCurrentAboveCh = $"Channel{i4}_ErrorSenseHigh";
-                string tagCurrentBelowCh = $"Channel{i4}_ErrorSenseLow";
+                string tagCurrent = $"Channel{channelNumber}_Current";
+                string tagCurrentAboveCh = $"Channel{channelNumber}_ErrorSenseHigh";
+                string tagCurrentBelowCh = $"Channel{channelNumber}_ErrorSenseLow";
 
                 // The parameter object itself is passed, so its ToString text is what gets parsed.
                 ParameterValueDict[tagCurrent].Value = ConvertParamValue( Parameters.Find( x => x.Tag == tagCurrent ), "##.##" );
@@ -284,10 +284,10 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32MeasurementResults
             UpdateCommonChannelValues();
             UpdateMainValue();
             UpdateCurrentValues();
-            _updateJumpLatch();
+            UpdateJumpLatch();
         }
 
-        private void _updateJumpLatch()
+        private void UpdateJumpLatch()
         {
             string currentTag;
             for ( int jumpNumber = 0; jumpNumber <= 7; jumpNumber++ )
