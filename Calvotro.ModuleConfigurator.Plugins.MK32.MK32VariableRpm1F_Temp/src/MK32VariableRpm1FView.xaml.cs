@@ -11,9 +11,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32VariableRpm1F_Temp
         /// ViewModel is set before InitializeComponent, so any bindings created during loading
         /// already see it.
         /// </summary>
-        public MK32VariableRpm1FView(MK32VariableRpm1FViewModel view_model)
+        public MK32VariableRpm1FView(MK32VariableRpm1FViewModel viewModel)
         {
-            ViewModel = view_model;
+            ViewModel = viewModel;
             InitializeComponent();
         }
 

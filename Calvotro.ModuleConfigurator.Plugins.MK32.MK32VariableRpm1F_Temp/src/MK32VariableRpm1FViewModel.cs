@@ -21,27 +21,27 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32VariableRpm1F_Temp
             // Every channel sits 256 addresses after the previous one, and within a channel the 5,
             // 20 and 100 points are 4 apart. Channel 2 of the base plug-in reads 1348, 1352 and
             // 1356.
-            CulcCalibrValues=new RelayCommand(()=>
+            CalcCalibrValues=new RelayCommand(()=>
                 {
                     List<string> errors = new List<string>();
                     // Four channels by three points gives 12. The calculated figure is 12 minus
                     // the error count, since each failed point adds exactly one error.
                     int count=12;
-                    int start_src=StartSrcAddress;
-                    int start_res=StartResAddress;
+                    int startSrc=StartSrcAddress;
+                    int startRes=StartResAddress;
                     // A missing or bad point only records an error, so the other points are still
                     // calculated and every channel is processed.
-                    for (int i=1;i<=4;i++,start_src+=256,start_res+=256)
+                    for (int i=1;i<=4;i++,startSrc+=256,startRes+=256)
                     {
-                        var src_5=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"_5_"+i,start_src);
-                        var src_20=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"_20_"+i,start_src+4);
-                        var src_100=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"_100_"+i,start_src+8);                        
-                        var res_5=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"1F_5_"+i,start_res);
-                        var res_20=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"1F_20_"+i,start_res+4);
-                        var res_100=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"1F_100_"+i,start_res+8);
-                        CalculateValue(src_5,res_5,Coef_5,(s)=>{errors.Add(s);});
-                        CalculateValue(src_20,res_20,Coef_20,(s)=>{errors.Add(s);});
-                        CalculateValue(src_100,res_100,Coef_100,(s)=>{errors.Add(s);});
+                        var src5=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"_5_"+i,startSrc);
+                        var src20=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"_20_"+i,startSrc+4);
+                        var src100=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"_100_"+i,startSrc+8);                        
+                        var res5=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"1F_5_"+i,startRes);
+                        var res20=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"1F_20_"+i,startRes+4);
+                        var res100=Host.ModuleConfiguration.ParametersGroup.FindParameterByTagAndAddress(ParameterPrefix+"1F_100_"+i,startRes+8);
+                        CalculateValue(src5,res5,Coef_5,(s)=>{errors.Add(s);});
+                        CalculateValue(src20,res20,Coef_20,(s)=>{errors.Add(s);});
+                        CalculateValue(src100,res100,Coef_100,(s)=>{errors.Add(s);});
                     }
                     // The editor refreshes once, after all results are written, so it shows the
                     // new values.
@@ -69,7 +69,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32VariableRpm1F_Temp
 
         public float Coef_100{get;set;}
 
-        public ICommand CulcCalibrValues { get; set; }
+        public ICommand CalcCalibrValues { get; set; }
 
         public object DefaultPlugin
         {
@@ -90,11 +90,11 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK32.MK32VariableRpm1F_Temp
             if (src==null){error("параметр src не найден");return;}
             if (res==null){error("параметр res не найден");return;}            
             if (src.CurrentValue==null){error("нет значения параметра '"+src.Name+"'");return;}
-            float src_val;
+            float srcValue;
             // The value goes through its text form, so parsing follows the current culture's
             // number format.
-            if (!float.TryParse(src.CurrentValue.ToString(),out src_val)){error("ошибка конвертации значения параметра "+src.Name); return;}
-            res.CurrentValue=src_val/coef;            
+            if (!float.TryParse(src.CurrentValue.ToString(),out srcValue)){error("ошибка конвертации значения параметра "+src.Name); return;}
+            res.CurrentValue=srcValue/coef;            
         }
 
         public override void RefreshRefreshingParameters()
