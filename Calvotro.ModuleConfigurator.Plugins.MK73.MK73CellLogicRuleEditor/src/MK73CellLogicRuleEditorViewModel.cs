@@ -312,7 +312,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK73.MK73CellLogicRuleEditor
 
                         UInt16[] instructions = instrCodeGen.Instructions;
                         //в последнюю инструкцию добавляем команду Assign 
-                        instructions[instrCodeGen.InstrNum] = Convert.ToUInt16(0x7C00);
+                        instructions[instrCodeGen.InstrNum] = 0x7C00;
 
                         newByteValue = new Byte[32];
                         Int32 instrIndex = 0;
@@ -377,19 +377,19 @@ namespace Calvotro.ModuleConfigurator.Plugins.MK73.MK73CellLogicRuleEditor
                 //если в ячейке, введены инструкции для логического правила, то пытаемся их декомпилировать и выводим полученное правило
                 if ((codedValue != null) && (codedValue.Length == 32))
                 {
-                    UInt16[] instructs = new UInt16[16];
+                    UInt16[] instructionWords = new UInt16[16];
 
                     Int32 instrCounter = 0;
                     // Each pair of bytes becomes one word in machine byte order, the same order
                     // UpdateParameterValue uses when writing: 32 bytes give 16 words.
                     for (int iter = 0; iter < codedValue.Length; iter += 2)
                     {
-                        instructs[instrCounter] = BitConverter.ToUInt16(codedValue, iter);
+                        instructionWords[instrCounter] = BitConverter.ToUInt16(codedValue, iter);
                         instrCounter++;
                     }
 
                     Decompiler decompiler = new Decompiler();
-                    decompiler.Decompile(instructs);
+                    decompiler.Decompile(instructionWords);
                     currentFormula = decompiler.Formula;
                     RaisePropertyChanged("Formula");
                 }
