@@ -93,9 +93,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
             if (!PortController.IsConnected)
                 throw new InvalidOperationException(Resources.TestModuleConnectionError + ". " + Resources.TestConnectionError);
 
-            var testRequest = ModbusRtuRequests.GetTestConnectionRequest(ModuleAddress);
-            var result = ExecuteRequestWithRepeat(testRequest).IsSuccess;
-            if (!result)
+            if (!ExecuteRequestWithRepeat(ModbusRtuRequests.GetTestConnectionRequest(ModuleAddress)).IsSuccess)
                 throw new InvalidOperationException(Resources.TestModuleConnectionError + ". " + Resources.TestConnectionRepeatError);
         }
 
@@ -215,17 +213,17 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
                 var readFrame = (ModbusRtuRequest)GetReadRequest(additionalAddress, 1);
                 // This read goes straight to the port with no retry, before the write it pads is
                 // sent.
-                var readRes = PortController.ExecuteCommand(readFrame);
+                var readResponse = PortController.ExecuteCommand(readFrame);
 
-                var readResultSt = new ParseResult();
-                ParseResponseData(readRes, readFrame.Data, readResultSt);
-                if (readResultSt.IsSuccess && readResultSt.ReadData?.Length > 1)
+                var readResult = new ParseResult();
+                ParseResponseData(readResponse, readFrame.Data, readResult);
+                if (readResult.IsSuccess && readResult.ReadData?.Length > 1)
                 {
                     tempUserData = new byte[userData.Length + 1];
                     Array.Copy(userData, tempUserData, userData.Length);
                     // ReadData is back in memory order, so index 1 holds the byte after the last one
                     // written; the pad writes it back unchanged.
-                    tempUserData[tempUserData.Length - 1] = readResultSt.ReadData[1];
+                    tempUserData[tempUserData.Length - 1] = readResult.ReadData[1];
                 }
                 else
                 {

@@ -31,12 +31,12 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCommunicator
         /// </summary>
         private void SetLastSettings()
         {
-            foreach (var portName in ComPortInfos)
+            foreach (var portInfo in ComPortInfos)
             {
-                if (portName.Name != Settings.Default.LastComPort)
+                if (portInfo.Name != Settings.Default.LastComPort)
                     continue;
 
-                SelectedComPortName = portName;
+                SelectedComPortName = portInfo;
                 break;
             }
 
