@@ -8,7 +8,7 @@ A Modbus RTU slave with a byte-addressed register memory. It answers:
   module address or with a wrong CRC get no answer, as on a real line.
 
 Two dialects, as the communicators frame them:
-  modbus   (ModbusRtuCommunicator, 041 ModbusRtuOverTcpCommunicator): addresses count bytes,
+  modbus   (ModbusRtuCommunicator, ModbusRtuOverTcpCommunicator): addresses count bytes,
            FC03/FC10 quantities count 16-bit words; a word is kept low byte first in memory and
            FC03 sends it high byte first; FC10 carries the memory bytes as they are.
   calvotro (042 ModbusRtuCalvotroCommunicator): addresses and quantities count bytes; FC03 sends

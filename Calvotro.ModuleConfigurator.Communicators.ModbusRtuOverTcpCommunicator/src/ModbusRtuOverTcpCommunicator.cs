@@ -231,9 +231,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRtuOverTcpCommunicator
                 // This reads the register holding the last byte. It goes straight to
                 // PortController, without the retry used by ExecuteRequestWithRepeat.
                 var readLastRequest = (ModbusRtuRequest) GetReadRequest(lastAddress, 1);
-                var readLastResult = PortController.ExecuteCommand(readLastRequest);
+                var readLastResponse = PortController.ExecuteCommand(readLastRequest);
                 var lastResult = new ParseResult();
-                this.ParseResponseData(readLastResult, readLastRequest.Data, lastResult);
+                this.ParseResponseData(readLastResponse, readLastRequest.Data, lastResult);
                 if (lastResult.IsSuccess && lastResult.ReadData != null && lastResult.ReadData.Length > 1)
                 {
                     // Правильное извлечение данных вычитанных регистров из их содержимого.
