@@ -11,7 +11,7 @@ Two dialects, as the communicators frame them:
   modbus   (ModbusRtuCommunicator, ModbusRtuOverTcpCommunicator): addresses count bytes,
            FC03/FC10 quantities count 16-bit words; a word is kept low byte first in memory and
            FC03 sends it high byte first; FC10 carries the memory bytes as they are.
-  calvotro (042 ModbusRtuCalvotroCommunicator): addresses and quantities count bytes; FC03 sends
+  calvotro (ModbusRtuCalvotroCommunicator): addresses and quantities count bytes; FC03 sends
            the memory bytes as they are, rounded up to whole words.
 FC06 carries one word high byte first in both.
 

@@ -166,10 +166,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
 
         public void UpdateComPortNames()
         {
-            var list = SerialPortController.FilteredComPort;
             // Replaces the collection rather than editing it, so the change notification is what
             // makes the view rebind.
-            this.ComPortInfos = new ObservableCollection<ComPortInfo>(list);
+            this.ComPortInfos = new ObservableCollection<ComPortInfo>(SerialPortController.FilteredComPort);
             this.RaisePropertyChanged("ComPortInfos");
         }
 

@@ -15,17 +15,17 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
         private void ComboBox_OnDropDownOpened(object sender, EventArgs e)
         {
             // Tag is bound to the widget in the template, so this cast relies on that binding.
-            var item = (ModbusRtuCalvotroCommunicatorWidget)((ComboBox)sender).Tag;
+            var widget = (ModbusRtuCalvotroCommunicatorWidget)((ComboBox)sender).Tag;
 
             // Rescans ports on every drop-down, so newly attached adapters show up.
-            item.UpdateComPortNames();
+            widget.UpdateComPortNames();
         }
 
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
-            var item = (ModbusRtuCalvotroCommunicatorWidget)((ButtonBase)sender).Tag;
+            var widget = (ModbusRtuCalvotroCommunicatorWidget)((ButtonBase)sender).Tag;
 
-            item.UpdateComPortNames();
+            widget.UpdateComPortNames();
         }
     }
 }

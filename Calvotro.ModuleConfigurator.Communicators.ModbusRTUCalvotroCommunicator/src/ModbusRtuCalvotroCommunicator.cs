@@ -177,17 +177,17 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
             var data = new byte[dataLength];
             Array.Copy(modbusRtuRequest.Data, 7, data, 0, dataLength);
             var writeData = data;
-            var address = modbusRtuRequest.Data[0];
+            var moduleAddress = modbusRtuRequest.Data[0];
             var wordOffset = new byte[2];
             Array.Copy(modbusRtuRequest.Data, 2, wordOffset, 0, 2);
             // The register address is big-endian in bytes 2 and 3.
-            var intAddress = (ushort)((wordOffset[0] << 8) | wordOffset[1]);
+            var registerAddress = (ushort)((wordOffset[0] << 8) | wordOffset[1]);
 
             if (data.Length % 2 > 0)
             {
                 // Reads the register holding the last byte so its other half can be written back
                 // unchanged. Example: 3 bytes at address 10 read address 12.
-                var secondByteAddress = intAddress + data.Length - 1;
+                var secondByteAddress = registerAddress + data.Length - 1;
                 var requestSecondByte = (ModbusRtuCalvotroRequest)this.GetReadRequest(secondByteAddress, 1);
                 var responseData = this.serialPortController.ExecuteCommand(requestSecondByte);
                 var result = new ParseResult();
@@ -203,10 +203,10 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModbusRTUCalvotroCommunicato
                 else
                 {
                     // If the read fails, the request is rebuilt with the unpadded odd-length data.
-                    return ModbusRtuCalvotroRequests.GetWriteRequest(address, intAddress, writeData, false);
+                    return ModbusRtuCalvotroRequests.GetWriteRequest(moduleAddress, registerAddress, writeData, false);
                 }
 
-                return ModbusRtuCalvotroRequests.GetWriteRequest(address, intAddress, writeData, false);
+                return ModbusRtuCalvotroRequests.GetWriteRequest(moduleAddress, registerAddress, writeData, false);
             }
 
             return modbusRtuRequest;
