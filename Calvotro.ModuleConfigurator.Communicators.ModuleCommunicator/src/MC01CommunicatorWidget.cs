@@ -50,10 +50,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
             {
                 SelectedComPortName = ComPortInfos[0];
             }
-            byte tempByte;
             // A saved address must look like "0x" followed by hex digits; Length > 3 demands at
             // least two of them, as BusAddressesSource always gives.
-            if (!string.IsNullOrEmpty(Settings.Default.LastBusAddress) && Settings.Default.LastBusAddress.Length > 3 && byte.TryParse(Settings.Default.LastBusAddress.Substring(2), NumberStyles.AllowHexSpecifier, null, out tempByte))
+            if (!string.IsNullOrEmpty(Settings.Default.LastBusAddress) && Settings.Default.LastBusAddress.Length > 3 && byte.TryParse(Settings.Default.LastBusAddress.Substring(2), NumberStyles.AllowHexSpecifier, null, out _))
             {
                 SelectedBusAddress = Settings.Default.LastBusAddress;
             }

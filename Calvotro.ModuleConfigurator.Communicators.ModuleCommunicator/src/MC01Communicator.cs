@@ -43,7 +43,6 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
             this.BusAddress = busAddress;
             this.dataProvider = dataProvider;
             MaxReadWriteByteLength = 64;
-            MaxReadWriteByteLength = 64;
         }
 
         public EMC01Mode Protocol { get; set; }
@@ -64,9 +63,9 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
             set
             {
                 requestTimeout = value;
-                if (dataProvider is SerialPortDataProvider)
+                if (dataProvider is SerialPortDataProvider serialPortDataProvider)
                 {
-                    ((SerialPortDataProvider)dataProvider).SetRequestTimeOut(requestTimeout);
+                    serialPortDataProvider.SetRequestTimeOut(requestTimeout);
                 }
             }
         }
@@ -259,11 +258,11 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
         /// BusAddress is decimal here. Empty entries (a trailing ';') are skipped; an entry without
         /// '=' throws IndexOutOfRangeException, and a bad value throws from the parse call.
         /// </summary>
-        public static void InitializeModuleSettingsFromString(string settings, out EMC01Mode? protocol, out byte? bussAddress, out int? requestTimeout)
+        public static void InitializeModuleSettingsFromString(string settings, out EMC01Mode? protocol, out byte? busAddress, out int? requestTimeout)
         {
             var splittedSettings = settings.Split(';');
             protocol = null;
-            bussAddress = null;
+            busAddress = null;
             requestTimeout = null;
             foreach (var setting in splittedSettings)
             {
@@ -277,7 +276,7 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator
                         protocol = (EMC01Mode)Enum.Parse(typeof(EMC01Mode), settingValue);
                         break;
                     case "BUSADDRESS":
-                        bussAddress = byte.Parse(settingValue);
+                        busAddress = byte.Parse(settingValue);
                         break;
                     case "REQUESTTIMEOUT":
                         requestTimeout = int.Parse(settingValue);

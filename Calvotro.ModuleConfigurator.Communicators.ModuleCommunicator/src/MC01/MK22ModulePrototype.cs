@@ -19,11 +19,11 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
             {
                 while (true)
                 {
-                    var temp = BitConverter.GetBytes(Random.Next(int.MinValue, int.MaxValue));
-                    Array.Copy(temp, 0, Memory, 0, 4);
+                    var bytes = BitConverter.GetBytes(Random.Next(int.MinValue, int.MaxValue));
+                    Array.Copy(bytes, 0, Memory, 0, 4);
                     // Bytes 4..7 hold an int in -5..4 since the upper bound is exclusive.
-                    temp = BitConverter.GetBytes(Random.Next(-5, 5));
-                    Array.Copy(temp, 0, Memory, 4, 4);
+                    bytes = BitConverter.GetBytes(Random.Next(-5, 5));
+                    Array.Copy(bytes, 0, Memory, 4, 4);
                     Thread.Sleep(1000);
                 }
             });

@@ -66,23 +66,23 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
 
         private byte GenerateShortValue(uint address)
         {
-            var temp = BitConverter.GetBytes((short) Random.Next(short.MinValue, short.MaxValue));
-            Array.Copy(temp, 0, Memory, address, 2);
+            var bytes = BitConverter.GetBytes((short) Random.Next(short.MinValue, short.MaxValue));
+            Array.Copy(bytes, 0, Memory, address, 2);
             return sizeof (short);
         }
 
         private byte GenerateUshortValue(uint address)
         {
-            var temp = BitConverter.GetBytes((ushort)Random.Next(ushort.MinValue, ushort.MaxValue));
-            Array.Copy(temp, 0, Memory, address, 2);
+            var bytes = BitConverter.GetBytes((ushort)Random.Next(ushort.MinValue, ushort.MaxValue));
+            Array.Copy(bytes, 0, Memory, address, 2);
 
             return sizeof(ushort);
         }
 
         private byte GenerateByteValue(uint address)
         {
-            var temp = BitConverter.GetBytes((byte)Random.Next(byte.MinValue, byte.MaxValue));
-            Array.Copy(temp, 0, Memory, address, 1);
+            var bytes = BitConverter.GetBytes((byte)Random.Next(byte.MinValue, byte.MaxValue));
+            Array.Copy(bytes, 0, Memory, address, 1);
             return sizeof(byte);
         }
 
@@ -98,10 +98,10 @@ namespace Calvotro.ModuleConfigurator.Communicators.ModuleCommunicator.MC01
         /// </summary>
         public byte[] GetData(uint address, uint length)
         {
-            var temp = new byte[length];
-            Array.Copy(Memory, address, temp, 0, length);
+            var bytes = new byte[length];
+            Array.Copy(Memory, address, bytes, 0, length);
 
-            return temp;
+            return bytes;
         }
 
         /// <summary>
