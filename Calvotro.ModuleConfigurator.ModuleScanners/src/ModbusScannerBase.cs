@@ -172,22 +172,20 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners
                         }
                         // A layout matches when its name contains the identifier text, so one
                         // identifier can match several layouts.
-                        var l = layouts.ToList();
-                        var founded = l.Where(x => x.Name.Contains(identifier));
+                        var foundLayouts = layouts.Where(x => x.Name.Contains(identifier)).ToArray();
                         var transport = new CommunicationInfo()
                         {
                             CommunicatorName = CommunicatorName,
                             Settings = $"ComPortSpeed={this.SelectedSpeed};ModuleAddress={i};ComPortName={this.selectedComPortName}"
                         };
                         var hardware = $"{Resources.Address}: {i} (0x{i:X2}), Ver: {firmwareVersion}";
-                        var enumerable = founded as IModuleLayoutInfo[] ?? founded.ToArray();
                         // The raw identifier is added to the hardware text only when no layout
                         // matched, so the user can still see what answered.
-                        if (!enumerable.Any())
+                        if (!foundLayouts.Any())
                         {
                             hardware += $", {Resources.ModuleIdentificator}: {identifier}";
                         }
-                        callbackState.FoundModules.Add(new ScanResult(enumerable, hardware, transport));
+                        callbackState.FoundModules.Add(new ScanResult(foundLayouts, hardware, transport));
                     }
                     // Progress follows the address, so it peaks at 100 / 255 * 254, about 99.6,
                     // before ScanOk is set.

@@ -101,8 +101,8 @@ namespace Calvotro.ModuleConfigurator.ModuleScanners.MC01
 
         private void Scanning(object scanningTaskArgs)
         {
-            var argumets = (ScanningTaskArgs) scanningTaskArgs;
-            var scanningState = argumets.ScanningState;
+            var scanningArgs = (ScanningTaskArgs) scanningTaskArgs;
+            var scanningState = scanningArgs.ScanningState;
             var portsCount = CheckedComPortNames.Count(x => x.IsChecked);
             var progress = 0;
 
