@@ -9,7 +9,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
 {
     public class ExtendingMvcSite : AspNetSite
     {
-        public ExtendingMvcSite() : base(Path.Combine("045_ExtendingMVC", "src", "ExtendingMVC"), FreePort())
+        public ExtendingMvcSite() : base(Path.Combine("ExtendingMVC", "src", "ExtendingMVC"), FreePort())
         {
         }
     }

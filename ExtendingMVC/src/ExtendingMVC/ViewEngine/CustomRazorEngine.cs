@@ -29,13 +29,12 @@ RazorViewEngine {
             // Only the view named exactly "Index" is redirected; other views follow normal lookup.
             if (viewName == "Index" && !user.Identity.IsAuthenticated)
             {
-                string newViewPath = "~/Views/Anonymous" + "/Index" + ".cshtml";
-                string newMaster = masterName;
+                string newViewPath = "~/Views/Anonymous/Index.cshtml";
                 // If the anonymous page is absent, falls through to the normal Index lookup.
                 if (this.VirtualPathProvider.FileExists(newViewPath))
                 {
                     // Built directly, bypassing the lookup cache, so useCache has no effect here.
-                    IView view = CreateView(controllerContext, newViewPath, newMaster);
+                    IView view = CreateView(controllerContext, newViewPath, masterName);
 
                     return new ViewEngineResult(view, this);
                 }
