@@ -16,7 +16,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
 
     public class ExtWebApiSite : AspNetSite
     {
-        public ExtWebApiSite() : base(Path.Combine("046_ExtWebApi", "src"), FreePort())
+        public ExtWebApiSite() : base(Path.Combine("ExtWebApi", "src"), FreePort())
         {
         }
     }

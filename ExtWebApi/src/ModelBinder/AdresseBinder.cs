@@ -22,11 +22,11 @@ namespace ExtWebApi.ModelBinder
         {
             // Informationen über das angeforderte Model auslesen
             var key = bindingContext.ModelName; // 'Adresse'
-            var val = bindingContext.ValueProvider; // Debug侽alue侾rovider
+            var valueProvider = bindingContext.ValueProvider;
             var modelMetadata = bindingContext.ModelMetadata; // Informationen über das Model
 
             // Lesen der über URI, Header... gelisteten, übergebenen Werte (RAW)
-            ValueProviderResult paramAdresse = val.GetValue(key); // werte aus URI, HEADER (RAW)
+            ValueProviderResult paramAdresse = valueProvider.GetValue(key); // werte aus URI, HEADER (RAW)
 
             // No value under this key means the binder declines, so the parameter stays unbound.
             if (paramAdresse == null)
@@ -38,10 +38,10 @@ namespace ExtWebApi.ModelBinder
             bindingContext.ModelState.Add(key, modelState); // RAW werte hinterlegen...
 
             // versuche ein wert von type 'Adresse' zu setzen
-            string CastParam = (string)paramAdresse.ConvertTo(typeof(string));
+            string rawAdresse = (string)paramAdresse.ConvertTo(typeof(string));
             // Only the first two comma parts are used; "Main 1,12345,x" binds street "Main 1" and
             // postcode "12345" and ignores the rest.
-            var valueParts = CastParam.Split(',');
+            var valueParts = rawAdresse.Split(',');
 
             Adresse adresse = new Adresse();
 
@@ -55,13 +55,13 @@ namespace ExtWebApi.ModelBinder
                 bindingContext.Model = adresse;
 
                 ModelMetadata metaStrasse = modelMetadata.Properties.Where(m => m.PropertyName == "Strasse").FirstOrDefault();
-                ModelMetadata metaIzel = modelMetadata.Properties.Where(m => m.PropertyName == "Plz").FirstOrDefault();
+                ModelMetadata metaPlz = modelMetadata.Properties.Where(m => m.PropertyName == "Plz").FirstOrDefault();
 
                 // Bindung erfolgreich, also Validieren
                 Validate(actionContext, metaStrasse, modelState, adresse.Strasse);
                 // Validation errors are added to modelState, but the method still returns true, so
                 // callers must check ModelState.IsValid.
-                Validate(actionContext, metaIzel, modelState, adresse.Plz);
+                Validate(actionContext, metaPlz, modelState, adresse.Plz);
 
                 return true;
             }

@@ -46,9 +46,9 @@ namespace ExtWebApi.Validation
         {
             // Runs only when the metadata carries "minLengthWithoutNumber". The length is compared
             // against the street name without the number, e.g. a limit of 3 rejects "Ab 5".
-            if ((metadata.AdditionalValues).ContainsKey("minLengthWithoutNumber"))
+            if (metadata.AdditionalValues.ContainsKey("minLengthWithoutNumber"))
             {
-                var minLengthWithoutNumber = Convert.ToInt32((metadata.AdditionalValues)["minLengthWithoutNumber"]);
+                var minLengthWithoutNumber = Convert.ToInt32(metadata.AdditionalValues["minLengthWithoutNumber"]);
 
                 if (parts[0].Length < minLengthWithoutNumber)
                 {

@@ -21,7 +21,6 @@ namespace ExtWebApi.Selection
         public CustomHttpControllerSelector(HttpConfiguration configuration) : base(configuration)
         {
             this.configuration = configuration;
-            cache = new Dictionary<string, HttpControllerDescriptor>();
             // The mapping is read once at construction, so controllers added later are not seen.
             cache = GetControllerMapping();
         }
@@ -41,9 +40,7 @@ namespace ExtWebApi.Selection
                 if (!cache.ContainsKey(controllerName))
                     throw new HttpResponseException(HttpStatusCode.BadRequest);
 
-                HttpControllerDescriptor descriptor = cache[controllerName];
-
-                return descriptor;
+                return cache[controllerName];
             }
 
             else
