@@ -9,7 +9,7 @@ using Xunit;
 namespace Calvotro.ModuleConfigurator.Tests.Web
 {
     /// <summary>
-    /// 052 on the port that 047's client calls.
+    /// 052 on the port that PersistentConnectionClient calls.
     /// </summary>
     public class SignalRDemoSite : AspNetSite
     {
@@ -24,7 +24,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
         {
         }
 
-        /// <summary>047's client, its output lines collected as they come.</summary>
+        /// <summary>PersistentConnectionClient, its output lines collected as they come.</summary>
         private sealed class Client : IDisposable
         {
             private readonly Process process;
