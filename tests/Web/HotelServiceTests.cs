@@ -15,11 +15,11 @@ using Xunit;
 namespace Calvotro.ModuleConfigurator.Tests.Web
 {
     /// <summary>
-    /// 048's web application with 051's HotelService on the port that 051's client calls.
+    /// WebAPI_RC1's web application with 051's HotelService on the port that 051's client calls.
     /// </summary>
     public class HotelSite : AspNetSite
     {
-        public HotelSite() : base(Path.Combine("048_WebAPIRC1", "src", "WebAPI_RC1"), 1307)
+        public HotelSite() : base(Path.Combine("WebAPI_RC1", "src", "WebAPI_RC1"), 1307)
         {
             Directory.CreateDirectory(Path.Combine(WorkingFolder, @"c:\temp\bilder"));
             File.WriteAllBytes(Path.Combine(WorkingFolder, @"c:\temp\bilder\info.dat"), new byte[500000]);

@@ -19,11 +19,11 @@ namespace WebAPI_RC1.Controllers {
 
     public async Task Put() {
       var stream = await Request.Content.ReadAsStreamAsync();
-      var bytes = 0L;
+      var chunks = 0L;
       var buffer = new byte[0x19000];
       while (stream.Read(buffer, 0, buffer.Length) > 0) {
-        bytes++;
-        Debug.WriteLine(bytes);
+        chunks++;
+        Debug.WriteLine(chunks);
       }
     }
 
