@@ -22,8 +22,7 @@ namespace Calvotro.ModuleConfigurator.PortControllers
 		{
 			// Throws NullReferenceException if the other instance has a null Name.
 			if (!(obj is ComPortInfo c)) return false;
-			var name1 = c.Name;
-			return name1.Equals(Name);
+			return c.Name.Equals(Name);
 		}
 
 		public override int GetHashCode()

@@ -93,7 +93,7 @@ namespace Calvotro.ModuleConfigurator.PortControllers
 						}
 						catch (UnauthorizedAccessException ex)
 						{
-							log.Error($"Unauthorized Access Exception: {ex.Message}. Retry {count + 1}/{10}...");
+							log.Error($"Unauthorized Access Exception: {ex.Message}. Retry {count + 1}/10...");
 							if (count == 9)
 							{
 								log.Error("Max retries reached.  Failed to open port.");
@@ -181,9 +181,7 @@ namespace Calvotro.ModuleConfigurator.PortControllers
 				return null;
 			}
 
-			var requestStr = new StringBuilder();
-			requestStr.Append(BitConverter.ToString(requestBytes));
-			log.Debug("Запрос: " + requestStr);
+			log.Debug("Запрос: " + BitConverter.ToString(requestBytes));
 
 			var readBytesCount = 0;
 			try
@@ -209,9 +207,7 @@ namespace Calvotro.ModuleConfigurator.PortControllers
 
 					readBytesCount += bytesToRead;
 					log.Debug("Байт прочитано: " + readBytesCount);
-					var responseStr = new StringBuilder();
-					responseStr.Append(BitConverter.ToString(responseBytes));
-					log.Debug("Ответ: " + responseStr);
+					log.Debug("Ответ: " + BitConverter.ToString(responseBytes));
 					// Reading ends once the expected count is reached; a read timeout also ends it
 					// and returns the partly filled buffer.
 					if (!(readBytesCount < responseBytes.Length))
