@@ -24,7 +24,7 @@ namespace Calvotro.ModuleConfigurator.Tests.Web
         public void TheHttpsHostAnswersACallerWithAClientCertificateAndRefusesOneWithout()
         {
             var certificates = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            var script = Path.Combine(ModbusDevice.RepositoryRoot, "050_SelfHost", "make-certificates.sh");
+            var script = Path.Combine(ModbusDevice.RepositoryRoot, "SelfHost", "make-certificates.sh");
             using (var make = Process.Start(new ProcessStartInfo("bash", $"\"{script}\" \"{certificates}\"") { UseShellExecute = false }))
             {
                 make.WaitForExit();

@@ -27,10 +27,10 @@ namespace SelfHost.Handler
             }
             // Invalid Base64 makes Convert.FromBase64String throw a FormatException, so the
             // request fails instead of returning 401.
-            string val = DecodeBase64(request.Headers.Authorization.Parameter);
+            string credentials = DecodeBase64(request.Headers.Authorization.Parameter);
             // Splits at the first colon, so the password may contain colons; for example
             // "testuser:a:b" gives the password "a:b".
-            var idx = val.IndexOf(':');
+            var idx = credentials.IndexOf(':');
             if (idx == -1)
             {
                 resp = new HttpResponseMessage();
@@ -38,8 +38,8 @@ namespace SelfHost.Handler
                 resp.StatusCode = HttpStatusCode.Unauthorized;
                 return Task.FromResult(resp);
             }
-            var username = val.Substring(0, idx);
-            var passwd = val.Substring(idx + 1);
+            var username = credentials.Substring(0, idx);
+            var passwd = credentials.Substring(idx + 1);
             // Wrong credentials return 403 with a Basic challenge, while a value with no colon
             // returns 401.
             if (username != "testuser" || passwd != "<password>")
@@ -60,8 +60,7 @@ namespace SelfHost.Handler
 
         private static string DecodeBase64(string parameter)
         {
-            parameter = Encoding.UTF8.GetString(Convert.FromBase64String(parameter));
-            return parameter;
+            return Encoding.UTF8.GetString(Convert.FromBase64String(parameter));
         }
 
         private static void AddWwwAuthenticationIfUnauthorized(HttpResponseMessage resp)

@@ -1,8 +1,8 @@
 #!/usr/bin/env bash
-# Makes throw-away certificates for 050's self host in the folder given (default: certificates):
+# Makes throw-away certificates for the self host in the folder given (default: certificates):
 # a CA (ca.crt), a server certificate for localhost (server.p12) and a client certificate
 # (client.p12, client.crt + client.key), PKCS#12 with the legacy algorithms that Mono reads.
-#   bash 050_SelfHost/make-certificates.sh DIR [PASSWORD]
+#   bash SelfHost/make-certificates.sh DIR [PASSWORD]
 set -euo pipefail
 dir=${1:-certificates}
 password=${2:-test}

@@ -31,16 +31,15 @@ namespace SelfHost
 
         private string LookUpUserName(X509Certificate2 certificate)
         {
-            string nameWithThumbprint = certificate.SubjectName.Name + "," + certificate.Thumbprint;
-            return nameWithThumbprint;
+            return certificate.SubjectName.Name + "," + certificate.Thumbprint;
         }
 
         private void SetUpPrincipal(X509Certificate2 certificate)
         {
             var userName = LookUpUserName(certificate);
             var roles = new string[] {  };
-            GenericIdentity gid = new GenericIdentity(userName);
-            GenericPrincipal principal = new GenericPrincipal(gid, roles);
+            GenericIdentity identity = new GenericIdentity(userName);
+            GenericPrincipal principal = new GenericPrincipal(identity, roles);
             Thread.CurrentPrincipal = principal;
 
             // HttpContext.Current is null outside ASP.NET hosting, as in this self host, so only
