@@ -15,7 +15,7 @@ using Xunit;
 namespace Calvotro.ModuleConfigurator.Tests.Web
 {
     /// <summary>
-    /// WebAPI_RC1's web application with 051's HotelService on the port that 051's client calls.
+    /// WebAPI_RC1's web application with HotelService on the port that HotelService's client calls.
     /// </summary>
     public class HotelSite : AspNetSite
     {

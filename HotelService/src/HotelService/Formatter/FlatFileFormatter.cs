@@ -11,7 +11,6 @@ namespace HotelService.Formatter
     public class FlatFileFormatter : BufferedMediaTypeFormatter
     {
         public FlatFileFormatter()
-            : base()
         {
             SupportedMediaTypes.Add(new MediaTypeHeaderValue("text/csv"));
         }
@@ -35,7 +34,7 @@ namespace HotelService.Formatter
             List<Hotel> hotels = new List<Hotel>();
             StreamReader reader
                 = new StreamReader(readStream);
-            string text; ;
+            string text;
             while ((text = reader.ReadLine()) != null)
             {
                 if (text.Trim() == "")
