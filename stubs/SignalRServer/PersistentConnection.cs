@@ -1,5 +1,5 @@
 // Stand-in for the ASP.NET SignalR server (Microsoft.AspNet.SignalR.Core and .SystemWeb, not served
-// here), with the 1.x server API that 052 is written against and enough of the wire protocol for
+// here), with the 1.x server API that SignalRDemo is written against and enough of the wire protocol for
 // the SignalR .NET client 2.4.2: negotiate, connect and reconnect over server-sent events, start,
 // send and abort. A connection's messages go out in order on its event stream; there is no
 // long polling, WebSockets, keep-alive, scale-out or message replay after a reconnect.

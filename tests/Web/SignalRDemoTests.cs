@@ -9,11 +9,11 @@ using Xunit;
 namespace Calvotro.ModuleConfigurator.Tests.Web
 {
     /// <summary>
-    /// 052 on the port that PersistentConnectionClient calls.
+    /// SignalRDemo on the port that PersistentConnectionClient calls.
     /// </summary>
     public class SignalRDemoSite : AspNetSite
     {
-        public SignalRDemoSite() : base(Path.Combine("052_SignalRDemo", "src"), 15923)
+        public SignalRDemoSite() : base(Path.Combine("SignalRDemo", "src"), 15923)
         {
         }
     }
