@@ -108,9 +108,7 @@ namespace Calvotro.ModuleConfigurator.Splitter
                 }
             }
 
-            var optimalResult = CombineRegistersGroupsWithTheSameAddress(result);
-
-            return optimalResult;
+            return CombineRegistersGroupsWithTheSameAddress(result);
         }
 
         private static void JoinSameBytes(List<RegisterInfo> registerInfos)
@@ -185,7 +183,7 @@ namespace Calvotro.ModuleConfigurator.Splitter
                 var result = new byte[Size];
                 foreach (RegisterInfo registerInfo in RegisterInfos)
                 {
-                    _copyToContent(registerInfo.Address, registerInfo.Content, result);
+                    CopyToContent(registerInfo.Address, registerInfo.Content, result);
                 }
 
                 return result;
@@ -193,7 +191,7 @@ namespace Calvotro.ModuleConfigurator.Splitter
         }
         public List<RegisterInfo> RegisterInfos { get; }
 
-        private void _copyToContent(int sourceAddress, byte[] sourceData, byte[] destData)
+        private void CopyToContent(int sourceAddress, byte[] sourceData, byte[] destData)
         {
             // Skips areas that have no content or that lie outside the group's range.
             if (sourceData == null
