@@ -53,6 +53,6 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
             otMinus,
             otMultiplier,
             otDivider
-        } ;
+        }
     }
 }

@@ -43,7 +43,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                                                     {
                                                         // An empty formula is treated as the constant "0",
                                                         // giving a flat 2.5 V line.
-                                                        var node1 =
+                                                        var node =
                                                             MathExpressionParser.Parse(
                                                                                        string.IsNullOrEmpty(Function)
                                                                                            ? "0"
@@ -54,31 +54,31 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                                                         var dx = 2 * Math.PI/Convert.ToByte(Size);
                                                         // Fixed at 128 to match the device buffer; the Size
                                                         // setter refuses more.
-                                                        var mas = new double[128];
+                                                        var volts = new double[128];
                                                         for (var i = 0; i < Convert.ToByte(Size); i++)
                                                         {
                                                             // Maps -1..1 onto 0..5 V: -1 → 0, 0 → 2.5, 1 → 5.
-                                                            mas[i] = node1.Calc(i*dx)*2.5 + 2.5;
+                                                            volts[i] = node.Calc(i*dx)*2.5 + 2.5;
 
                                                             // Results outside 0..5 V are clipped to the limits.
-                                                            if (mas[i] > 5)
+                                                            if (volts[i] > 5)
                                                             {
-                                                                mas[i] = 5;
+                                                                volts[i] = 5;
                                                             }
-                                                            if (mas[i] < 0)
+                                                            if (volts[i] < 0)
                                                             {
-                                                                mas[i] = 0;
+                                                                volts[i] = 0;
                                                             }
                                                         }
 
                                                         // The samples go to the module's buffer as bytes,
                                                         // 0..5 V scaled onto 0..255: 64 bytes a part.
-                                                        var samples = mas.Select(v => (byte) Math.Round(v/5*255)).ToArray();
+                                                        var samples = volts.Select(v => (byte) Math.Round(v/5*255)).ToArray();
                                                         bufferPart1.CurrentValue = samples.Take(64).ToArray();
                                                         bufferPart2.CurrentValue = samples.Skip(64).ToArray();
 
                                                         // Points from index Size to 127 stay at 0.
-                                                        FillGraph(mas);
+                                                        FillGraph(volts);
                                                     });
         }
 
@@ -125,7 +125,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                     return null;
                 }
                 // Stored in tenths of a microsecond: raw 125 means 12.5 us.
-                return Convert.ToDouble((UInt16) periodParam.CurrentValue/10.0);
+                return (UInt16) periodParam.CurrentValue/10.0;
             }
             set
             {
@@ -263,7 +263,7 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
                 double y;
                 if (yPoints == null)
                 {
-                    y = Convert.ToDouble(buffer[i])/Convert.ToDouble((byte) 255)*5;
+                    y = Convert.ToDouble(buffer[i])/255.0*5;
                     
                 }
                 else

@@ -42,6 +42,6 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
         {
             ftSin,
             ftCos
-        } ;
+        }
     }
 }

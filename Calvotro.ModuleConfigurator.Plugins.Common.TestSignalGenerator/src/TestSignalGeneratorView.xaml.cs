@@ -10,9 +10,9 @@ namespace Calvotro.ModuleConfigurator.Plugins.Common.TestSignalGenerator
         /// <summary>
         /// ViewModel is assigned before InitializeComponent so bindings see it when the XAML loads.
         /// </summary>
-        public TestSignalGeneratorView(TestSignalGeneratorViewModel view_model)
+        public TestSignalGeneratorView(TestSignalGeneratorViewModel viewModel)
         {
-            ViewModel = view_model;
+            ViewModel = viewModel;
             InitializeComponent();
         }
 
