@@ -387,11 +387,11 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
             // marked as included.
             int countPathMain = 0;
 
-            List<string> pathesNames = new List<string>();
+            List<string> pathNames = new List<string>();
             try
             {
-                pathesNames.AddRange(GetPathNamesByCurrentUiCulture(FullDir));
-                countPathMain = pathesNames.Count();
+                pathNames.AddRange(GetPathNamesByCurrentUiCulture(FullDir));
+                countPathMain = pathNames.Count();
             }
             catch (Exception ex)
             {
@@ -407,7 +407,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                 {
                     try
                     {
-                        pathesNames.AddRange(GetPathNamesByCurrentUiCulture(additionalDir));
+                        pathNames.AddRange(GetPathNamesByCurrentUiCulture(additionalDir));
                     }
                     catch (Exception ex)
                     {
@@ -424,18 +424,18 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
             }
 
 
-            int k = 0;
-            string[] names = pathesNames.ToArray();
+            int fileIndex = 0;
+            string[] names = pathNames.ToArray();
             foreach (var path in names)
                 try
                 {
                     bool isIncluded = false;
                     using (XmlReader readerLayout = XmlReader.Create(path))
                     {
-                        // A file with no ModuleLayout element is skipped; k still counts it.
+                        // A file with no ModuleLayout element is skipped; fileIndex still counts it.
                         if (!readerLayout.ReadToFollowing("ModuleLayout"))
                         {
-                            k++;
+                            fileIndex++;
                             continue;
                         }
                         string moduleModel = readerLayout.GetAttribute("Model");
@@ -504,21 +504,21 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                             description = null;
                         }
 
-                        // k counts every file before this one, as countPathMain counts every file
+                        // fileIndex counts every file before this one, as countPathMain counts every file
                         // in the main folder.
-                        if (k >= countPathMain)
+                        if (fileIndex >= countPathMain)
                             isIncluded = true;
                         // The signature is checked for every file during listing, so the cost
                         // grows with the number of files.
                         xmlModuleConfigurationInfos.Add(new XmlModuleConfigurationInfo(moduleModel, description, icon, path, version, XmlSignChecker.CheckXmlSign(Properties.Resources.PublicKey, path), equipmentName, isDevXml: isIncluded)
                         { InternalCommunications = internalCommunications });
-                        k++;
+                        fileIndex++;
                     }
                 }
                 catch (Exception ex)
                 {
                     logger.Error(ex);
-                    k++;
+                    fileIndex++;
                     continue;
                 }
 
@@ -654,12 +654,12 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProvider
                 // Fills the cache when it is empty; the match below then uses name, description
                 // and version, and the first match wins.
                 GetModuleLayoutInfos();
-                XmlModuleConfigurationInfo cinf =
+                XmlModuleConfigurationInfo configurationInfo =
                     xmlModuleConfigurationInfos.Find(x => x.Name == moduleConfigurationInfo.Name &&
                                                           x.Description == moduleConfigurationInfo.Description &&
                                                           x.Version == moduleConfigurationInfo.Version);
-                if (cinf != null)
-                    fileName = cinf.FileName;
+                if (configurationInfo != null)
+                    fileName = configurationInfo.FileName;
             }
             return fileName;
         }
