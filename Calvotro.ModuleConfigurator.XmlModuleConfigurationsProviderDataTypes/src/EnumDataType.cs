@@ -386,10 +386,10 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 
 			uint uValue;
 			EnumItem item = this.Items.Find(x => x.StringValue == strValue);
-			bool bTryParce = item != null;
-			if (!bTryParce)
+			bool bTryParse = item != null;
+			if (!bTryParse)
 			{
-				bTryParce = uint.TryParse(strValue, out uValue);
+				bTryParse = uint.TryParse(strValue, out uValue);
 			}
 			else
 			{
@@ -405,11 +405,11 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 					break;
 				case EBaseType.Ushort:
 					// A number wider than the register fails, e.g. 300 for a single byte.
-					bTryParce &= uValue <= ushort.MaxValue;
+					bTryParse &= uValue <= ushort.MaxValue;
 					oValue = (ushort)uValue;
 					break;
 				case EBaseType.Byte:
-					bTryParce &= uValue <= byte.MaxValue;
+					bTryParse &= uValue <= byte.MaxValue;
 					oValue = (byte)uValue;
 					break;
 				case EBaseType.CustomStruct:
@@ -418,7 +418,7 @@ namespace Calvotro.ModuleConfigurator.XmlModuleConfigurationsProviderDataTypes.D
 					throw new ArgumentOutOfRangeException();
 			}
 
-			return bTryParce;
+			return bTryParse;
 		}
 
 		public override object Parse(string strValue, IFormatMeasure formatMeasure)
